@@ -1,0 +1,52 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.UserSkins;
+using DevExpress.Skins;
+using DevExpress.LookAndFeel;
+
+namespace Zallevan.BillExportForm
+{
+    static class Program
+    {
+        /// <summary>
+        /// 应用程序的主入口点。
+        /// </summary>
+        [STAThread]
+        static void Main(string[] argsStr)
+        {
+            if (argsStr == null || argsStr.Length < 1) return;
+            string[] ds = argsStr[0].Split(',');
+            // Fewer than seven comma-separated values ends the program silently, since indexes 0
+            // to 6 are read below.
+            if (ds == null || ds.Length < 7) return;
+            bool isrun = false;
+
+            // ds[5] names the mutex; it is requested as initially owned, and isrun is false when
+            // another process already holds that name. The result is not checked, so startup
+            // continues either way.
+            ClassMain.mutex = new Mutex(true, ds[5], out isrun);
+
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            BonusSkins.Register();
+            SkinManager.EnableFormSkins();
+            UserLookAndFeel.Default.SetSkinStyle("DevExpress Style");
+
+            if (Zallevan.BaseCores.Globals.DynamicItems.BaseSetting.language == 0)
+            {
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh-Hans");//切换语言为zh-Hans
+            }
+
+            // ds[2], ds[3] and ds[6] must parse as integers, or Convert.ToInt32 throws before the
+            // window opens.
+            Application.Run(new BillExportForm(ds[0], ds[1], Convert.ToInt32(ds[2]), Convert.ToInt32(ds[3]), ds[4], Convert.ToInt32(ds[6])));
+        }
+    }
+    public static class ClassMain
+    {
+        public static Mutex mutex;
+    }
+}
