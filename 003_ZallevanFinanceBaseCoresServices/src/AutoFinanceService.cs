@@ -551,7 +551,7 @@ namespace Zallevan.Finance.BaseCores.Services
 
             // Converts the raw base-unit balance into coin units, truncated to the coin's
             // decimals. For example, "1234567" with 6 decimals gives 1.234567.
-            BigDecimal amount = BigDecimal.Parse(tronAutoCollectBalanceVO.balance).Divide(Methods.GetPower(10, operateCoinData.Decimals)).SetScale(operateCoinData.Decimals, RoundingMode.ROUND_DOWN);
+            BigDecimal amount = BigDecimal.Parse(tronAutoCollectBalanceVO.balance).Divide(Methods.GetPower(10, operateCoinData.Decimals)).SetScale(operateCoinData.Decimals, RoundingMode.Down);
 
             ////开始交易
             SendBuilder sendBuilder = new SendBuilder()
@@ -583,7 +583,7 @@ namespace Zallevan.Finance.BaseCores.Services
             trxCRC20Transaction.contract_address = operateCoinData.CoinType;
             // Converts back to integer base units, truncating. For example, 1.234567 with 6
             // decimals gives "1234567".
-            string txAmount = amount.SetScale(operateCoinData.Decimals, RoundingMode.ROUND_DOWN).Multiply(Methods.GetPower(10, operateCoinData.Decimals)).SetScale(0, RoundingMode.ROUND_DOWN).ToPlainString();
+            string txAmount = amount.SetScale(operateCoinData.Decimals, RoundingMode.Down).Multiply(Methods.GetPower(10, operateCoinData.Decimals)).SetScale(0, RoundingMode.Down).ToPlainString();
             trxCRC20Transaction.amount = txAmount;
 
 

@@ -2149,6 +2149,44 @@ namespace Zallevan.BaseCores.Commons
             return coins;
         }
 
+        /// <summary>
+        /// 估算交易带宽
+        /// </summary>
+        /// <param name="tx_json_str"></param>
+        /// <param name="apiCoinType"></param>
+        /// <returns></returns>
+        public static int EstimateBandwidth(string tx_json_str, string apiCoinType)
+        {
+            // The coin is read from the first part, so TRON tokens ("195@<contract>") resolve to 195.
+            var c = NewTransaction(tx_json_str, GetRealApiCoinType(apiCoinType));
+            string raw = Methods.IntPtrToString(c);
+            FreeAlloc(c);
+            // Bytes of the unsigned transaction plus one 65-byte signature; 0 when it cannot be built.
+            return string.IsNullOrEmpty(raw) ? 0 : raw.Length / 2 + 65;
+        }
+
+        /// <summary>
+        /// 合约转账参数(ABI编码)
+        /// </summary>
+        /// <param name="toAddress"></param>
+        /// <param name="amount"></param>
+        /// <param name="apiCoinType"></param>
+        /// <returns></returns>
+        public static string TransferParamsAbi(string toAddress, string amount, string apiCoinType)
+        {
+            // transfer(address,uint256): the 20 bytes after the version byte of the base58 address
+            // (version, 20 bytes, 4 check bytes), then the amount, each as a 32-byte hex word.
+            System.Numerics.BigInteger n = 0;
+            foreach (char ch in toAddress)
+            {
+                int d = "123456789ABCDEFGHJKLMNPQRSTUVWXYZabcdefghijkmnopqrstuvwxyz".IndexOf(ch);
+                if (d < 0) throw new Exception("非法的地址！(" + apiCoinType + "）");
+                n = n * 58 + d;
+            }
+            var address = (n >> 32) & ((System.Numerics.BigInteger.One << 160) - 1);
+            return address.ToString("x64") + System.Numerics.BigInteger.Parse(amount).ToString("x64");
+        }
+
         #endregion 币种业务总方法
     }
 }

@@ -54,5 +54,29 @@ namespace Zallevan.BaseCores.Commons
             get { return _backManagerHost; }
             set { _backManagerHost = value; }
         }
+
+        string _apiHostUrl = "https://admin-api.coinhub.example/api/";
+
+        public string apiHostUrl
+        {
+            get { return _apiHostUrl; }
+            set { _apiHostUrl = value; }
+        }
+
+        string _coreUrl = "https://admin-api.coinhub.example/api/core/";
+
+        public string coreUrl
+        {
+            get { return _coreUrl; }
+            set { _coreUrl = value; }
+        }
+
+        string _marketUrl = "http://www.qkljw.com/app/Kline/get_currency_data";
+
+        public string marketUrl
+        {
+            get { return _marketUrl; }
+            set { _marketUrl = value; }
+        }
     }
 }

@@ -36,5 +36,8 @@ namespace Zallevan.BaseCores.Commons
         public long prev_position { get; set; }
         public string prev_tx_hash { get; set; }
         public string nonce { get; set; }
+        public string fee { get; set; }
+        public long net { get; set; }
+        public long energy { get; set; }
     }
 }

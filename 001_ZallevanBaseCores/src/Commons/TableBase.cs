@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zallevan.BaseCores.Entitys.Cash;
 using Zallevan.BaseCores.Entitys.Response;
 
 namespace Zallevan.BaseCores.Commons

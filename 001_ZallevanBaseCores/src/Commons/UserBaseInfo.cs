@@ -56,6 +56,8 @@ namespace Zallevan.BaseCores.Commons
         /// 用户昵称
         /// </summary>
         public string nickName { get; set; }
+        public string verifyCode { get; set; }
+        public int verifyType { get; set; }
 
 
     }

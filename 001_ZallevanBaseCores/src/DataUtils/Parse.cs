@@ -124,4 +124,20 @@ namespace Zallevan.BaseCores.DataUtils
             }
         }
     }
+
+    /// <summary>
+    /// 序列化扩展：obj.ToBytes() / bytes.ToObject&lt;T&gt;()，同Serializer&lt;T&gt;
+    /// </summary>
+    public static class SerializerExtensions
+    {
+        public static byte[] ToBytes<T>(this T t)
+        {
+            return Serializer<T>.ToBytes(t);
+        }
+
+        public static T ToObject<T>(this byte[] bytes)
+        {
+            return Serializer<T>.ToObject(bytes);
+        }
+    }
 }

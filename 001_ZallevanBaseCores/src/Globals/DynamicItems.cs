@@ -1140,5 +1140,11 @@ namespace Zallevan.BaseCores.Globals
         /// 保存主窗口
         /// </summary>
         public static Form MainForm { get; set; }
+
+        /// <summary>
+        /// 公用保存文件对话框
+        /// </summary>
+        private static SaveFileDialog pubSaveFileDialog;
+        public static SaveFileDialog PubSaveFileDialog { get { if (pubSaveFileDialog == null) pubSaveFileDialog = new SaveFileDialog(); return pubSaveFileDialog; } }
     }
 }

@@ -1,4 +1,3 @@
-using DSkin;
 using HPSocketCS;
 using System;
 using System.Runtime.InteropServices;
@@ -12,7 +11,6 @@ using Zallevan.BaseCores.Globals;
 using Zallevan.BaseCores.Interfaces;
 using Zallevan.BaseCores.DataUtils;
 using System.Collections.Generic;
-using Zallevan.BaseCores.DbHelper;
 using System.Windows.Forms;
 using System.Linq;
 
@@ -482,7 +480,7 @@ namespace Zallevan.BaseCores.Services
                 {
                     length -= llength;
                     pData = Marshal.AllocHGlobal(llength);
-                    if (sender.Fetch(pData, llength) == FetchResult.FR_OK)
+                    if (sender.Fetch(pData, llength) == FetchResult.Ok)
                     {
                         if (pkgInfo.IsHeader)
                         {//head data receive
@@ -499,7 +497,7 @@ namespace Zallevan.BaseCores.Services
                                 rsp = null;
                                 pkgInfo.IsHeader = true;
                                 pkgInfo.Length = ResponsePacket.HEADER_LENGTH;
-                                return HandleResult.HR_ERROR;
+                                return HandleResult.Error;
                             }
                         }
                         else
@@ -518,7 +516,7 @@ namespace Zallevan.BaseCores.Services
                 }catch(Exception ex)
                 {
                     logger.ErrorFormat("接收数据处理异常;应用:{0},错误原因:{1}", ex.Source, ex.Message);
-                    return HandleResult.HR_ERROR;
+                    return HandleResult.Error;
                 }
                 finally
                 {
@@ -531,7 +529,7 @@ namespace Zallevan.BaseCores.Services
                     }
                 }
             }
-            return HandleResult.HR_OK;
+            return HandleResult.Ok;
         }
 
         
@@ -774,7 +772,7 @@ namespace Zallevan.BaseCores.Services
         
         private HandleResult OnPrepareConnectEvent(TcpClient sender, IntPtr socket)
         {
-            return HandleResult.HR_OK;
+            return HandleResult.Ok;
         }
 
         /// <summary>
@@ -787,13 +785,13 @@ namespace Zallevan.BaseCores.Services
             IsConnected = true;
             OnConnect?.Invoke();
             Login();
-            return HandleResult.HR_OK;
+            return HandleResult.Ok;
         }
 
         private HandleResult OnSendEvent(TcpClient sender, byte[] bytes)
         {
             logger.Debug(String.Format(" > [{0},OnSend] -> ({1} bytes)", sender.ConnectionId, bytes.Length));
-            return HandleResult.HR_OK;
+            return HandleResult.Ok;
         }
 
 
@@ -813,7 +811,7 @@ namespace Zallevan.BaseCores.Services
             }
             IsConnected = false;
             OnDisconnected?.Invoke(errorCode);
-            return HandleResult.HR_OK;
+            return HandleResult.Ok;
         }
 
         protected virtual void SetBaseCallback()

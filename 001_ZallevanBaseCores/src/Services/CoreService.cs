@@ -290,7 +290,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public void GetRealTimeMarket()
         {
-            string url = "http://www.qkljw.com/app/Kline/get_currency_data";
+            string url = StaticItems.CommonSetting.marketUrl;
             Dictionary<string, string> header = new Dictionary<string, string>();//请求头参数 
             Dictionary<string, string> body = new Dictionary<string, string>();//请求体参数
 

@@ -2,7 +2,7 @@ using Zallevan.BaseCores.Commons;
 using Zallevan.BaseCores.DataUtils;
 using Zallevan.BaseCores.Entitys.Response;
 using Zallevan.BaseCores.Globals;
-using Zallevan.BaseCores.Globals.DynamicItems;
+using static Zallevan.BaseCores.Globals.DynamicItems;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
@@ -19,6 +19,7 @@ namespace Zallevan.BaseCores.Services
     {
         private static SqliteDbFactory sqliteDbFactory = new SqliteDbFactory();
         private static SqliteDbFactory SqliteDbFactory => sqliteDbFactory;
+        private static ClassTableBase ClassTableBase => DynamicItems.ClassTableBase;
 
         /// <summary>
         /// 转义sql字符串中的单引号
@@ -478,6 +479,15 @@ namespace Zallevan.BaseCores.Services
         public void OperateDataBase(string sqlStr)
         {
             SqliteDbFactory.ExecuteSql(sqlStr);
+        }
+
+        /// <summary>
+        /// 执行count查询，返回条数
+        /// </summary>
+        public int GetDataCount(string sqlStr)
+        {
+            var count = SqliteDbFactory.QueryObjectBySql(sqlStr);
+            return count == null ? 0 : Convert.ToInt32(count.ToString());
         }
         #endregion
 

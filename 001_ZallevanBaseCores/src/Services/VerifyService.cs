@@ -11,12 +11,12 @@ using System.Runtime.InteropServices;
 using HPSocketCS;
 using Zallevan.BaseCores.Services;
 using Zallevan.BaseCores.DeEncrypt;
-using LanguageCmd = Zallevan.BaseCores.Globals.StaticItems.LanguageCmd;
 
 namespace Zallevan.BaseCores.Services
 {
     public class VerifyService : MarshalByRefObject
     {
+        private static LanguageCmd LanguageCmd => StaticItems.LanguageCmd;
         protected AppState appState = AppState.Stoped;
         protected ILog logger;
         protected TcpPullClient tcp;
