@@ -158,6 +158,22 @@ public enum PublicItemType
     /// 当前帐户的支持的币种列表
     /// </summary>
     CurrentUserSupportCoin,
+    /// <summary>
+    /// 归集规则变更
+    /// </summary>
+    AutoFinanceItemChanged,
+    /// <summary>
+    /// 刷新账户余额
+    /// </summary>
+    FreshAccountBalance,
+    /// <summary>
+    /// 归集监控变更
+    /// </summary>
+    FinanceMonitorItemChanged,
+    /// <summary>
+    /// 归集日志刷新
+    /// </summary>
+    FlushFileLogToUI,
 }
 
 /// <summary>

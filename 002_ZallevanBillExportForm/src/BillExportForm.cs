@@ -512,7 +512,8 @@ namespace Zallevan.BillExportForm
 
         /// <summary>
         /// Runs every 5 seconds. GetProcessById throws when no process has that id. The exception
-        /// is swallowed so process stays null, and the form then closes.
+        /// is swallowed so process stays null, and the form then closes. Mono may instead hand back
+        /// the ended process once it has been looked up before, hence HasExited.
         /// </summary>
         private void timer1_Tick(object sender, EventArgs e)
         {
@@ -526,7 +527,7 @@ namespace Zallevan.BillExportForm
                         process = Process.GetProcessById(parentProcessId);
                     }
                     catch { }
-                    if (process == null)
+                    if (process == null || process.HasExited)
                     {
                         Close();
                     }

@@ -9,7 +9,6 @@ using Zallevan.BaseCores.Commons;
 using Newtonsoft.Json.Serialization;
 using System.Threading;
 using System.Timers;
-using Zallevan.BaseCores.Encry;
 using System.Threading.Tasks;
 using Deveel.Math;
 using System.Diagnostics;
@@ -753,7 +752,7 @@ namespace Zallevan.Finance.BaseCores.Services
                     IsPost = false,
                     Encoding = Encoding.UTF8,
                     Parameters = pramsDic
-                }, headerDic, "application/json;charset=UTF-8", "");
+                }, headerDic);
                 var body = req.Body;
 
                 if (!string.IsNullOrEmpty(body) && StrRegex.ValidateIPAddress(body))
@@ -786,7 +785,7 @@ namespace Zallevan.Finance.BaseCores.Services
                     IsPost = false,
                     Encoding = Encoding.UTF8,
                     Parameters = pramsDic
-                }, headerDic, "application/json;charset=UTF-8", "").Body);
+                }, headerDic).Body);
                 if (exResult.code == 200 && !string.IsNullOrEmpty(exResult.message))
                 {
                     return exResult.message;

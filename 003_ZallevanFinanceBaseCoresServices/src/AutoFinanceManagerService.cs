@@ -7,7 +7,6 @@ using System.Threading;
 using Zallevan.BaseCores.Commons;
 using Zallevan.BaseCores.DataUtils;
 using Zallevan.BaseCores.Entitys;
-using Zallevan.BaseCores.Entitys.Fee;
 using Zallevan.BaseCores.Entitys.Request;
 using Zallevan.BaseCores.Entitys.Response;
 using Zallevan.BaseCores.Entitys.TcpEntity;
@@ -301,12 +300,12 @@ namespace Zallevan.Finance.BaseCores.Services
                                 if (!String.IsNullOrEmpty(financeSettingList.walletPubKey))
                                 {
                                     var delSql = string.Format("delete from tb_zallevan_finance_address where walletPubKey = '{0}'", financeSettingList.walletPubKey.Replace("'", "''"));
-                                    DynamicItems.SqliteDbService.ExecuteByTransaction(delSql);
+                                    DynamicItems.SqliteDbService.OperateDataBase(delSql);
                                 }
                                 else if (DynamicItems.CurrentWallet != null)
                                 {
                                     var delSql = string.Format("delete from tb_zallevan_finance_address where walletPubKey = '{0}'", (DynamicItems.CurrentWallet.WalletMasterPubKey ?? "").Replace("'", "''"));
-                                    DynamicItems.SqliteDbService.ExecuteByTransaction(delSql);
+                                    DynamicItems.SqliteDbService.OperateDataBase(delSql);
                                 }
 
                                 List<CashFinanceBase> cashFinanceBaseData = new List<CashFinanceBase>();

@@ -588,7 +588,7 @@ namespace Zallevan.Finance.BaseCores.Services
 
 
             string txContent1 = JsonConvert.SerializeObject(trxCRC20Transaction);
-            string txRaw = CoinBase.NewTransactionByJson(true, txContent1, operateCoinData.ApiCoinType);
+            string txRaw = CoinBase.NewTransactionByJson(txContent1, operateCoinData.ApiCoinType);
 
             List<long> indexs = new List<long>();
             List<string> addresses3 = new List<string>();
@@ -597,8 +597,8 @@ namespace Zallevan.Finance.BaseCores.Services
             // signs the transfer.
             indexs.Add(Convert.ToInt64(tronAutoCollectBalanceVO.addressIndex));
             bool signatured = false;
-            string signTxRaw = DynamicItems.HardWareWalletService.SignatureTransaction(ref signatured, txRaw, AutoFinanceGlobals.AutoFinanceService.password, indexs, operateCoinData.ApiCoinType, "", 2,
-                                                        Globals.Methods.GetLanguage("HereAreSomeTransNeedConfirm", amount, operateCoinData.CoinName, Globals.Methods.GetLanguage("Finance")));
+            string signTxRaw = DynamicItems.HardWareWalletService.SignatureTransaction(txRaw, AutoFinanceGlobals.AutoFinanceService.password, indexs, operateCoinData.ApiCoinType, "", 2,
+                                                        Methods.GetLanguage("HereAreSomeTransNeedConfirm", amount, operateCoinData.CoinName, Methods.GetLanguage("Finance")));
             string remark = Methods.GetLanguage("AutoFinanceFromToAmount", trxCRC20Transaction.from, trxCRC20Transaction.to, amount.ToPlainString() + " " + operateCoinData.CoinName);
 
             // On failure only a log line is written; the balance is left in place and can qualify

@@ -1104,6 +1104,11 @@ namespace Zallevan.BaseCores.Commons
             {
                 coinGroup = 10004;
             }
+            else if (apiCoinType.StartsWith("195@") && apiCoinType != "195@195")
+            {
+                coinGroup = 10006;
+                //波场合约币(TRC20)
+            }
             else
             {
                 // Every string not matched above, including malformed ones, gets 20000. This
@@ -1974,8 +1979,10 @@ namespace Zallevan.BaseCores.Commons
             else
             {
                 // For "145@145" this returns 145, and for "60@60" the earlier branch already
-                // returned 60. A non-numeric second part throws FormatException.
-                return Convert.ToInt32(coin_con[1]);
+                // returned 60. A non-numeric second part is a token contract (TRON's "195@T..."),
+                // which takes the code of its chain, the first part.
+                int code;
+                return int.TryParse(coin_con[1], out code) ? code : Convert.ToInt32(coin_con[0]);
             }
         }
 

@@ -3,10 +3,11 @@ using System.Collections.Generic;
 namespace Zallevan.BaseCores.Commons
 {
     /// <summary>
-    /// 硬件钱包串口请求（JSON），request_id由BaseHardWareService.GetRequestId给出
+    /// 硬件钱包串口请求（JSON），request_id由BaseHardWareService.GetRequestId给出；cmd为请求类名，设备据此区分请求
     /// </summary>
     public class HardWareBaseRequest
     {
+        public string cmd { get { return GetType().Name; } }
         public int request_id { get; set; }
     }
 

@@ -92,22 +92,22 @@ namespace Zallevan.BaseCores.Commons
     }
 
     /// <summary>
-    /// 发送中锁定的未花
+    /// 发送中锁定的未花，guid为其锁定键"txid@indexNo"
     /// </summary>
     public class LockedUtxo
     {
-        public string guid { get; set; }
+        public string guid { get { return txid + "@" + indexNo; } }
         public string mainCoinType { get; set; }
         public string txid { get; set; }
         public string indexNo { get; set; }
     }
 
     /// <summary>
-    /// 发送中锁定的账户nonce（ETH类）
+    /// 发送中锁定的账户nonce（ETH类），guid为其锁定键"address@nonce"
     /// </summary>
     public class LockedAmount
     {
-        public string guid { get; set; }
+        public string guid { get { return address + "@" + nonce; } }
         public string mainCoinType { get; set; }
         public string address { get; set; }
         public string nonce { get; set; }

@@ -8,6 +8,7 @@ using System.Data;
 using System.Security.Cryptography;
 using System.Runtime.Serialization.Json;
 using System.IO;
+using System.IO.Compression;
 
 namespace Zallevan.BaseCores.DataUtils
 {
@@ -71,6 +72,18 @@ namespace Zallevan.BaseCores.DataUtils
             responsePacket.pack.RequestId = bytes.ReadInt();
             responsePacket.data = data.Skip<Byte>(ResponsePacket.HEADER_LENGTH).Take(data.Length - ResponsePacket.HEADER_LENGTH).ToArray<Byte>();
             return responsePacket;
+        }
+
+        //解码包体：后台对归集服务的回执包体做GZip压缩
+        public static Byte[] decode(Byte[] data)
+        {
+            if (data == null || data.Length == 0) return data;
+            using (var input = new GZipStream(new MemoryStream(data), CompressionMode.Decompress))
+            using (var output = new MemoryStream())
+            {
+                input.CopyTo(output);
+                return output.ToArray();
+            }
         }
 
         //Class 和 Struct 转换

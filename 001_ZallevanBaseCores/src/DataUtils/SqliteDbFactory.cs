@@ -12,7 +12,7 @@ namespace Zallevan.BaseCores.DataUtils
     public class SqliteDbFactory
     {
 
-        private string connectionStr = StaticItems.DataFactoryPath + @"\Database.db";
+        private string connectionStr = Path.Combine(StaticItems.DataFactoryPath, "Database.db");
         public string connectionString
         {
             get
@@ -57,6 +57,7 @@ namespace Zallevan.BaseCores.DataUtils
         {
             try
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(connectionStr));
                 SQLiteConnection.CreateFile(connectionStr);
                 return true;
             }

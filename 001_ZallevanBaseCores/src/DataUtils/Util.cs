@@ -59,6 +59,21 @@ namespace Zallevan.BaseCores.DataUtils
             return Convert.ToInt64(ts.TotalMilliseconds);
         }
 
+        private static long todayTimeStamp, yesterdayTimeStamp;
+        //今日零点时间戳，refresh为true时重新计算
+        public static long GetTodayTimeStamp(bool refresh)
+        {
+            if (refresh || todayTimeStamp == 0) todayTimeStamp = GetTimeStamp(DateTime.Today.ToUniversalTime());
+            return todayTimeStamp;
+        }
+
+        //昨日零点时间戳，refresh为true时重新计算
+        public static long GetYesterdayTimeStamp(bool refresh)
+        {
+            if (refresh || yesterdayTimeStamp == 0) yesterdayTimeStamp = GetTimeStamp(DateTime.Today.AddDays(-1).ToUniversalTime());
+            return yesterdayTimeStamp;
+        }
+
         //时间戳转日期时间
         public static DateTime GetTime(string timeStamp)
         {

@@ -18,7 +18,8 @@ namespace Zallevan.BaseCores.Enums
     /// </summary>
     public enum FinanceStatus
     {
-        FINANCE_WAIT_CONFIRM = 0
+        /// <summary>待确认：每笔归集交易按一笔计入监控</summary>
+        FINANCE_WAIT_CONFIRM = 1
     }
 
     /// <summary>

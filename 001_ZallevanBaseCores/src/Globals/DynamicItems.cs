@@ -14,7 +14,7 @@ namespace Zallevan.BaseCores.Globals
     /// Static holder of shared state. Most properties load lazily from disk on first read, save on
     /// assignment and raise AfterItemValueChanged so screens can refresh.
     /// </summary>
-    public class DynamicItems
+    public partial class DynamicItems
     {
         /// <summary>
         /// Handlers return an EventHandler, but invocations here ignore the returned value.

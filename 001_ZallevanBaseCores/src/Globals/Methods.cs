@@ -110,7 +110,7 @@ namespace Zallevan.BaseCores.Globals
         public static string ListToInsertSqlStr<T>(T data, string tableName)
         {
             var columns = GetColumns(typeof(T));
-            return $"insert into {tableName}({string.Join(",", columns.Select(p => p.Name))}) values({string.Join(",", columns.Select(p => SqlValue(p.GetValue(data, null))))})";
+            return $"insert or replace into {tableName}({string.Join(",", columns.Select(p => p.Name))}) values({string.Join(",", columns.Select(p => SqlValue(p.GetValue(data, null))))})";
         }
 
         public static string ListToUpdateSqlStr<T>(T data, string tableName, string key)
@@ -304,13 +304,13 @@ namespace Zallevan.BaseCores.Globals
         }
 
         /// <summary>
-        /// 网络是否可用（有已连接的网络接口）
+        /// 后台是否可达：api主机的"ip"接口应答code 200
         /// </summary>
         public static bool GetInternetConnectedState()
         {
             try
             {
-                return NetworkInterface.GetAllNetworkInterfaces().Any(p => p.OperationalStatus == OperationalStatus.Up || p.NetworkInterfaceType == NetworkInterfaceType.Loopback);
+                return JsonConvert.DeserializeObject<CommonResultRespone>(Https.HttpProvider.HttpExcute(new Https.HttpRequestParameter { Url = StaticItems.CommonSetting.apiHostUrl + "ip" }).Body).code == 200;
             }
             catch
             {

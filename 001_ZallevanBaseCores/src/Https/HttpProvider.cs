@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
 
 namespace Zallevan.BaseCores.Https
 {
@@ -29,6 +32,32 @@ namespace Zallevan.BaseCores.Https
 		public static HttpResponseParameter HttpExcute(HttpRequestParameter requestParameter, IDictionary<string, string> requestHeaderParameter)
 		{
 			return HttpUtil.Excute(requestParameter, requestHeaderParameter);
+		}
+
+		/// <summary>
+		/// Sends body as JSON (not for GET) with the given headers and method; returns the response text.
+		/// </summary>
+		public static string HttpPostRaw(string url, string body, IDictionary<string, string> headers, string method)
+		{
+			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+			request.Method = method;
+			request.Timeout = 30000;
+			request.ContentType = "application/json;charset=UTF-8";
+			if (headers != null)
+				foreach (var header in headers) request.Headers[header.Key] = header.Value;
+			if (method != "GET")
+			{
+				byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+				using (Stream stream = request.GetRequestStream()) stream.Write(bytes, 0, bytes.Length);
+			}
+			using (WebResponse response = request.GetResponse())
+			using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+				return reader.ReadToEnd();
+		}
+
+		public static string HttpPostRaw(string url, string body, string method)
+		{
+			return HttpPostRaw(url, body, null, method);
 		}
 	}
 }

@@ -7,7 +7,7 @@ using System.Text;
 namespace Zallevan.BaseCores.Https
 {
 	/// <summary>
-	/// HTTP请求：GET把参数拼在地址后，POST以表单提交参数
+	/// HTTP请求：GET把参数拼在地址后，POST以表单提交参数；参数值原样写入（调用方自行转义，如密码中的'+'写作%2b）
 	/// </summary>
 	public static class HttpUtil
 	{
@@ -19,7 +19,7 @@ namespace Zallevan.BaseCores.Https
 		public static HttpResponseParameter Excute(HttpRequestParameter requestParameter, IDictionary<string, string> requestHeaderParameter)
 		{
 			Encoding encoding = requestParameter.Encoding ?? Encoding.UTF8;
-			string query = requestParameter.Parameters == null ? "" : string.Join("&", requestParameter.Parameters.Select(p => WebUtility.UrlEncode(p.Key) + "=" + WebUtility.UrlEncode(p.Value)));
+			string query = requestParameter.Parameters == null ? "" : string.Join("&", requestParameter.Parameters.Select(p => WebUtility.UrlEncode(p.Key) + "=" + p.Value));
 			string url = requestParameter.Url;
 			if (!requestParameter.IsPost && query != "") url += (url.Contains("?") ? "&" : "?") + query;
 

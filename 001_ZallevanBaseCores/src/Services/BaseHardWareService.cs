@@ -34,7 +34,7 @@ namespace Zallevan.BaseCores.Services
                 // Any parsed reply counts as a wallet, whatever its status. Port errors and reply
                 // text that is not JSON are caught and give false.
                 HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(getWalletInfoRequest, false);
-                if (hardWareBaseResponse != null)
+                if (hardWareBaseResponse != null && hardWareBaseResponse.request_id != -1)
                     return true;
                 return false;
             }

@@ -91,7 +91,7 @@ namespace Zallevan.BaseCores.Services
                 }
                 config.MerchantId = merchantId;
                 config.Ctoken = ctoken;
-                config.Stoken = ctoken;
+                config.Stoken = stoken;
                 config.FirstInitPwd = firstpwd;
                 config.Version = 1;
                 

@@ -904,15 +904,15 @@ namespace Zallevan.BaseCores.Services
                                                 // The txGuid list is built but not used in the
                                                 // statements below.
                                                 inTxGuidStr += inTxGuidStr == "" ? "'" + s.txGuid + "'" : ",'" + s.txGuid + "'";
-                                                inAddressGuidStr += inAddressGuidStr == "" ? "'" + EscapeSql(s.addressGuid) + "'" : ",'" + EscapeSql(s.addressGuid) + "'";
                                                 utxoDatas.Add(s);
                                             });
+                                            inAddressGuidStr += inAddressGuidStr == "" ? "'" + EscapeSql(p.guid) + "'" : ",'" + EscapeSql(p.guid) + "'";
                                             AddressAmount addressAmount = p;
                                             addressAmounts.Add(addressAmount);
                                         });
                                         if (addressAmounts.Count > 0)
                                             DynamicItems.SqliteDbService.InsertDataByTransaction(addressAmounts);
-                                        if (utxoDatas.Count > 0)
+                                        if (addressAmounts.Count > 0)
                                         {
                                             // Stored UTXOs for every address in this reply are
                                             // deleted before the fresh set is inserted, so spent
@@ -1368,7 +1368,7 @@ namespace Zallevan.BaseCores.Services
                                         {
                                             if (item.Value.tradeId == tsaApResult3.tradeId)
                                             {
-                                                tsaGuids.Add(item.Value.guid);
+                                                tsaGuids.Add(item.Key);
                                             }
                                         }
                                         if (tsaGuids.Count > 0)

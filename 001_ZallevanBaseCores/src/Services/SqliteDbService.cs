@@ -51,6 +51,8 @@ namespace Zallevan.BaseCores.Services
 
             CreateTableByClass<RspTsaApplicationFeild>();
 
+            CreateTableByClass<Entitys.Request.CashFinanceBase>();
+
             try
             {
                 var queryCol = "select updateTime from tb_zallevan_address_position where updateTime = '' limit 1";
@@ -887,10 +889,10 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public object GetDataTableByString(string tableName, string colName, string colValue, string colName1 = "", string colValue1 = "")
         {
-            var sql = "select * form " + tableName + " where " + colName + " = '" + EscapeSqlValue(colValue) + "' limit 1";
+            var sql = "select * from " + tableName + " where " + colName + " = '" + EscapeSqlValue(colValue) + "' limit 1";
             if (colName1 != "" && colValue1 != "")
             {
-                sql = "select * form " + tableName + " where " + colName + " = '" + EscapeSqlValue(colValue) + "' and " + colName1 + " = '" + EscapeSqlValue(colValue1) + "'  limit 1";
+                sql = "select * from " + tableName + " where " + colName + " = '" + EscapeSqlValue(colValue) + "' and " + colName1 + " = '" + EscapeSqlValue(colValue1) + "'  limit 1";
             }
 
             var ds = SqliteDbFactory.QuerySql(sql);

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using ProtoBuf;
+using Zallevan.BaseCores.Commons;
 
 namespace Zallevan.BaseCores.Entitys.Request
 {
@@ -42,11 +44,18 @@ namespace Zallevan.BaseCores.Entitys.Request
     }
 
     /// <summary>
-    /// 新增或修改用户（字段由调用方填写）
+    /// 新增（userId为0）或修改用户（字段由调用方填写），LimimtData为支持币种及限额，passWord为空时不改密码
     /// </summary>
     [ProtoContract]
     public class ReqSetUserInfoFeild
     {
+        [ProtoMember(1)] public long merchantId { get; set; }
+        [ProtoMember(2)] public long userId { get; set; }
+        [ProtoMember(3)] public string userName { get; set; }
+        [ProtoMember(4)] public string nickName { get; set; }
+        [ProtoMember(5)] public string passWord { get; set; }
+        [ProtoMember(6)] public int userType { get; set; }
+        [ProtoMember(7)] public List<CoinLimit> LimimtData { get; set; }
     }
 
     /// <summary>

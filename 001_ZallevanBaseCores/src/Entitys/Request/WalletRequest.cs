@@ -3,13 +3,15 @@ using ProtoBuf;
 namespace Zallevan.BaseCores.Entitys.Request
 {
     /// <summary>
-    /// 新增或修改钱包
+    /// 新增或修改钱包（按walletPubKey），deviceGuid为钱包所在设备
     /// </summary>
     [ProtoContract]
     public class ReqSetWalletInfoFeild
     {
         [ProtoMember(1)] public long userId { get; set; }
         [ProtoMember(2)] public string walletPubKey { get; set; }
+        [ProtoMember(3)] public string walletName { get; set; }
+        [ProtoMember(4)] public string deviceGuid { get; set; }
     }
 
     /// <summary>

@@ -41,6 +41,20 @@ namespace Zallevan.BaseCores.Entitys.Response
         [ProtoMember(1)] public int resultCode { get; set; }
         [ProtoMember(2)] public string resultMsg { get; set; }
         [ProtoMember(3)] public long merchantId { get; set; }
+        [ProtoMember(4)] public List<UserInfoFeild> userData { get; set; }
+    }
+
+    /// <summary>
+    /// 商户下的用户，status 1启用 0停用
+    /// </summary>
+    [ProtoContract]
+    public class UserInfoFeild
+    {
+        [ProtoMember(1)] public long userId { get; set; }
+        [ProtoMember(2)] public string userName { get; set; }
+        [ProtoMember(3)] public string nickName { get; set; }
+        [ProtoMember(4)] public int userType { get; set; }
+        [ProtoMember(5)] public int status { get; set; }
     }
 
     /// <summary>
@@ -64,5 +78,6 @@ namespace Zallevan.BaseCores.Entitys.Response
         [ProtoMember(1)] public int resultCode { get; set; }
         [ProtoMember(2)] public string resultMsg { get; set; }
         [ProtoMember(3)] public long userId { get; set; }
+        [ProtoMember(4)] public int userType { get; set; }
     }
 }

@@ -12,10 +12,11 @@ namespace Zallevan.BaseCores.Entitys.Response
     {
         [ProtoMember(1)] public int resultCode { get; set; }
         [ProtoMember(2)] public string resultMsg { get; set; }
+        [ProtoMember(3)] public List<WalletFeild> walletData { get; set; }
     }
 
     /// <summary>
-    /// 钱包详情（按deviceGuid区分）
+    /// 钱包详情（按deviceGuid区分），status 1绑定 0解绑
     /// </summary>
     [ProtoContract]
     public class WalletFeild
@@ -23,10 +24,14 @@ namespace Zallevan.BaseCores.Entitys.Response
         [ProtoMember(1)] public int resultCode { get; set; }
         [ProtoMember(2)] public string resultMsg { get; set; }
         [ProtoMember(3)] public string deviceGuid { get; set; }
+        [ProtoMember(4)] public string walletPubKey { get; set; }
+        [ProtoMember(5)] public string walletName { get; set; }
+        [ProtoMember(6)] public long userId { get; set; }
+        [ProtoMember(7)] public int status { get; set; }
     }
 
     /// <summary>
-    /// 钱包余额
+    /// 钱包余额，BalanceInfo为各币种余额的JSON（apiCoinType、amount）
     /// </summary>
     [ProtoContract]
     public class RspQueryWalletBalanceFeild
