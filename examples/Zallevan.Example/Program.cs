@@ -3,6 +3,7 @@ using System;
 using System.Net;
 using System.Threading;
 using Zallevan.BaseCores.Commons;
+using Zallevan.BaseCores.Entitys.Request;
 using Zallevan.BaseCores.Entitys.Response;
 using Zallevan.BaseCores.Globals;
 
@@ -10,7 +11,7 @@ namespace Zallevan.Example
 {
     public static class Program
     {
-        /// <summary>args: httpPort merchantId userName password (the stand-in's HTTP port; its TCP address comes from the merchant lookup).</summary>
+        /// <summary>args: httpPort merchantId userName password [walletPassword] (the stand-in's HTTP port; its TCP address comes from the merchant lookup).</summary>
         public static int Main(string[] args)
         {
             string host = "http://127.0.0.1:" + args[0] + "/";
@@ -45,6 +46,26 @@ namespace Zallevan.Example
             pushed.WaitOne(10000);
             if (!ms.IsLogin) return 1;
             for (int i = 0; i < 2; i++, Thread.Sleep(300)) ms.HeartBeat(ms.GetRequestId());
+
+            // with a wallet password (args[4]): a new software wallet stored as the client stores it (bin/WalletData, and the
+            // current wallet in bin/DataFactory/CoinWallet.json, which the collection service uses), created for the user
+            // (30008), the supported coins (their tokens join the wallet), the coin public keys uploaded, two TRON child addresses
+            if (args.Length > 4)
+            {
+                string words = CoinBase.GetMemoryCode(0);
+                DynamicItems.HardWareWalletService.SetNewMemoric(words, args[4], true);
+                DynamicItems.CurrentWallet = DynamicItems.HardWareWalletService.GetCoinWallet();
+                Console.WriteLine("software wallet {0}, mnemonic: {1}", DynamicItems.CurrentWallet.WalletMasterPubKey, words);
+                ms.OperateWalletInfo(new ReqSetWalletInfoFeild { userId = DynamicItems.CurrentUser.userId, walletPubKey = DynamicItems.CurrentWallet.WalletMasterPubKey, walletName = "example" }, 0, "");
+                ms.GetSupportContractData();
+                Thread.Sleep(1000);
+                ms.UpdateWalletCoinPubKeyToService();
+                Thread.Sleep(1000);
+                ms.OnExportChildEvent = e => Console.WriteLine("child address {0}: {1} (index {2})", e.apiCoinType, e.Address, e.addressIndex);
+                var trx = DynamicItems.CurrentWallet.CoinDatas.Find(p => p.ApiCoinType == "195@195");
+                for (int i = 0; i < 2; i++, Thread.Sleep(500)) ms.CreateChildPath(trx, "child" + i);
+                DynamicItems.CurrentWallet.CoinDatas.FindAll(p => p.MainCoinType == "195").ForEach(p => Console.WriteLine("wallet coin {0} ({1}): main address {2}", p.ApiCoinType, p.CoinName, p.MainAddress));
+            }
 
             // the core host: service charges (fetched on their own threads) and market quotes
             DynamicItems.CoreService.GetServiceCharge("0@0", "BTC");

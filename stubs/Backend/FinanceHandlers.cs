@@ -40,13 +40,6 @@ namespace Zallevan.Backend
     {
         partial void RegisterFinance()
         {
-            // arg "tron": the TRON coins the collection service serves among the start's merchants' coins
-            if (Args.Contains("tron")) State.Merchants.ForEach(m => State.ContractsOf(m.Id).AddRange(new[]
-            {
-                new ContractData { apiCoinType = "195@195", mainCoinType = "195", symbol = "TRX", alias = "TRX", decimals = "6", enable = 1 },
-                new ContractData { apiCoinType = "195@TR7NHqjeKQxGTCi8q8ZY4pL8otSzgjLj6t", mainCoinType = "195", symbol = "USDT", alias = "USDT-TRC20", decimals = "6", enable = 1, tokenStatus = 1 }
-            }));
-
             Tcp[30067] = FinanceLogin;
             Tcp[21095] = (c, f) =>
             {

@@ -45,7 +45,10 @@ namespace Zallevan.Backend
                     {
                         new ContractData { apiCoinType = "0@0", mainCoinType = "0", symbol = "BTC", alias = "BTC", decimals = "8", enable = 1 },
                         new ContractData { apiCoinType = "60@60", mainCoinType = "60", symbol = "ETH", alias = "ETH", decimals = "18", gasLimit = 21000, enable = 1 },
-                        new ContractData { apiCoinType = "60@0xdac17f958d2ee523a2206206994597c13d831ec7", mainCoinType = "60", symbol = "USDT", alias = "USDT-ERC20", decimals = "6", gasLimit = 60000, enable = 1, tokenStatus = 1 }
+                        new ContractData { apiCoinType = "60@0xdac17f958d2ee523a2206206994597c13d831ec7", mainCoinType = "60", symbol = "USDT", alias = "USDT-ERC20", decimals = "6", gasLimit = 60000, enable = 1, tokenStatus = 1 },
+                        // the TRON coins the collection service serves
+                        new ContractData { apiCoinType = "195@195", mainCoinType = "195", symbol = "TRX", alias = "TRX", decimals = "6", enable = 1 },
+                        new ContractData { apiCoinType = "195@TR7NHqjeKQxGTCi8q8ZY4pL8otSzgjLj6t", mainCoinType = "195", symbol = "USDT", alias = "USDT-TRC20", decimals = "6", enable = 1, tokenStatus = 1 }
                     };
                 return list;
             }

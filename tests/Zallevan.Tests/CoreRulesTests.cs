@@ -112,6 +112,7 @@ namespace Zallevan.Tests
             Assert.Equal("服务器连接成功", Methods.GetBaseMessageStr(StaticItems.LanguageCmd.ConnectServiceSucceed));
             DynamicItems.BaseSetting = new BaseSetting { language = 0 };
             Assert.Equal("共3条", Methods.GetLanguage("CoreTestRows", 3));
+            Assert.Equal("登录成功", Methods.GetLanguage("LoginSucceed"));
             Assert.Equal("NoSuchKey", Methods.GetLanguage("NoSuchKey"));
             Assert.Equal("NoSuchKey", Methods.GetLanguage("NoSuchKey", 3));
         }

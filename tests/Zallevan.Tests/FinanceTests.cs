@@ -36,7 +36,7 @@ namespace Zallevan.Tests
         {
             TestEnv.Init();
             int http = TestEnv.FreePort();
-            Backend = new StandIn(new[] { Tcp.ToString(), http.ToString(), Mid.ToString(), "fin", "pw", "tron" });
+            Backend = new StandIn(new[] { Tcp.ToString(), http.ToString(), Mid.ToString(), "fin", "pw" });
             Backend.State.TronCollectMinutes = 0;
             Backend.Start(Tcp, http);
             DynamicItems.UseRealHardWare = false;

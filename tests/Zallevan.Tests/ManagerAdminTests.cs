@@ -185,7 +185,7 @@ namespace Zallevan.Tests
             Assert.DoesNotContain(DynamicItems.ContractDatas.ContractDataList, p => p.apiCoinType == "2@2");
             Assert.True(Used(Usdt));
             Assert.False(Used("2@2"));
-            Assert.Equal(3, Methods.Get<ContractDatas>("", StaticItems.MerchantDataPath).ContractDataList.Count);
+            Assert.Equal(5, Methods.Get<ContractDatas>("", StaticItems.MerchantDataPath).ContractDataList.Count);
 
             list.Find(p => p.apiCoinType == "2@2").error = 0;
             FetchCoins();

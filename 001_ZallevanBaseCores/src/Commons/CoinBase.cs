@@ -1328,7 +1328,7 @@ namespace Zallevan.BaseCores.Commons
                 allCoins.Add(new CoinData(false, false, "LCC", CoinBase.LCC, "LitecoinCash", ""));
                 allCoins.Add(new CoinData(false, false, "XFE", CoinBase.XFE, "Feirm", ""));
                 allCoins.Add(new CoinData(true, true, "EOS", CoinBase.EOS, "EOS", ""));
-                allCoins.Add(new CoinData(false, false, "TRX", CoinBase.TRX, "Tron", ""));
+                allCoins.Add(new CoinData(true, true, "TRX", CoinBase.TRX, "Tron", ""));
                 allCoins.Add(new CoinData(false, false, "KOBO", CoinBase.KOBO, "Kobocoin", ""));
                 allCoins.Add(new CoinData(false, false, "HUSH", CoinBase.HUSH, "HUSH", ""));
                 allCoins.Add(new CoinData(false, false, "BANANO", CoinBase.BANANO, "Bananos", ""));
@@ -1625,7 +1625,7 @@ namespace Zallevan.BaseCores.Commons
                 allCoins.Add(new CoinData(false, false, "LCC", CoinBase.LCC, "LitecoinCash", ""));
                 allCoins.Add(new CoinData(false, false, "XFE", CoinBase.XFE, "Feirm", ""));
                 allCoins.Add(new CoinData(true, false, "EOS", CoinBase.EOS, "EOS", ""));
-                allCoins.Add(new CoinData(false, false, "TRX", CoinBase.TRX, "Tron", ""));
+                allCoins.Add(new CoinData(true, false, "TRX", CoinBase.TRX, "Tron", ""));
                 allCoins.Add(new CoinData(false, false, "KOBO", CoinBase.KOBO, "Kobocoin", ""));
                 allCoins.Add(new CoinData(false, false, "HUSH", CoinBase.HUSH, "HUSH", ""));
                 allCoins.Add(new CoinData(false, false, "BANANO", CoinBase.BANANO, "Bananos", ""));

@@ -167,13 +167,16 @@ namespace Zallevan.BaseCores.Globals
 
         #region 多语言
         /// <summary>
-        /// 按当前语言取文字，未知的key原样返回；有参数时格式化
+        /// 按当前语言取文字：先查语言字典，再按属性名查LanguageCmd；未知的key原样返回；有参数时格式化
         /// </summary>
         public static string GetLanguage(string key, params object[] args)
         {
             BaseLanguage lang;
             if (key != null && DynamicItems.LangeuageDictionary.TryGetValue(key, out lang))
                 return GetBaseMessageStr(lang, args);
+            PropertyInfo cmd = key == null ? null : typeof(LanguageCmd).GetProperty(key);
+            if (cmd != null && cmd.PropertyType == typeof(BaseLanguage))
+                return GetBaseMessageStr((BaseLanguage)cmd.GetValue(StaticItems.LanguageCmd, null), args);
             return args == null || args.Length == 0 ? key : string.Format(key, args);
         }
 
