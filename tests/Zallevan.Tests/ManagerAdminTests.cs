@@ -40,18 +40,12 @@ namespace Zallevan.Tests
             var ms = new ManagerService();
             ms.Init("127.0.0.1:" + tcp, M, "");
             ms.Connect();
-            Until(() => ms.IsLogin);
+            TestEnv.Until(() => ms.IsLogin);
             return ms;
         }
 
-        public static void Until(Func<bool> done)
-        {
-            for (var end = DateTime.Now.AddSeconds(15); !done() && DateTime.Now < end;) Thread.Sleep(50);
-            Assert.True(done());
-        }
-
         /// <summary>Waits for a message box text containing part.</summary>
-        public void Said(string part) { Until(() => { lock (Messages) return Messages.Exists(m => m.Contains(part)); }); }
+        public void Said(string part) { TestEnv.Until(() => { lock (Messages) return Messages.Exists(m => m.Contains(part)); }); }
 
         public void Dispose()
         {
@@ -78,7 +72,6 @@ namespace Zallevan.Tests
             lock (fx.Messages) fx.Messages.Clear();
         }
 
-        static void Until(Func<bool> done) { ManagerAdminFixture.Until(done); }
 
         [Fact]
         public void UserAddedIsListedPushedGivenPermissionStatusAndPasswordChangeQuits()
@@ -87,23 +80,23 @@ namespace Zallevan.Tests
             Assert.True(ms.AddOrAlterUserInfo(new ReqSetUserInfoFeild { merchantId = M, userName = "clerk", nickName = "Clerk", passWord = "c1", LimimtData = limits }, 0));
             fx.Said("新增操作员信息成功");
             Func<UserInfoFeild> clerk = () => DynamicItems.ManagerUserInfo.userData?.Find(p => p.userName == "clerk");
-            Until(() => clerk() != null && DynamicItems.CurrentUserSupportCoin.ContainsKey("60@60"));
+            TestEnv.Until(() => clerk() != null && DynamicItems.CurrentUserSupportCoin.ContainsKey("60@60"));
             long id = clerk().userId;
             Assert.Equal(1, clerk().status);
             // nobody asked for the clerk's details: the other session got them pushed (21053)
-            Until(() => DynamicItems.ManagerUserDetails.ContainsKey(id));
+            TestEnv.Until(() => DynamicItems.ManagerUserDetails.ContainsKey(id));
             Assert.Equal("5", DynamicItems.ManagerUserDetails[id].LimimtData.Single().dayLimit);
 
             ms.QueryPermissionInfo(id);
-            Until(() => DynamicItems.BasePermissions.Exists(p => p.userId == id && p.userType == 0));
+            TestEnv.Until(() => DynamicItems.BasePermissions.Exists(p => p.userId == id && p.userType == 0));
             ms.AlterUserStatus(id, 0);
             fx.Said("修改员工状态成功");
-            Until(() => clerk().status == 0);
+            TestEnv.Until(() => clerk().status == 0);
 
             bool changed = false;
             ms.PasswordChanged = () => { changed = true; return null; };
             ms.AlterLoginPassword(me, "pw", "pw2");
-            Until(() => changed && DynamicItems.ForceQuit);
+            TestEnv.Until(() => changed && DynamicItems.ForceQuit);
             DynamicItems.ForceQuit = false;
             DynamicItems.LoginingUser.password = "pw2";
             Assert.Equal("pw2", fx.Server.State.Users.Find(p => p.UserId == me).Password);
@@ -129,17 +122,17 @@ namespace Zallevan.Tests
             ms.NewWalletByBind = (mk, pk) => { bound = mk + "|" + pk; return null; };
             ms.OperateWalletInfo(new ReqSetWalletInfoFeild { userId = me, walletPubKey = pub, walletName = "main", deviceGuid = dev }, 0, "masterkey");
             // no current wallet yet: the details reply binds it
-            Until(() => bound == "masterkey|" + pub);
+            TestEnv.Until(() => bound == "masterkey|" + pub);
             Func<WalletFeild> listed = () => DynamicItems.ManagerWalletBaseInfomation.walletData?.Find(p => p.walletPubKey == pub);
-            Until(() => listed() != null && listed().status == 1 && listed().deviceGuid == dev);
+            TestEnv.Until(() => listed() != null && listed().status == 1 && listed().deviceGuid == dev);
 
             ms.QueryWalletDetails(dev);
-            Until(() => DynamicItems.ManagerWalletInfomation.WalletInfos.Exists(p => p.deviceGuid == dev && p.walletPubKey == pub));
+            TestEnv.Until(() => DynamicItems.ManagerWalletInfomation.WalletInfos.Exists(p => p.deviceGuid == dev && p.walletPubKey == pub));
             ms.QueryWalletBalance(pub);
-            Until(() => DynamicItems.ManagerWalletBalace.Exists(p => p.walletPubKey == pub && p.BalanceInfo == "[]"));
+            TestEnv.Until(() => DynamicItems.ManagerWalletBalace.Exists(p => p.walletPubKey == pub && p.BalanceInfo == "[]"));
             ms.UntyingWalletInfo(me, pub, dev, 0);
             fx.Said("钱包绑定关系修改成功");
-            Until(() => listed().status == 0);
+            TestEnv.Until(() => listed().status == 0);
         }
 
         [Fact]
@@ -163,7 +156,7 @@ namespace Zallevan.Tests
         {
             ms.hasGetSupportCoin = false;
             Assert.True(ms.GetSupportContractData());
-            Until(() => ms.hasGetSupportCoin);
+            TestEnv.Until(() => ms.hasGetSupportCoin);
         }
 
         static bool Used(string apiCoinType)
@@ -202,20 +195,20 @@ namespace Zallevan.Tests
             Func<string, List<RspPathData>> rows = and => DynamicItems.SqliteDbService.GetDataFormDb<RspPathData>("", "where parentPubkey = '" + btc.CoinPubKey + "' " + and);
 
             ms.UpdateWalletCoinPubKeyToService();
-            Until(() => rows("").Count == 1);
+            TestEnv.Until(() => rows("").Count == 1);
             // the stand-in's main address is the one the library derived locally
             Assert.Equal(btc.MainAddress, rows("")[0].address);
 
             ExportPrivateKey child = null;
             ms.OnExportChildEvent = e => child = e;
             Assert.True(ms.CreateChildPath(btc, "g1", "first"));
-            Until(() => child != null && rows("and alias = 'first'").Count == 1);
+            TestEnv.Until(() => child != null && rows("and alias = 'first'").Count == 1);
             Assert.Equal(10002, child.addressIndex);
             Assert.Equal(child.Address, rows("and alias = 'first'")[0].address);
 
             ms.AlterPathAlias("0", child.Address, "renamed");
             fx.Said("地址别名修改成功");
-            Until(() => rows("and alias = 'renamed'").Count == 1);
+            TestEnv.Until(() => rows("and alias = 'renamed'").Count == 1);
 
             var coin = fx.Server.State.ContractsOf(M).Find(p => p.apiCoinType == "0@0");
             coin.enable = 0;

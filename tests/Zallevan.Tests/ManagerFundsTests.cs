@@ -38,7 +38,7 @@ namespace Zallevan.Tests
             Ms.MessageBoxEvent = m => { lock (Messages) Messages.Add(m); return null; };
             Ms.Init("127.0.0.1:" + tcp, M, "");
             Ms.Connect();
-            Until(() => Ms.IsPush);
+            TestEnv.Until(() => Ms.IsPush);
             Ms.ServiceTimer.Stop();
             string master = CoinBase.GetMasterKeyBySeed(CoinBase.GetSeedByMemoryCode(CoinBase.GetMemoryCode(0)));
             Wallet = new CoinWallet { WalletId = "funds", WalletName = "funds", WalletMasterPubKey = CoinBase.GetExPublicKeyByPrivk(master, "0@0"), CoinDatas = new List<CoinData>() };
@@ -61,12 +61,6 @@ namespace Zallevan.Tests
         {
             string json = "[" + string.Join(",", Enumerable.Range(0, toAmount.Length / 2).Select(i => "{\"to\":\"" + toAmount[2 * i] + "\",\"amount\":\"" + toAmount[2 * i + 1] + "\"}")) + "]";
             return CoinBase.SignatureByPrivkeys(CoinBase.NewTransactionByJson(json, api), CoinBase.GetSubPrivKeyByPPrivk(hardened[api], 10001, api), api);
-        }
-
-        public static void Until(Func<bool> done)
-        {
-            for (var end = DateTime.Now.AddSeconds(15); !done() && DateTime.Now < end;) Thread.Sleep(50);
-            Assert.True(done());
         }
 
         public void Said(string text)
@@ -100,7 +94,6 @@ namespace Zallevan.Tests
             lock (fx.Messages) fx.Messages.Clear();
         }
 
-        static void Until(Func<bool> done) { ManagerFundsFixture.Until(done); }
 
         CoinOperate Op(string api) { CoinOperate op; return DynamicItems.WalletOperateBase.NeedOpCoin.TryGetValue(api, out op) ? op : new CoinOperate(); }
 
@@ -108,7 +101,7 @@ namespace Zallevan.Tests
         void Amounts(string api)
         {
             ms.GetWalletAmount();
-            Until(() => !Op(api).needQueryAmount);
+            TestEnv.Until(() => !Op(api).needQueryAmount);
         }
 
         /// <summary>A deposit to the coin's main address, its amount push answered.</summary>
@@ -116,7 +109,7 @@ namespace Zallevan.Tests
         {
             Amounts(api);
             string txid = fx.Server.Deposit(M, fx.Wallet.WalletMasterPubKey, api, fx.Main(api).address, amount);
-            Until(() => Op(api).needQueryAmount);
+            TestEnv.Until(() => Op(api).needQueryAmount);
             Amounts(api);
             return txid;
         }
@@ -125,7 +118,7 @@ namespace Zallevan.Tests
         RspTsaApplicationFeild Application(string api, string address)
         {
             string id = fx.Server.AddApplication(M, api, address, "payout");
-            Until(() => App(id) != null);
+            TestEnv.Until(() => App(id) != null);
             return App(id);
         }
 
@@ -145,14 +138,14 @@ namespace Zallevan.Tests
                 Amounts("0@0");
                 decimal before = decimal.Parse(btc.Amount ?? "0");
                 string txid = Deposit("0@0", "150000000");
-                Until(() => decimal.Parse(btc.Amount) == before + 1.5m);
+                TestEnv.Until(() => decimal.Parse(btc.Amount) == before + 1.5m);
                 string address = fx.Main("0@0").address;
                 Assert.Equal("1.50000000", Utxos(address).Single(u => u.txid == txid).amount);
                 Assert.Equal(before + 1.5m, decimal.Parse(db.GetDataFormDb<AddressAmount>("", "where guid = '0@0@" + address + "'").Single().totalAmount));
                 lock (changed) Assert.Contains(PublicItemType.WalletAmountChanged, changed);
 
                 ms.ForceUpdateAddressAmount("0@0", new List<string> { address });
-                Until(() => Op("0@0").needQueryAmount);
+                TestEnv.Until(() => Op("0@0").needQueryAmount);
             }
             finally { DynamicItems.AfterItemValueChanged -= seen; }
         }
@@ -163,7 +156,7 @@ namespace Zallevan.Tests
             string txid = fx.Server.Deposit(M, fx.Wallet.WalletMasterPubKey, "60@60", fx.Main("60@60").address, "2000000000000000000");
             // as the bill export window (B2) reads it: the wallet's and coin's log, succeeded income
             string sql = "select a.* from " + Methods.GetTransLogTableName(fx.Wallet.WalletMasterPubKey, "60@60") + " a where a.status = 1 and a.type = 1 and a.txId = '" + txid + "'";
-            Until(() => db.GetDataFormDb<GeneralTransaction>(sql).Count == 1);
+            TestEnv.Until(() => db.GetDataFormDb<GeneralTransaction>(sql).Count == 1);
             var row = db.GetDataFormDb<GeneralTransaction>(sql).Single();
             Assert.Equal(new object[] { "2000000000000000000", 0, M, "" }, new object[] { row.amount, row.isself, row.merchantId, row.planId });
             Assert.True(Op("60@60").needInitTransLog);
@@ -175,15 +168,15 @@ namespace Zallevan.Tests
             var app = Application("0@0", "1CustomerPayoutAddress");
             Assert.Equal((int)AuthStatus.Pending, app.authStatus);
             ms.ForceUpdateApplyData("0@0", app.tradeId, (int)AuthStatus.Winding);
-            Until(() => App(app.tradeId).authStatus == (int)AuthStatus.Winding);
+            TestEnv.Until(() => App(app.tradeId).authStatus == (int)AuthStatus.Winding);
             // refused: the back end answers with the application as it stands
             ms.UpdateApplyData(App(app.tradeId));
-            Until(() => !DynamicItems.CheckDictionary.ContainsKey(app.tradeId));
+            TestEnv.Until(() => !DynamicItems.CheckDictionary.ContainsKey(app.tradeId));
             Assert.Equal((int)AuthStatus.Winding, App(app.tradeId).authStatus);
             ms.ForceUpdateApplyData("0@0", app.tradeId, (int)AuthStatus.Pending);
-            Until(() => App(app.tradeId).authStatus == (int)AuthStatus.Pending);
+            TestEnv.Until(() => App(app.tradeId).authStatus == (int)AuthStatus.Pending);
             ms.UpdateApplyData(App(app.tradeId));
-            Until(() => App(app.tradeId).authStatus == (int)AuthStatus.ReModify && !DynamicItems.CheckDictionary.ContainsKey(app.tradeId));
+            TestEnv.Until(() => App(app.tradeId).authStatus == (int)AuthStatus.ReModify && !DynamicItems.CheckDictionary.ContainsKey(app.tradeId));
         }
 
         [Fact]
@@ -203,18 +196,18 @@ namespace Zallevan.Tests
             fx.Said("交易发送成功！");
             string txid;
             lock (fx.Server.Balances) txid = fx.Server.Applications.Find(a => a.tradeId == app.tradeId).txId;
-            Until(() => App(app.tradeId).txId == txid && App(app.tradeId).authStatus == (int)AuthStatus.Winding);
+            TestEnv.Until(() => App(app.tradeId).txId == txid && App(app.tradeId).authStatus == (int)AuthStatus.Winding);
             Assert.Equal(txid, db.GetDataFormDb<GeneralTransaction>("", "where guid = '" + sent.guid + "'").Single().txId);
             // the push of the new transaction brings the back end's row of it
-            Until(() => db.GetDataFormDb<GeneralTransaction>("", "where txId = '" + txid + "' and isself = 0 and tradeId = '" + app.tradeId + "'").Count == 1);
+            TestEnv.Until(() => db.GetDataFormDb<GeneralTransaction>("", "where txId = '" + txid + "' and isself = 0 and tradeId = '" + app.tradeId + "'").Count == 1);
             // and its amount push: the address has nothing left, its spent UTXOs leave SQLite
-            Until(() => Op("0@0").needQueryAmount);
+            TestEnv.Until(() => Op("0@0").needQueryAmount);
             Amounts("0@0");
             Assert.Empty(Utxos(from));
 
             // forced back to pending (say the transaction was dropped), every input locked for the application is free again
             ms.ForceUpdateApplyData("0@0", app.tradeId, (int)AuthStatus.Pending);
-            Until(() => App(app.tradeId).authStatus == (int)AuthStatus.Pending);
+            TestEnv.Until(() => App(app.tradeId).authStatus == (int)AuthStatus.Pending);
             Assert.DoesNotContain(inputs, u => DynamicItems.LockedDictionary["0"].ContainsKey(u.txid + "@" + u.indexNo));
         }
 
@@ -247,17 +240,17 @@ namespace Zallevan.Tests
         {
             var main = fx.Main("0@0");
             ms.SetProxyAddress(new ProxyAddrConfig { mainCoinType = "0", subCoinType = "0", address = main.address, amountMin = "0.1", amountMax = "2", isActive = 1 });
-            Until(() => main.isProxy == 1);
+            TestEnv.Until(() => main.isProxy == 1);
             ms.SetProxyAddress(new ProxyAddrConfig { mainCoinType = "0", subCoinType = "0", address = main.address, amountMin = "0.1", amountMax = "2", isActive = 0 });
-            Until(() => main.isProxy == 0);
+            TestEnv.Until(() => main.isProxy == 0);
             ms.SetProxyCoin(new ProxyConfig { apiCoinType = "0@0", thresholdMin = "0.5", thresholdMax = "3" });
-            Until(() => db.GetDataFormDb<ProxyConfig>("", "where apiCoinType = '0@0' and thresholdMax = '3'").Count == 1);
+            TestEnv.Until(() => db.GetDataFormDb<ProxyConfig>("", "where apiCoinType = '0@0' and thresholdMax = '3'").Count == 1);
             ms.SetProxyCoin(new ProxyConfig { apiCoinType = "0@0", thresholdMin = "9", thresholdMax = "3" });
             // two keys uploaded: acknowledged, then the push to read the addresses again
             DynamicItems.WalletOperateBase.needQueryAddress = false;
             ms.SetProxyPrivKeys(new List<ProxyPrivKey> { new ProxyPrivKey(), new ProxyPrivKey() });
             fx.Said("代付信息同步成功");
-            Until(() => DynamicItems.WalletOperateBase.needQueryAddress);
+            TestEnv.Until(() => DynamicItems.WalletOperateBase.needQueryAddress);
             Assert.Equal("0.5", db.GetDataFormDb<ProxyConfig>("", "where apiCoinType = '0@0'").Single().thresholdMin);
             ms.SetProxyPrivKeys(new List<ProxyPrivKey>());
             fx.Said("代付信息同步失败\r\nno proxy keys");
@@ -268,16 +261,16 @@ namespace Zallevan.Tests
         {
             string wallet = fx.Wallet.WalletMasterPubKey;
             ms.SetFinanceAddress(new CashFinanceBase { walletPubKey = wallet, mainCoinType = "60", coinType = "60", amountMin = "0.5" });
-            Until(() => DynamicItems.WalletOperateBase.needQueryFinance);
+            TestEnv.Until(() => DynamicItems.WalletOperateBase.needQueryFinance);
             ms.SetFinanceAddress(new CashFinanceBase { walletPubKey = wallet, mainCoinType = "0", coinType = "0", amountMin = "5", amountMax = "1" });
             ms.GetFinanceRechargeSetting();
-            Until(() => !DynamicItems.WalletOperateBase.needQueryFinance && DynamicItems.WalletOperateBase.needInitFinance);
+            TestEnv.Until(() => !DynamicItems.WalletOperateBase.needQueryFinance && DynamicItems.WalletOperateBase.needInitFinance);
             var kept = db.GetDataFormDb<CashFinanceBase>("", "where walletPubKey = '" + wallet + "'").Single();
             Assert.Equal(new[] { "60", "0.5", "-1" }, new[] { kept.coinType, kept.amountMin, kept.amountMax });
 
             fx.Server.Deposit(M, wallet, "194@194", "eosaccount11", "10000");
             ms.GetRefBlockInfo();
-            Until(() => DynamicItems.RspRefBlockDictionary.ContainsKey("194@194") && DynamicItems.RspRefBlockDictionary["194@194"].blockHeight == fx.Server.BlockHeights["194"]);
+            TestEnv.Until(() => DynamicItems.RspRefBlockDictionary.ContainsKey("194@194") && DynamicItems.RspRefBlockDictionary["194@194"].blockHeight == fx.Server.BlockHeights["194"]);
             Assert.Equal(DynamicItems.RspRefBlockDictionary["194@194"].blockId, Methods.Get<RspRefBlockInfo>("", "").refBlockData.Find(p => p.apiCoinType == "194@194").blockId);
         }
     }

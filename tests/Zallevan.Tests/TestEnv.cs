@@ -33,6 +33,13 @@ namespace Zallevan.Tests
             }
         }
 
+        /// <summary>Waits up to 15 s for done, then asserts it.</summary>
+        public static void Until(Func<bool> done)
+        {
+            for (var end = DateTime.Now.AddSeconds(15); !done() && DateTime.Now < end;) System.Threading.Thread.Sleep(50);
+            Xunit.Assert.True(done());
+        }
+
         /// <summary>A free TCP port on 127.0.0.1.</summary>
         public static int FreePort()
         {
