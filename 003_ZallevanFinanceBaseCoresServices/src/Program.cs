@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using Zallevan.BaseCores.Commons;
-using Zallevan.BaseCores.Entitys.Request;
 using Zallevan.BaseCores.Globals;
 using Zallevan.Finance.BaseCores.Services;
 
@@ -32,7 +31,6 @@ namespace Zallevan.Finance.BaseCores
         public static void Start(string[] values)
         {
             DynamicItems.SqliteDbService.InitBaseTable();
-            DynamicItems.SqliteDbService.CreateTableByClass<CashFinanceBase>();
             StaticItems.CommonSetting.apiHostUrl = values[1];
             DynamicItems.LoginingUser = new UserBaseData { merchantId = Convert.ToInt64(values[2]), userName = values[3], password = values[4] };
 
