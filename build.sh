@@ -14,10 +14,10 @@ gcc -shared -fPIC -O2 -o bin/libzallevan.so stubs/zallevan/zallevan.c
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 export MONO_IOMAP=all
 set +e
-xvfb-run -a env LD_PRELOAD="$PWD/bin/libptyport.so" mono "$runner" bin/Zallevan.Tests.dll -noshadow -parallel none | tee /tmp/zallevan-tests.log
+xvfb-run -a env LD_PRELOAD="$PWD/bin/libptyport.so" mono "$runner" bin/Zallevan.Tests.dll -noshadow -parallel none | tee bin/tests.log
 rc=${PIPESTATUS[0]}
 set -e
-line=$(grep -E "Total: [0-9]+" /tmp/zallevan-tests.log | tail -n 1 || true)
+line=$(grep -E "Total: [0-9]+" bin/tests.log | tail -n 1 || true)
 [ -n "$line" ] || { echo "0 passed, 1 failed"; exit 1; }
 total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line"); failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$line")
 errors=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$line"); skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$line")

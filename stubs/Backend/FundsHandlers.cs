@@ -1,8 +1,8 @@
 // Stand-in for the merchant back end (part of stubs/Backend): balances and UTXOs (21025, 21034, push 21026), history
 // (21022, push 21013), withdrawal applications (21017, 21015, 21042, push 21014), sending a signed transaction (21011),
 // payout proxy (21031, 21033, 21030, 21032, 21050, push 21051), collection settings (21046, 21044), reference blocks
-// (21036). Money comes in by Deposit (HTTP "chain/deposit") and applications by AddApplication, as the chain and the
-// merchant's customers would bring them.
+// (21036). Money comes in by Deposit (HTTP "chain/deposit") and applications by AddApplication (HTTP "chain/application"),
+// as the chain and the merchant's customers would bring them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -175,6 +175,7 @@ namespace Zallevan.Backend
                 c.Reply(f.Cmd, f.RequestId, new RspRefBlock { resultCode = 200, apiCoinType = req.apiCoinType, blockHeight = (int)h, blockId = HashHex("block:" + main + ":" + h) });
             });
             Http["chain/deposit"] = (r, v, b) => Json(new { code = 200, data = Deposit(ToLong(v, "merchantId"), Value(v, "walletPubKey"), Value(v, "apiCoinType"), Value(v, "address"), Value(v, "amount")) });
+            Http["chain/application"] = (r, v, b) => Json(new { code = 200, data = AddApplication(ToLong(v, "merchantId"), Value(v, "apiCoinType"), Value(v, "address"), Value(v, "memo")) });
         }
 
         /// <summary>
@@ -226,7 +227,8 @@ namespace Zallevan.Backend
             for (int i = 0; i < outputs.Count; i++)
             {
                 var to = own.Find(b => b.Address == outputs[i].Key);
-                if (to != null) Credit(to, txid, i, outputs[i].Value, now);
+                if (to == null) { Balances.Add(to = new Funds { MerchantId = u.MerchantId, WalletPubKey = req.walletPubKey, ApiCoinType = api, Address = outputs[i].Key }); own.Add(to); }
+                Credit(to, txid, i, outputs[i].Value, now);
                 if (from.Contains(outputs[i].Key)) continue; // change
                 var app = apps.Find(a => a.address == outputs[i].Key);
                 History.Add(new GeneralTransaction
@@ -237,6 +239,7 @@ namespace Zallevan.Backend
                     blockHigh = height.ToString(), memo = req.tradeMemo
                 });
             }
+            Record(u.MerchantId, new ChainTx { txid = txid, apiCoinType = api, from = req.addresses, to = string.Join("@", outputs.Select(o => o.Key)), amount = total.ToString(), fee = fee.ToString(), blockHeight = height, status = 1 });
             apps.ForEach(a => { a.txId = txid; a.authStatus = (int)AuthStatus.Winding; a.authUpdateTempstamp = now; });
             c.Reply(f.Cmd, f.RequestId, new RspCollectFeild { resultCode = 200, resultMsg = "success", resultData = txid, uid = req.uid });
             Announce(u.MerchantId, api, txid, apps.Count > 0 ? apps[0].tradeId : "", own.FindAll(b => b.UpdateTime == now));
@@ -258,6 +261,7 @@ namespace Zallevan.Backend
                     coinType = apiCoinType.Split('@')[1], address = address, fromaddress = "", amount = amount, fee = "0", status = 1, type = 1, businessType = 0,
                     createTimestamp = now.ToString(), updateTimestamp = now.ToString(), blockHigh = height.ToString()
                 });
+                Record(merchantId, new ChainTx { txid = txid, apiCoinType = apiCoinType, from = "", to = address, amount = amount, fee = "0", blockHeight = height, status = 1 });
                 Announce(merchantId, apiCoinType, txid, "", new List<Funds> { b });
                 return txid;
             }
@@ -274,6 +278,14 @@ namespace Zallevan.Backend
                 PushTo(merchantId, TransactionCmd.resQueryApply, null);
                 return a.tradeId;
             }
+        }
+
+        /// <summary>A transaction the chain now knows, for the core host's lookup by txid (coin: the coin's symbol).</summary>
+        private void Record(long merchantId, ChainTx tx)
+        {
+            var coin = State.ContractsOf(merchantId).Find(p => p.apiCoinType == tx.apiCoinType);
+            tx.coin = coin == null ? tx.apiCoinType : coin.symbol.ToLower();
+            lock (State) State.Transactions[tx.txid] = tx;
         }
 
         /// <summary>Handler of a logged-in connection, run under the funds lock; others get error 4010.</summary>

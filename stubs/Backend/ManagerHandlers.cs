@@ -1,5 +1,6 @@
 // Stand-in for the merchant back end (part of stubs/Backend): the manager's users and wallets (30003-30013), supported
-// coins (21023), coin public keys and addresses (21008, 21009, 21010, 21054) and the pushes 21051 and 21053.
+// coins (21023), coin public keys and addresses (21008, 21009, 21010, 21054) and the pushes 21051 and 21053 (user details;
+// forced logout of a disabled user).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -93,6 +94,10 @@ namespace Zallevan.Backend
                     me.UserType != 1 ? "only the merchant's administrator manages users" : "no such user, own status or status not 0/1");
                 if (rsp.resultCode == 200) lock (State) State.UserStatus[u.UserId] = req.status;
                 c.Reply(f.Cmd, f.RequestId, rsp);
+                // a disabled user is logged out wherever it is logged in (21053, as the collection service reads it)
+                List<Conn> to;
+                lock (Conns) to = Conns.FindAll(p => rsp.resultCode == 200 && req.status == 0 && p != c && State.UserOf(p) == u);
+                to.ForEach(p => p.Reply(21053, 0, Serializer<PushMessage>.ToBytes(new PushMessage { resultCode = 200, type = (int)Zallevan.BaseCores.Enums.PushType.PUSH_TYPE_FORCELOGOUT, merchantId = u.MerchantId, userId = u.UserId, resultData = "" })));
             });
             Tcp[30012] = Authed((c, f, me) =>
             {

@@ -54,8 +54,7 @@ namespace Zallevan.Backend
             {
                 string[] s = Segments(r);
                 ChainTx tx;
-                lock (State) if (!State.Transactions.TryGetValue(s[s.Length - 1], out tx)) return null;
-                return string.Equals(tx.coin, s[s.Length - 3], StringComparison.OrdinalIgnoreCase) ? JsonConvert.SerializeObject(tx) : null;
+                lock (State) return State.Transactions.TryGetValue(s[s.Length - 1], out tx) ? JsonConvert.SerializeObject(tx) : null;
             };
             Http["Kline/get_currency_data"] = (r, v, b) => Json(new
             {

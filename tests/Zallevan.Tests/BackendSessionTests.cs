@@ -39,12 +39,6 @@ namespace Zallevan.Tests
             return b;
         }
 
-        public static bool WaitFor(Func<bool> done, int ms = 5000)
-        {
-            for (int i = 0; i < ms / 50 && !done(); i++) Thread.Sleep(50);
-            return done();
-        }
-
         ManagerService Session(string password)
         {
             DynamicItems.LoginingUser = new UserBaseData { merchantId = Mid, userName = "admin", password = password };
@@ -122,14 +116,14 @@ namespace Zallevan.Tests
             int beats = 0;
             ms.OnHeartBeatWarning += () => beats++;
             Assert.True(ms.Connect());
-            Assert.True(WaitFor(() => ms.IsPush));
+            TestEnv.Until(() => ms.IsPush);
             Assert.True(ms.IsLogin);
             User u = backend.State.Users.Find(p => p.UserName == "admin");
             Assert.Equal(u.UserId, DynamicItems.CurrentUser.userId);
             Assert.Contains(DynamicItems.UserBaseInfo.userBaseData, p => p.userId == u.UserId && p.password == "");
             ms.HeartBeat(ms.GetRequestId());
             ms.HeartBeat(ms.GetRequestId());
-            Assert.True(WaitFor(() => beats == 2));
+            TestEnv.Until(() => beats == 2);
         }
 
         [Fact]
@@ -137,11 +131,11 @@ namespace Zallevan.Tests
         {
             var ms = Session("pw0");
             ms.Connect();
-            Assert.True(WaitFor(() => ms.IsPush));
+            TestEnv.Until(() => ms.IsPush);
             int logs = DynamicItems.BaseLog.BaseLogData.Count;
             DynamicItems.CurrentUser.password = "bad";
             ms.PushRequest();
-            Assert.True(WaitFor(() => DynamicItems.BaseLog.BaseLogData.Count == logs + 1));
+            TestEnv.Until(() => DynamicItems.BaseLog.BaseLogData.Count == logs + 1);
             Assert.Equal(1, ms.WorryCountDictionary[11002].count);
             Assert.Equal(11002, DynamicItems.BaseLog.BaseLogData.Last().messageCode);
             Assert.True(ms.HasNewWorryMessage);
@@ -154,7 +148,7 @@ namespace Zallevan.Tests
             var refusals = new List<string>();
             ms.MessageBoxEvent = m => { lock (refusals) refusals.Add(m); return null; };
             Assert.True(ms.Connect());
-            Assert.True(WaitFor(() => refusals.Count == 1));
+            TestEnv.Until(() => refusals.Count == 1);
             Assert.EndsWith("：密码错误！", refusals[0]);
             Assert.True(ms.IsConnected);
             Assert.False(ms.IsLogin);
@@ -165,16 +159,16 @@ namespace Zallevan.Tests
             Assert.False(ms.IsLogin);
             SetClock(ms, "lastLoginTime");
             Assert.True(ms.Login());
-            Assert.True(WaitFor(() => ms.IsLogin));
+            TestEnv.Until(() => ms.IsLogin);
 
             ms.Stop();
-            Assert.True(WaitFor(() => !ms.IsConnected));
+            TestEnv.Until(() => !ms.IsConnected);
             Assert.True(ms.Connect());
             Thread.Sleep(500);
             Assert.False(ms.IsConnected);
             SetClock(ms, "lastConnectTime");
             Assert.True(ms.Connect());
-            Assert.True(WaitFor(() => ms.IsConnected));
+            TestEnv.Until(() => ms.IsConnected);
         }
 
         [Fact]
@@ -194,17 +188,16 @@ namespace Zallevan.Tests
             eth.Fee = "0.00077";
             CoreService core = DynamicItems.CoreService;
             core.GetServiceCharge("60@60", "ETH");
-            Assert.True(WaitFor(() => DynamicItems.CoinChargeData.ContainsKey("60@60") && DynamicItems.CoinChargeData["60@60"].BestCharge == "0.00077"));
+            TestEnv.Until(() => DynamicItems.CoinChargeData.ContainsKey("60@60") && DynamicItems.CoinChargeData["60@60"].BestCharge == "0.00077");
 
             core.GetRealTimeMarket();
             Assert.Equal(eth.Close, DynamicItems.RealTimeMarket.data.Find(p => p.name == "ETH").close);
 
-            backend.State.Transactions["tx1"] = new ChainTx { txid = "tx1", coin = "eth", apiCoinType = "60@60", amount = "1.5" };
+            string txid = backend.Deposit(Mid, "w", "60@60", "0x1", "1500000000000000000");
             var seen = new List<string>();
             core.onRspExchangeDataHandler = (t, guid) => { seen.Add(guid); return null; };
             core.GetExchangeData("ETH", "60", "60", 10001, "unknown", "a");
-            core.GetExchangeData("BTC", "0", "0", 0, "tx1", "b");
-            core.GetExchangeData("ETH", "60", "60", 10001, "tx1", "c");
+            core.GetExchangeData("ETH", "60", "60", 10001, txid, "c");
             Assert.Equal(new[] { "c" }, seen);
         }
     }

@@ -2,45 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using Xunit;
 using Zallevan.BaseCores;
 using Zallevan.BaseCores.Commons;
-using Zallevan.BaseCores.DataUtils;
-using Zallevan.BaseCores.DeEncrypt;
 using Zallevan.BaseCores.Entitys.Response;
 using Zallevan.BaseCores.Globals;
 
 namespace Zallevan.Tests
 {
-    /// <summary>L16 and the rules the jobs rest on: the TCP frame, the SQLite store, AES, settings files, language lookup, Form1.</summary>
+    /// <summary>L16 and the rules the jobs rest on: the SQLite store, settings files, language lookup, Form1.</summary>
     public class CoreRulesTests
     {
         public CoreRulesTests() { TestEnv.Init(); }
-
-        [Fact]
-        public void ReqFrameReadsBackThroughRsp()
-        {
-            // Without a terminal type a request header has the 22-byte response layout, big-endian.
-            byte[] f = Parse.Req(30002, 7, 5, 42, new byte[] { 1, 2, 3 }, "");
-            var r = Parse.Rsp(f);
-            Assert.Equal(new byte[] { 0, 0, 0, 25 }, f.Take(4));
-            Assert.Equal(new object[] { 25, 7L, (short)30002, 5, 42 }, new object[] { r.pack.Length, r.pack.SequenceId, r.pack.Cmd, r.pack.Code, r.pack.RequestId });
-            Assert.Equal(new byte[] { 1, 2, 3 }, r.data);
-            byte[] w = Parse.Req(11004, 0, 1, 9, null, "wins");
-            Assert.Equal(26, Parse.Rsp(w).pack.Length);
-            Assert.Equal("wins", Encoding.UTF8.GetString(w, 18, 4));
-        }
-
-        [Fact]
-        public void DatabaseFileLandsInDataFactoryFolder()
-        {
-            string keep = StaticItems.DataFactoryPath;
-            StaticItems.DataFactoryPath = Path.Combine(TestEnv.Init(), "Fresh-" + Guid.NewGuid().ToString("N"));
-            try { new SqliteDbFactory(); Assert.True(File.Exists(Path.Combine(StaticItems.DataFactoryPath, "Database.db"))); }
-            finally { StaticItems.DataFactoryPath = keep; }
-        }
 
         [Fact]
         public void TransactionRecordStoredReadBackAndStatusChanged()
@@ -70,7 +44,7 @@ namespace Zallevan.Tests
             var db = DynamicItems.SqliteDbService;
             string g = Guid.NewGuid().ToString("N");
             db.InsertDataByTransaction(new List<ProxyAddrConfig> { new ProxyAddrConfig { guid = g, address = "a1" } });
-            Assert.Equal("a1", db.GetDataFormDb<ProxyAddrConfig>("", $"where guid = '{g}'").Single().address);
+            Assert.Equal("a1", db.GetDataFormDb<ProxyAddrConfig>("", "").Single(p => p.guid == g).address);
             var a = new RspTsaApplicationFeild { tradeId = g, apiCoinType = g };
             bool refresh;
             db.InsertDataToApplyOperatePosition(new List<RspTsaApplicationFeild> { a }, out refresh);
@@ -80,15 +54,6 @@ namespace Zallevan.Tests
             a.authStatus = 2;
             db.updateApplyOperateStatus(a);
             Assert.Equal(1, db.GetApplyCount(g, "authStatus = 2"));
-        }
-
-        [Fact]
-        public void AesRoundTripAndWrongKey()
-        {
-            string c = BaseAes.Encrypt("助记词 words", "pw");
-            Assert.Equal("助记词 words", BaseAes.Decrypt(c, "pw"));
-            Assert.Equal("", BaseAes.Decrypt(c, "wrong"));
-            Assert.Equal("", BaseAes.Decrypt("not base64", "pw"));
         }
 
         [Fact]

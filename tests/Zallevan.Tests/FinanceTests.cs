@@ -82,7 +82,7 @@ namespace Zallevan.Tests
         public FinanceTests(FinanceFixture fixture)
         {
             f = fixture;
-            Assert.True(BackendSessionTests.WaitFor(() => Manager.IsLogin && Manager.IsPush && DynamicItems.ApproveFinancePledgeShortage == 0 && Service.FinanceInterval == 0, 30000));
+            TestEnv.Until(() => Manager.IsLogin && Manager.IsPush && DynamicItems.ApproveFinancePledgeShortage == 0 && Service.FinanceInterval == 0, 30);
         }
 
         object Rule(string guid, long min, int on, string coin = FinanceFixture.Token)
@@ -113,21 +113,14 @@ namespace Zallevan.Tests
 
         static void ClearLogs() { lock (Service.transLogs) Service.transLogs.Clear(); }
 
-        static string Logged(string text, int ms = 15000)
-        {
-            string found = null;
-            BackendSessionTests.WaitFor(() => { lock (Service.transLogs) return (found = Service.transLogs.Find(p => p.Contains(text))) != null; }, ms);
-            return found;
-        }
-
-        /// <summary>A pass stopped by the gate leaves its line (set again if a poll of the back end undid it meanwhile).</summary>
+        /// <summary>A pass stopped by the gate leaves its line (the text of that key) (set again if a poll of the back end undid it meanwhile).</summary>
         static void Gate(Action set, string line)
         {
             for (int i = 0; i < 3; i++)
             {
                 ClearLogs();
                 set();
-                if (Logged(line, 7000) != null) return;
+                if (TestEnv.Said(Service.transLogs, Methods.GetLanguage(line), 7, false) != null) return;
             }
             Assert.Fail("no log line " + line);
         }
@@ -153,11 +146,11 @@ namespace Zallevan.Tests
             {
                 byte[] login = Zallevan.BaseCores.DataUtils.Parse.Req(30067, 0, 1, 1, Zallevan.BaseCores.DataUtils.Serializer<LoginUser>.ToBytes(new LoginUser { merchantId = FinanceFixture.Mid, userName = "fin", passWord = "pw", ip = "127.0.0.1" }), "wins");
                 other.GetStream().Write(login, 0, login.Length);
-                Assert.True(BackendSessionTests.WaitFor(DynamicItems.GetForceQuit, 5000));
+                TestEnv.Until(DynamicItems.GetForceQuit);
             }
             DynamicItems.ForceQuit = false;
             Manager.DisConnect();
-            Assert.True(BackendSessionTests.WaitFor(() => Manager.IsLogin && Manager.IsPush, 20000));
+            TestEnv.Until(() => Manager.IsLogin && Manager.IsPush, 20);
         }
 
         [Fact]
@@ -177,11 +170,11 @@ namespace Zallevan.Tests
             f.Deposit(1, 2500000);
             f.Deposit(2, 800000);
             Local(30001, Rule("c1", 1000000, 1));
-            Assert.True(BackendSessionTests.WaitFor(() => f.Balance(1) == 0, 20000));
+            TestEnv.Until(() => f.Balance(1) == 0, 20);
             GeneralTransaction tx;
             lock (f.Backend.Balances) tx = f.Backend.History.Find(p => p.fromaddress == f.Address(1));
             Assert.True(tx.address == f.Target && tx.amount == "2500000" && tx.planId.StartsWith("AU-7001-"));
-            Assert.NotNull(Logged("AutoFinanceTransferSucceed\r\nAutoFinanceFromToAmount\r\nTXID：" + tx.txId));
+            Assert.Contains("TXID：" + tx.txId, TestEnv.Said(Service.transLogs, Methods.GetLanguage("AutoFinanceTransferSucceed") + "\r\n" + Methods.GetLanguage("AutoFinanceFromToAmount", f.Address(1), f.Target, "2.500000")));
             Assert.Equal(800000, f.Balance(2));
             Assert.Contains(Service.financeMonitorBases.Values, p => p.guid == "c1" && p.count >= 1);
 
@@ -200,7 +193,7 @@ namespace Zallevan.Tests
             {
                 ClearLogs();
                 Local(30001, Rule("c2", 1000000, 1));
-                Assert.NotNull(Logged("AutoFinanceSendFailed"));
+                TestEnv.Said(Service.transLogs, Methods.GetLanguage("AutoFinanceSendFailed"));
                 Assert.Equal(1500000, f.Balance(4));
             }
             finally
@@ -239,14 +232,14 @@ namespace Zallevan.Tests
         {
             lock (f.Backend.Balances) f.Backend.FinanceSettings.Add(new CashFinanceBase { guid = "s1", walletPubKey = f.Pub, mainCoinType = "195", coinType = FinanceFixture.Token.Split('@')[1], amountMin = "5" });
             f.Backend.PushFinance(FinanceFixture.Mid, (short)ResponseCommand.commonResult33041, new RspCommonFeild { resultCode = 200 });
-            Assert.True(BackendSessionTests.WaitFor(() => DynamicItems.SqliteDbService.GetDataCount("select count(*) from tb_zallevan_finance_address where guid = 's1' and amountMax = '-1'") == 1));
+            TestEnv.Until(() => DynamicItems.SqliteDbService.GetDataFormDb<CashFinanceBase>("", "").Exists(p => p.guid == "s1" && p.amountMax == "-1"));
             Assert.True(DynamicItems.RspRefBlockDictionary.ContainsKey("195@195"));
 
             var plan = new FinancePreDealReq { mainPlanGuid = "AU-test", merchantId = FinanceFixture.Mid, walletPubKey = f.Pub, singleFinancePreDeals = new System.Collections.Generic.List<SingleFinancePreDeal> { new SingleFinancePreDeal { apiCoinType = FinanceFixture.Token, toAddress = f.Target, businessType = 7 } } };
             Assert.True(Manager.PrepareDealFinanceInfo(plan));
             Assert.True(f.Backend.State.FinancePlans.ContainsKey("AU-test"));
             Assert.True(Manager.DropFinance("AU-test", FinanceFixture.Token));
-            Assert.True(BackendSessionTests.WaitFor(() => !f.Backend.State.FinancePlans.ContainsKey("AU-test")));
+            TestEnv.Until(() => !f.Backend.State.FinancePlans.ContainsKey("AU-test"));
             plan.singleFinancePreDeals[0].toAddress = "not an address";
             Assert.False(Manager.PrepareDealFinanceInfo(plan));
         }

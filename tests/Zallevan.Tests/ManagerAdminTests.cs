@@ -44,9 +44,6 @@ namespace Zallevan.Tests
             return ms;
         }
 
-        /// <summary>Waits for a message box text containing part.</summary>
-        public void Said(string part) { TestEnv.Until(() => { lock (Messages) return Messages.Exists(m => m.Contains(part)); }); }
-
         public void Dispose()
         {
             foreach (var ms in new[] { Ms, Other }) { ms.HasLogin = false; ms.ServiceTimer.Stop(); ms.Stop(); }
@@ -78,7 +75,7 @@ namespace Zallevan.Tests
         {
             var limits = new List<CoinLimit> { new CoinLimit { apiCoinType = "0@0", status = 1, singleLimit = "1", dayLimit = "5" } };
             Assert.True(ms.AddOrAlterUserInfo(new ReqSetUserInfoFeild { merchantId = M, userName = "clerk", nickName = "Clerk", passWord = "c1", LimimtData = limits }, 0));
-            fx.Said("新增操作员信息成功");
+            TestEnv.Said(fx.Messages, "新增操作员信息成功");
             Func<UserInfoFeild> clerk = () => DynamicItems.ManagerUserInfo.userData?.Find(p => p.userName == "clerk");
             TestEnv.Until(() => clerk() != null && DynamicItems.CurrentUserSupportCoin.ContainsKey("60@60"));
             long id = clerk().userId;
@@ -90,7 +87,7 @@ namespace Zallevan.Tests
             ms.QueryPermissionInfo(id);
             TestEnv.Until(() => DynamicItems.BasePermissions.Exists(p => p.userId == id && p.userType == 0));
             ms.AlterUserStatus(id, 0);
-            fx.Said("修改员工状态成功");
+            TestEnv.Said(fx.Messages, "修改员工状态成功");
             TestEnv.Until(() => clerk().status == 0);
 
             bool changed = false;
@@ -106,11 +103,11 @@ namespace Zallevan.Tests
         public void RefusedUserChangesReportFailureAndDoNotQuit()
         {
             ms.AddOrAlterUserInfo(new ReqSetUserInfoFeild { merchantId = M, userId = 999999, userName = "ghost" }, 1);
-            fx.Said("修改操作员信息失败");
+            TestEnv.Said(fx.Messages, "修改操作员信息失败");
             ms.AlterUserStatus(me, 0);
-            fx.Said("修改员工状态失败");
+            TestEnv.Said(fx.Messages, "修改员工状态失败");
             ms.AlterLoginPassword(me, "wrong", "x");
-            fx.Said("密码修改失败");
+            TestEnv.Said(fx.Messages, "密码修改失败");
             Assert.False(DynamicItems.ForceQuit);
         }
 
@@ -131,7 +128,7 @@ namespace Zallevan.Tests
             ms.QueryWalletBalance(pub);
             TestEnv.Until(() => DynamicItems.ManagerWalletBalace.Exists(p => p.walletPubKey == pub && p.BalanceInfo == "[]"));
             ms.UntyingWalletInfo(me, pub, dev, 0);
-            fx.Said("钱包绑定关系修改成功");
+            TestEnv.Said(fx.Messages, "钱包绑定关系修改成功");
             TestEnv.Until(() => listed().status == 0);
         }
 
@@ -140,13 +137,13 @@ namespace Zallevan.Tests
         {
             lock (fx.Server.State) fx.Server.State.Wallets.Add(new WalletInfo { MerchantId = 1, Wallet = new WalletFeild { walletPubKey = "xpub-taken" } });
             ms.OperateWalletInfo(new ReqSetWalletInfoFeild { userId = me, walletPubKey = "xpub-taken" }, 0, "");
-            fx.Said("新增钱包信息失败：该钱包为其他商户钱包");
+            TestEnv.Said(fx.Messages, "新增钱包信息失败：该钱包为其他商户钱包");
             var coins = fx.Server.State.ContractsOf(M);
             coins.ForEach(p => p.enable = 0);
             try
             {
                 ms.OperateWalletInfo(new ReqSetWalletInfoFeild { userId = me, walletPubKey = "xpub-" + Guid.NewGuid() }, 1, "");
-                fx.Said("修改钱包信息失败：商户未配置币种");
+                TestEnv.Said(fx.Messages, "修改钱包信息失败：商户未配置币种");
             }
             finally { coins.ForEach(p => p.enable = 1); }
             Assert.DoesNotContain(DynamicItems.ManagerWalletBaseInfomation.walletData ?? new List<WalletFeild>(), p => p.walletPubKey == "xpub-taken");
@@ -161,7 +158,7 @@ namespace Zallevan.Tests
 
         static bool Used(string apiCoinType)
         {
-            return DynamicItems.SqliteDbService.GetDataFormDb<CoinData>("", "where ApiCoinType = '" + apiCoinType + "'").Single().Used;
+            return DynamicItems.SqliteDbService.GetDataFormDb<CoinData>("", "").Single(p => p.ApiCoinType == apiCoinType).Used;
         }
 
         [Fact]
@@ -192,33 +189,33 @@ namespace Zallevan.Tests
             var wallet = new CoinWallet("w", "pw", CoinBase.GetMemoryCode(0), false);
             DynamicItems.CurrentWallet = wallet;
             var btc = wallet.CoinDatas.Find(p => p.ApiCoinType == "0@0");
-            Func<string, List<RspPathData>> rows = and => DynamicItems.SqliteDbService.GetDataFormDb<RspPathData>("", "where parentPubkey = '" + btc.CoinPubKey + "' " + and);
+            Func<string, List<RspPathData>> rows = alias => DynamicItems.SqliteDbService.GetDataFormDb<RspPathData>("", "").FindAll(p => p.parentPubkey == btc.CoinPubKey && (alias == null || p.alias == alias));
 
             ms.UpdateWalletCoinPubKeyToService();
-            TestEnv.Until(() => rows("").Count == 1);
+            TestEnv.Until(() => rows(null).Count == 1);
             // the stand-in's main address is the one the library derived locally
-            Assert.Equal(btc.MainAddress, rows("")[0].address);
+            Assert.Equal(btc.MainAddress, rows(null)[0].address);
 
             ExportPrivateKey child = null;
             ms.OnExportChildEvent = e => child = e;
             Assert.True(ms.CreateChildPath(btc, "g1", "first"));
-            TestEnv.Until(() => child != null && rows("and alias = 'first'").Count == 1);
+            TestEnv.Until(() => child != null && rows("first").Count == 1);
             Assert.Equal(10002, child.addressIndex);
-            Assert.Equal(child.Address, rows("and alias = 'first'")[0].address);
+            Assert.Equal(child.Address, rows("first")[0].address);
 
             ms.AlterPathAlias("0", child.Address, "renamed");
-            fx.Said("地址别名修改成功");
-            TestEnv.Until(() => rows("and alias = 'renamed'").Count == 1);
+            TestEnv.Said(fx.Messages, "地址别名修改成功");
+            TestEnv.Until(() => rows("renamed").Count == 1);
 
             var coin = fx.Server.State.ContractsOf(M).Find(p => p.apiCoinType == "0@0");
             coin.enable = 0;
             try
             {
                 ms.CreateChildPath(btc, "g2", "second");
-                fx.Said("币种已禁用");
+                TestEnv.Said(fx.Messages, "币种已禁用");
             }
             finally { coin.enable = 1; }
-            Assert.Equal(2, rows("").Count);
+            Assert.Equal(2, rows(null).Count);
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using Zallevan.BaseCores.Commons;
 using Zallevan.BaseCores.Entitys.Request;
@@ -20,6 +22,7 @@ namespace Zallevan.Tests
     {
         public const long M = 74001;
         public readonly BackendStandIn Server;
+        public readonly int Http;
         public readonly ManagerService Ms;
         public readonly CoinWallet Wallet;
         public readonly List<string> Messages = new List<string>();
@@ -28,10 +31,11 @@ namespace Zallevan.Tests
         public ManagerFundsFixture()
         {
             TestEnv.Init();
-            int tcp = TestEnv.FreePort(), http = TestEnv.FreePort();
-            Server = new BackendStandIn(new[] { tcp.ToString(), http.ToString(), M.ToString(), "cashier", "pw" });
-            Server.Start(tcp, http);
-            StaticItems.CommonSetting.apiHostUrl = "http://127.0.0.1:" + http + "/api/";
+            int tcp = TestEnv.FreePort();
+            Http = TestEnv.FreePort();
+            Server = new BackendStandIn(new[] { tcp.ToString(), Http.ToString(), M.ToString(), "cashier", "pw" });
+            Server.Start(tcp, Http);
+            StaticItems.CommonSetting.apiHostUrl = "http://127.0.0.1:" + Http + "/api/";
             DynamicItems.CurrentUserCoinValueChanged = (c, t) => null;
             DynamicItems.LoginingUser = new UserBaseData { merchantId = M, userName = "cashier", password = "pw" };
             Ms = new ManagerService();
@@ -61,12 +65,6 @@ namespace Zallevan.Tests
         {
             string json = "[" + string.Join(",", Enumerable.Range(0, toAmount.Length / 2).Select(i => "{\"to\":\"" + toAmount[2 * i] + "\",\"amount\":\"" + toAmount[2 * i + 1] + "\"}")) + "]";
             return CoinBase.SignatureByPrivkeys(CoinBase.NewTransactionByJson(json, api), CoinBase.GetSubPrivKeyByPPrivk(hardened[api], 10001, api), api);
-        }
-
-        public void Said(string text)
-        {
-            for (var end = DateTime.Now.AddSeconds(15); DateTime.Now < end; Thread.Sleep(50)) lock (Messages) if (Messages.Contains(text)) return;
-            lock (Messages) Assert.Contains(text, Messages);
         }
 
         public void Dispose()
@@ -114,17 +112,21 @@ namespace Zallevan.Tests
             return txid;
         }
 
-        /// <summary>A customer's application, fetched after its push.</summary>
+        /// <summary>A customer's application made over the stand-in's HTTP, fetched after its push.</summary>
         RspTsaApplicationFeild Application(string api, string address)
         {
-            string id = fx.Server.AddApplication(M, api, address, "payout");
+            string id;
+            using (var web = new WebClient()) id = (string)JObject.Parse(web.DownloadString("http://127.0.0.1:" + fx.Http + "/chain/application?merchantId=" + M + "&apiCoinType=" + api + "&address=" + address + "&memo=payout"))["data"];
             TestEnv.Until(() => App(id) != null);
             return App(id);
         }
 
-        RspTsaApplicationFeild App(string tradeId) { return db.GetTradeApplyData("tradeId = '" + tradeId + "'").FirstOrDefault(); }
+        RspTsaApplicationFeild App(string tradeId) { return Rows<RspTsaApplicationFeild>(a => a.tradeId == tradeId).FirstOrDefault(); }
 
-        List<UtxoData> Utxos(string address) { return db.GetDataFormDb<UtxoData>("", "where address = '" + address + "'"); }
+        List<UtxoData> Utxos(string address) { return Rows<UtxoData>(u => u.address == address); }
+
+        /// <summary>The stored rows of T's table that match.</summary>
+        List<T> Rows<T>(Predicate<T> match) { return db.GetDataFormDb<T>("", "").FindAll(match); }
 
         [Fact]
         public void BalancesFetchedOnPushIntoSqliteAndWalletAndForcedUpdateAsksAgain()
@@ -141,7 +143,7 @@ namespace Zallevan.Tests
                 TestEnv.Until(() => decimal.Parse(btc.Amount) == before + 1.5m);
                 string address = fx.Main("0@0").address;
                 Assert.Equal("1.50000000", Utxos(address).Single(u => u.txid == txid).amount);
-                Assert.Equal(before + 1.5m, decimal.Parse(db.GetDataFormDb<AddressAmount>("", "where guid = '0@0@" + address + "'").Single().totalAmount));
+                Assert.Equal(before + 1.5m, decimal.Parse(Rows<AddressAmount>(a => a.guid == "0@0@" + address).Single().totalAmount));
                 lock (changed) Assert.Contains(PublicItemType.WalletAmountChanged, changed);
 
                 ms.ForceUpdateAddressAmount("0@0", new List<string> { address });
@@ -155,9 +157,9 @@ namespace Zallevan.Tests
         {
             string txid = fx.Server.Deposit(M, fx.Wallet.WalletMasterPubKey, "60@60", fx.Main("60@60").address, "2000000000000000000");
             // as the bill export window (B2) reads it: the wallet's and coin's log, succeeded income
-            string sql = "select a.* from " + Methods.GetTransLogTableName(fx.Wallet.WalletMasterPubKey, "60@60") + " a where a.status = 1 and a.type = 1 and a.txId = '" + txid + "'";
-            TestEnv.Until(() => db.GetDataFormDb<GeneralTransaction>(sql).Count == 1);
-            var row = db.GetDataFormDb<GeneralTransaction>(sql).Single();
+            Func<List<GeneralTransaction>> rows = () => db.GetDataFormDb<GeneralTransaction>("select a.* from " + Methods.GetTransLogTableName(fx.Wallet.WalletMasterPubKey, "60@60") + " a").FindAll(a => a.status == 1 && a.type == 1 && a.txId == txid);
+            TestEnv.Until(() => rows().Count == 1);
+            var row = rows().Single();
             Assert.Equal(new object[] { "2000000000000000000", 0, M, "" }, new object[] { row.amount, row.isself, row.merchantId, row.planId });
             Assert.True(Op("60@60").needInitTransLog);
         }
@@ -193,13 +195,13 @@ namespace Zallevan.Tests
             var sent = new GeneralTransaction { guid = "local-" + app.tradeId + "@2", apiCoinType = "0@0", address = to, fromaddress = from, amount = all, type = 2 };
             Assert.True(ms.TransactionOpetate(new ExchangeAssress("0@0") { addresses = { from } }, new List<GeneralTransaction> { sent }, signed, btc, inputs, null, new SendBuilder(), new List<RspTsaApplicationFeild> { app }));
             Assert.True(inputs.All(u => DynamicItems.LockedDictionary["0"].ContainsKey(u.txid + "@" + u.indexNo)));
-            fx.Said("交易发送成功！");
+            TestEnv.Said(fx.Messages, "交易发送成功！");
             string txid;
             lock (fx.Server.Balances) txid = fx.Server.Applications.Find(a => a.tradeId == app.tradeId).txId;
             TestEnv.Until(() => App(app.tradeId).txId == txid && App(app.tradeId).authStatus == (int)AuthStatus.Winding);
-            Assert.Equal(txid, db.GetDataFormDb<GeneralTransaction>("", "where guid = '" + sent.guid + "'").Single().txId);
+            Assert.Equal(txid, Rows<GeneralTransaction>(t => t.guid == sent.guid).Single().txId);
             // the push of the new transaction brings the back end's row of it
-            TestEnv.Until(() => db.GetDataFormDb<GeneralTransaction>("", "where txId = '" + txid + "' and isself = 0 and tradeId = '" + app.tradeId + "'").Count == 1);
+            TestEnv.Until(() => Rows<GeneralTransaction>(t => t.txId == txid && t.isself == 0 && t.tradeId == app.tradeId).Count == 1);
             // and its amount push: the address has nothing left, its spent UTXOs leave SQLite
             TestEnv.Until(() => Op("0@0").needQueryAmount);
             Amounts("0@0");
@@ -220,17 +222,17 @@ namespace Zallevan.Tests
             var ghost = new List<UtxoData> { new UtxoData { txid = new string('f', 64), indexNo = 3, address = from, apiCoinType = "0@0", mainCoinType = "0", coinType = "0", amount = "1" } };
             string signed = fx.Signed("0@0", "1OtherCustomer", "1000");
             ms.TransactionOpetate(new ExchangeAssress("0@0") { addresses = { from } }, new List<GeneralTransaction> { new GeneralTransaction { guid = "ghost@2", apiCoinType = "0@0" } }, signed, btc, ghost, null, new SendBuilder(), new List<RspTsaApplicationFeild> { app });
-            fx.Said("交易发送失败，请稍后重试！\r\n500\r\ninput spent or unknown");
+            TestEnv.Said(fx.Messages, "交易发送失败，请稍后重试！\r\n500\r\ninput spent or unknown");
             Assert.False(DynamicItems.LockedDictionary["0"].ContainsKey(ghost[0].txid + "@3"));
             Assert.Equal((int)AuthStatus.Pending, App(app.tradeId).authStatus);
-            Assert.Empty(db.GetDataFormDb<GeneralTransaction>("", "where guid = 'ghost@2'"));
+            Assert.Empty(Rows<GeneralTransaction>(t => t.guid == "ghost@2"));
 
             // a coin the merchant has disabled is refused with 571
             fx.Server.State.ContractsOf(M).Find(p => p.apiCoinType == "0@0").enable = 0;
             try
             {
                 ms.TransactionOpetate(new ExchangeAssress("0@0") { addresses = { from } }, new List<GeneralTransaction> { new GeneralTransaction { guid = "off@2", apiCoinType = "0@0" } }, signed, btc, ghost, null, new SendBuilder());
-                fx.Said("交易发送失败,币种已禁用，请及时充值！");
+                TestEnv.Said(fx.Messages, "交易发送失败,币种已禁用，请及时充值！");
             }
             finally { fx.Server.State.ContractsOf(M).Find(p => p.apiCoinType == "0@0").enable = 1; }
         }
@@ -244,16 +246,16 @@ namespace Zallevan.Tests
             ms.SetProxyAddress(new ProxyAddrConfig { mainCoinType = "0", subCoinType = "0", address = main.address, amountMin = "0.1", amountMax = "2", isActive = 0 });
             TestEnv.Until(() => main.isProxy == 0);
             ms.SetProxyCoin(new ProxyConfig { apiCoinType = "0@0", thresholdMin = "0.5", thresholdMax = "3" });
-            TestEnv.Until(() => db.GetDataFormDb<ProxyConfig>("", "where apiCoinType = '0@0' and thresholdMax = '3'").Count == 1);
+            TestEnv.Until(() => Rows<ProxyConfig>(c => c.apiCoinType == "0@0" && c.thresholdMax == "3").Count == 1);
             ms.SetProxyCoin(new ProxyConfig { apiCoinType = "0@0", thresholdMin = "9", thresholdMax = "3" });
             // two keys uploaded: acknowledged, then the push to read the addresses again
             DynamicItems.WalletOperateBase.needQueryAddress = false;
             ms.SetProxyPrivKeys(new List<ProxyPrivKey> { new ProxyPrivKey(), new ProxyPrivKey() });
-            fx.Said("代付信息同步成功");
+            TestEnv.Said(fx.Messages, "代付信息同步成功");
             TestEnv.Until(() => DynamicItems.WalletOperateBase.needQueryAddress);
-            Assert.Equal("0.5", db.GetDataFormDb<ProxyConfig>("", "where apiCoinType = '0@0'").Single().thresholdMin);
+            Assert.Equal("0.5", Rows<ProxyConfig>(c => c.apiCoinType == "0@0").Single().thresholdMin);
             ms.SetProxyPrivKeys(new List<ProxyPrivKey>());
-            fx.Said("代付信息同步失败\r\nno proxy keys");
+            TestEnv.Said(fx.Messages, "代付信息同步失败\r\nno proxy keys");
         }
 
         [Fact]
@@ -265,7 +267,7 @@ namespace Zallevan.Tests
             ms.SetFinanceAddress(new CashFinanceBase { walletPubKey = wallet, mainCoinType = "0", coinType = "0", amountMin = "5", amountMax = "1" });
             ms.GetFinanceRechargeSetting();
             TestEnv.Until(() => !DynamicItems.WalletOperateBase.needQueryFinance && DynamicItems.WalletOperateBase.needInitFinance);
-            var kept = db.GetDataFormDb<CashFinanceBase>("", "where walletPubKey = '" + wallet + "'").Single();
+            var kept = Rows<CashFinanceBase>(c => c.walletPubKey == wallet).Single();
             Assert.Equal(new[] { "60", "0.5", "-1" }, new[] { kept.coinType, kept.amountMin, kept.amountMax });
 
             fx.Server.Deposit(M, wallet, "194@194", "eosaccount11", "10000");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -28,16 +29,27 @@ namespace Zallevan.Tests
                 Directory.CreateDirectory(StaticItems.DataFactoryPath);
                 Directory.CreateDirectory(StaticItems.WalletDataPath);
                 Directory.CreateDirectory(StaticItems.MerchantDataPath);
+                // the language texts the programs ship beside them
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LanguageInfo.json"), Path.Combine(root, "LanguageInfo.json"));
                 DynamicItems.SqliteDbService.InitBaseTable();
                 return root;
             }
         }
 
-        /// <summary>Waits up to 15 s for done, then asserts it.</summary>
-        public static void Until(Func<bool> done)
+        /// <summary>Waits up to seconds for done, then asserts it (unless told not to); whether it came.</summary>
+        public static bool Until(Func<bool> done, int seconds = 15, bool assert = true)
         {
-            for (var end = DateTime.Now.AddSeconds(15); !done() && DateTime.Now < end;) System.Threading.Thread.Sleep(50);
-            Xunit.Assert.True(done());
+            for (var end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end;) System.Threading.Thread.Sleep(50);
+            if (assert) Xunit.Assert.True(done());
+            return done();
+        }
+
+        /// <summary>Waits for a message box text or log line containing part, then asserts it; the line.</summary>
+        public static string Said(List<string> messages, string part, int seconds = 15, bool assert = true)
+        {
+            string found = null;
+            Until(() => { lock (messages) return (found = messages.Find(m => m.Contains(part))) != null; }, seconds, assert);
+            return found;
         }
 
         /// <summary>A free TCP port on 127.0.0.1.</summary>

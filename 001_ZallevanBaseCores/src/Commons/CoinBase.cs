@@ -1960,7 +1960,8 @@ namespace Zallevan.BaseCores.Commons
         public static int GetApiCoinType(string coin_type, bool sign = false)
         {
             // This reads the second part, unlike GetRealApiCoinType, which reads the first. For
-            // "a@b" with a not "60" and not the "0@31" pair, the result is b. "Testnet"-style
+            // "a@b" with a not "60" and not the "0@31" pair, the result is b, or a when b is not a
+            // number (a token contract such as TRON's "195@T..."). "Testnet"-style
             // strings without '@' throw IndexOutOfRangeException when read at index 1.
             string[] coin_con = coin_type.Split('@');
             if (coin_con[0] == "60")

@@ -20,6 +20,7 @@ namespace Zallevan.BaseCores.Commons
             if (serialPort == null)
             {
                 serialPort = new SerialPort(comPortName);
+                serialPort.Encoding = Encoding.Default;
                 serialPort.ReadBufferSize = 1024;
                 serialPort.WriteBufferSize = 1024;
                 serialPort.BaudRate = 115200;
@@ -50,6 +51,7 @@ namespace Zallevan.BaseCores.Commons
             if (serialPort == null)
             {
                 serialPort = new SerialPort(comPortName);
+                serialPort.Encoding = Encoding.Default;
                 serialPort.ReadBufferSize = 1024;
                 serialPort.WriteBufferSize = 1024;
                 serialPort.BaudRate = 115200;
@@ -94,6 +96,7 @@ namespace Zallevan.BaseCores.Commons
                 if (serialPort == null)
                 {
                     serialPort = new SerialPort(comPortName);
+                    serialPort.Encoding = Encoding.Default;
                     serialPort.BaudRate = 115200;
                     serialPort.Parity = System.IO.Ports.Parity.Even;
                     serialPort.DataBits = 8;
@@ -192,6 +195,7 @@ namespace Zallevan.BaseCores.Commons
             if (serialPort == null)
             {
                 serialPort = new SerialPort(comPortName);
+                serialPort.Encoding = Encoding.Default;
                 serialPort.BaudRate = 115200;
                 serialPort.Parity = System.IO.Ports.Parity.Even;
                 serialPort.DataBits = 8;

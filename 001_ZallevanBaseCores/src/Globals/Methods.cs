@@ -351,7 +351,22 @@ namespace Zallevan.BaseCores.Globals
         /// </summary>
         public static Dictionary<int, EosException> GetEosExceptionDictionary()
         {
-            return new Dictionary<int, EosException>();
+            var list = new List<EosException>
+            {
+                new EosException("expired_tx_exception", "transaction_exception", 3040005, "Transaction expired before it was included", "交易已过期，请重新发起"),
+                new EosException("tx_exp_too_far_exception", "transaction_exception", 3040006, "Transaction expiration is too far in the future", "交易过期时间设置过长"),
+                new EosException("invalid_ref_block_exception", "transaction_exception", 3040007, "Reference block is invalid, check the chain id and node", "引用区块无效，请检查链ID和节点"),
+                new EosException("tx_duplicate", "transaction_exception", 3040008, "Duplicate transaction", "重复的交易"),
+                new EosException("action_validate_exception", "chain_exception", 3050000, "Action validation failed", "合约动作校验失败"),
+                new EosException("eosio_assert_message_exception", "action_validate_exception", 3050003, "Contract assertion failed, e.g. overdrawn balance", "合约断言失败，如余额不足"),
+                new EosException("ram_usage_exceeded", "resource_exhausted_exception", 3080001, "Account RAM is not enough", "账户RAM不足"),
+                new EosException("tx_net_usage_exceeded", "resource_exhausted_exception", 3080002, "Account NET is not enough", "账户NET带宽不足，请抵押EOS获取NET"),
+                new EosException("tx_cpu_usage_exceeded", "resource_exhausted_exception", 3080004, "Account CPU is not enough", "账户CPU不足，请抵押EOS获取CPU"),
+                new EosException("deadline_exception", "resource_exhausted_exception", 3080006, "Transaction took too long", "交易执行超时"),
+                new EosException("unsatisfied_authorization", "authorization_exception", 3090003, "Keys or permissions do not satisfy the authorization", "签名密钥或权限不满足授权要求"),
+                new EosException("missing_auth_exception", "authorization_exception", 3090004, "Missing required authority", "缺少所需的账户授权"),
+            };
+            return list.ToDictionary(p => p.code);
         }
         #endregion
     }

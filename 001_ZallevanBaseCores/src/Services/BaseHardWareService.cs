@@ -31,8 +31,9 @@ namespace Zallevan.BaseCores.Services
                 {
                     request_id = GetRequestId()
                 };
-                // Any parsed reply counts as a wallet, whatever its status. Port errors and reply
-                // text that is not JSON are caught and give false.
+                // Any parsed reply counts as a wallet, whatever its status, except the request_id -1
+                // reply SerialBase makes up on a port error. No reply, and reply text that is not
+                // JSON, give false.
                 HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(getWalletInfoRequest, false);
                 if (hardWareBaseResponse != null && hardWareBaseResponse.request_id != -1)
                     return true;
