@@ -113,7 +113,8 @@ namespace Zallevan.Backend
                     return true;
                 }
             });
-            // the wallet's balances of the coin within the range (amountEnd 0: none above), at addresses whose index is known
+            // the wallet's balances of the coin within the range (amountEnd 0: none above), at the child addresses (addressType 1)
+            // whose index is known; the main address (10001) is where collections go
             Http["tron/ac"] = (r, v, b) => Tron(r, u =>
             {
                 var q = JsonConvert.DeserializeObject<TronAutoCollectBalanceQuery>(b);
@@ -121,7 +122,7 @@ namespace Zallevan.Backend
                 lock (Balances) lock (State)
                     return Balances.FindAll(p => p.MerchantId == u.MerchantId && q.merchantId == u.MerchantId && p.WalletPubKey == q.publicKey && p.ApiCoinType == api
                             && p.Amount > 0 && p.Amount >= q.amountStart && (q.amountEnd <= 0 || p.Amount <= q.amountEnd))
-                        .Select(p => new { p, path = State.Paths.Find(a => a.merchantId == u.MerchantId && a.mainCoinType == q.mainCoinType && a.address == p.Address) }).Where(p => p.path != null)
+                        .Select(p => new { p, path = State.Paths.Find(a => a.merchantId == u.MerchantId && a.mainCoinType == q.mainCoinType && a.address == p.Address) }).Where(p => p.path != null && p.path.addressIndex != 10001)
                         .Select(p => new TronAutoCollectBalanceVO { address = p.p.Address, addressIndex = p.path.addressIndex, balance = p.p.Amount.ToString() }).ToList();
             });
             Http["app/package"] = (r, v, b) =>

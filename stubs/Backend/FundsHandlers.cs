@@ -227,8 +227,11 @@ namespace Zallevan.Backend
             for (int i = 0; i < outputs.Count; i++)
             {
                 var to = own.Find(b => b.Address == outputs[i].Key);
-                if (to == null) { Balances.Add(to = new Funds { MerchantId = u.MerchantId, WalletPubKey = req.walletPubKey, ApiCoinType = api, Address = outputs[i].Key }); own.Add(to); }
-                Credit(to, txid, i, outputs[i].Value, now);
+                // an address of the merchant's wallets with none of the coin yet gets its entry; a customer's address is not kept
+                bool known;
+                lock (State) known = State.Paths.Exists(p => p.merchantId == u.MerchantId && p.address == outputs[i].Key);
+                if (to == null && known) { Balances.Add(to = new Funds { MerchantId = u.MerchantId, WalletPubKey = req.walletPubKey, ApiCoinType = api, Address = outputs[i].Key }); own.Add(to); }
+                if (to != null) Credit(to, txid, i, outputs[i].Value, now);
                 if (from.Contains(outputs[i].Key)) continue; // change
                 var app = apps.Find(a => a.address == outputs[i].Key);
                 History.Add(new GeneralTransaction

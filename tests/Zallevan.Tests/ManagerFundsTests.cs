@@ -273,7 +273,8 @@ namespace Zallevan.Tests
             fx.Server.Deposit(M, wallet, "194@194", "eosaccount11", "10000");
             ms.GetRefBlockInfo();
             TestEnv.Until(() => DynamicItems.RspRefBlockDictionary.ContainsKey("194@194") && DynamicItems.RspRefBlockDictionary["194@194"].blockHeight == fx.Server.BlockHeights["194"]);
-            Assert.Equal(DynamicItems.RspRefBlockDictionary["194@194"].blockId, Methods.Get<RspRefBlockInfo>("", "").refBlockData.Find(p => p.apiCoinType == "194@194").blockId);
+            // saved right after the dictionary changed
+            TestEnv.Until(() => Methods.Get<RspRefBlockInfo>("", "")?.refBlockData.Exists(p => p.apiCoinType == "194@194" && p.blockId == DynamicItems.RspRefBlockDictionary["194@194"].blockId) == true);
         }
     }
 }
