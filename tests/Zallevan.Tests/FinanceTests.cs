@@ -113,7 +113,7 @@ namespace Zallevan.Tests
 
         static void ClearLogs() { lock (Service.transLogs) Service.transLogs.Clear(); }
 
-        /// <summary>A pass stopped by the gate leaves its line (the text of that key) (set again if a poll of the back end undid it meanwhile).</summary>
+        /// <summary>A pass stopped by the gate leaves the text of its key (set again if a poll of the back end undid it meanwhile).</summary>
         static void Gate(Action set, string line)
         {
             for (int i = 0; i < 3; i++)
