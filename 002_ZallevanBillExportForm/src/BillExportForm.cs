@@ -531,6 +531,7 @@ namespace Zallevan.BillExportForm
                     {
                         Close();
                     }
+                    process?.Dispose();
                 }
             }
             catch { }

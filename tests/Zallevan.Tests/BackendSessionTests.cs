@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Xunit;
 using Zallevan.Backend;
 using Zallevan.BaseCores.Commons;
+using Zallevan.BaseCores.Entitys.TcpEntity;
 using Zallevan.BaseCores.Globals;
 using Zallevan.BaseCores.Services;
 using StandIn = Zallevan.Backend.Backend;
@@ -101,6 +104,20 @@ namespace Zallevan.Tests
             var verify = new VerifyService();
             var refused = new ManualResetEvent(false);
             verify.MessageBoxEvent = m => { msg = m; refused.Set(); return null; };
+            // a first connection ends after a header whose body never comes; the next one is read from its start
+            var cut = new TcpListener(IPAddress.Loopback, 0);
+            cut.Start();
+            verify.Init("127.0.0.1:" + ((IPEndPoint)cut.LocalEndpoint).Port, Mid, mer.Stoken, mer.Ctoken, "bad", mer.ApiKey);
+            verify.Connect();
+            using (var s = cut.AcceptTcpClient())
+            {
+                TestEnv.Until(() => verify.IsConnected);
+                var h = ByteBuffer.Allocate();
+                h.WriteInt(122); h.WriteLong(0); h.WriteShort(30000); h.WriteInt(0); h.WriteInt(0);
+                s.GetStream().Write(h.ToArray(), 0, 22);
+            }
+            cut.Stop();
+            TestEnv.Until(() => !verify.IsConnected);
             verify.Init("127.0.0.1:" + mer.Port, Mid, mer.Stoken, mer.Ctoken, "bad", mer.ApiKey);
             verify.Connect();
             Assert.True(refused.WaitOne(5000));
@@ -124,6 +141,14 @@ namespace Zallevan.Tests
             ms.HeartBeat(ms.GetRequestId());
             ms.HeartBeat(ms.GetRequestId());
             TestEnv.Until(() => beats == 2);
+
+            // logged out, the timer does not log in again; released, it does not connect again
+            ms.LoginOut();
+            SetClock(ms, "lastLoginTime");
+            Assert.False(TestEnv.Until(() => ms.IsLogin, 3, false));
+            ms.Release();
+            SetClock(ms, "lastConnectTime");
+            Assert.False(TestEnv.Until(() => ms.IsConnected, 3, false));
         }
 
         [Fact]
@@ -198,6 +223,14 @@ namespace Zallevan.Tests
             core.onRspExchangeDataHandler = (t, guid) => { seen.Add(guid); return null; };
             core.GetExchangeData("ETH", "60", "60", 10001, "unknown", "a");
             core.GetExchangeData("ETH", "60", "60", 10001, txid, "c");
+            Assert.Equal(new[] { "c" }, seen);
+            // a lookup still under way when the payment window kills them fires no handler
+            HttpHandler lookup = backend.Http["transaction"];
+            backend.Http["transaction"] = (r, v, b) => { Thread.Sleep(1000); return lookup(r, v, b); };
+            core.DelegateGetExchangeData("ETH", "60", "60", 10001, txid, "k");
+            Thread.Sleep(200);
+            core.KillAllExDataThread();
+            Thread.Sleep(2000);
             Assert.Equal(new[] { "c" }, seen);
         }
     }

@@ -45,6 +45,9 @@ namespace Zallevan.Tests
             string g = Guid.NewGuid().ToString("N");
             db.InsertDataByTransaction(new List<ProxyAddrConfig> { new ProxyAddrConfig { guid = g, address = "a1" } });
             Assert.Equal("a1", db.GetDataFormDb<ProxyAddrConfig>("", "").Single(p => p.guid == g).address);
+            long mid = DateTime.Now.Ticks;
+            db.InsertDataByTransaction(new List<RspPathData> { new RspPathData { id = mid, merchantId = mid, address = g, updateTime = 1700000000123 } });
+            Assert.Equal(1700000000123, db.GetLastPathUpdateTime(mid));
             var a = new RspTsaApplicationFeild { tradeId = g, apiCoinType = g };
             bool refresh;
             db.InsertDataToApplyOperatePosition(new List<RspTsaApplicationFeild> { a }, out refresh);

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Xunit;
 using Zallevan.BaseCores.Commons;
 using Zallevan.BaseCores.Globals;
@@ -62,6 +64,8 @@ namespace Zallevan.Tests
             Assert.True(hw.SetHardWareGateWayUserInfo(7, "127.0.0.1", 9000, "spk", 8));
             SetGateWayInfoRequest g = hw.GetHardWareGateWayUserInfo();
             Assert.Equal(new object[] { 7L, "127.0.0.1", "9000", "spk", 8L }, new object[] { g.merchanId, g.ip, g.port, g.sign_pubkey, g.userId });
+            // a port read with no time limit (-1) waits for the device's answer
+            Assert.Contains("\"request_id\":99", new SerialBase(port, -1).ReadPort(JsonConvert.SerializeObject(new GetDeviceGuidRequest { request_id = 99 })));
         }
 
         [Fact]
@@ -69,7 +73,11 @@ namespace Zallevan.Tests
         {
             int silent = posix_openpt(0x102);
             grantpt(silent); unlockpt(silent);
-            Assert.False(new HardWareWalletService(Marshal.PtrToStringAnsi(ptsname(silent))).VerfiyIsHardWareWallet());
+            string name = Marshal.PtrToStringAnsi(ptsname(silent));
+            var bytes = Task.Run(() => new SerialBase(name, 1000).ReadPort(new byte[] { 1 }));
+            Assert.True(bytes.Wait(5000));
+            Assert.Empty(bytes.Result);
+            Assert.False(new HardWareWalletService(name).VerfiyIsHardWareWallet());
             // The port of a stopped device, still named in the registry.
             Assert.False(new HardWareWalletService("/dev/pts/999999").VerfiyIsHardWareWallet());
 

@@ -193,7 +193,7 @@ namespace Zallevan.Tests
             string signed = fx.Signed("0@0", to, all);
             var sent = new GeneralTransaction { guid = "local-" + app.tradeId + "@2", apiCoinType = "0@0", address = to, fromaddress = from, amount = all, type = 2 };
             Assert.True(ms.TransactionOpetate(new ExchangeAssress("0@0") { addresses = { from } }, new List<GeneralTransaction> { sent }, signed, btc, inputs, null, new SendBuilder(), new List<RspTsaApplicationFeild> { app }));
-            Assert.True(inputs.All(u => DynamicItems.LockedDictionary["0"].ContainsKey(u.txid + "@" + u.indexNo)));
+            Assert.True(inputs.All(u => DynamicItems.LockedDictionary["0"][u.txid + "@" + u.indexNo].guid == u.txid + "@" + u.indexNo));
             TestEnv.Said(fx.Messages, "交易发送成功！");
             string txid;
             lock (fx.Server.Balances) txid = fx.Server.Applications.Find(a => a.tradeId == app.tradeId).txId;

@@ -25,6 +25,10 @@ namespace Zallevan.Tests
             string pub = w.GetMasterPubKey(), coinPub = w.GetCoinPubKey("0@0");
             Assert.NotEmpty(coinPub);
             Assert.NotEmpty(w.SignatureTransaction("0a0b", "pw", Idx(0), "0@0"));
+            string rule;
+            Assert.True(CoinBase.CoinLawfulAddressPreStr("502@502", CoinBase.GetAddressByPubKey(w.GetCoinPubKey("502@502"), "502@502"), out rule));
+            // a keystore signs "0@31" with the USDT code its transaction is built with
+            Assert.Equal(CoinBase.SignatureByKSFile("0a0b", "{}", "pw", "207@207"), CoinBase.SignatureByKSFile("0a0b", "{}", "pw", "0@31"));
 
             IHardWareWalletService again = VerfiyHardWare.GetZallevanSerial();
             Assert.Equal(pub, again.GetMasterPubKey());

@@ -954,7 +954,7 @@ namespace Zallevan.BaseCores.Commons
             if (mainCoinType == CoinBase.GCB) { return CoinBase.NEOS; }
             if (mainCoinType == CoinBase.GCA) { return CoinBase.START; }
             if (mainCoinType == CoinBase.GX) { return CoinBase.START; }
-            if (mainCoinType == CoinBase.GCC) { return CoinBase.JBS; }
+            if (mainCoinType == CoinBase.GCC) { return CoinBase.START; }
 
             if (mainCoinType == CoinBase.STO) { return CoinBase.LDCN; }
             // BTS is listed here but not in GetPrePrivk, so its private-key prefix comes from that
@@ -2089,9 +2089,9 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string SignatureByKSFile(string tx, string ks_file, string pass, string coin_type)
         {
-            // Unlike the private-key path, this resolves the coin without sign=true, so "0@31" is
-            // signed here with the BTC code.
-            var c = SignatureByKS(tx, ks_file, pass, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)));
+            // sign=true as in the private-key path, so "0@31" is signed with the code
+            // NewTransactionByJson built it with.
+            var c = SignatureByKS(tx, ks_file, pass, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type, true)));
             string hex = Methods.IntPtrToString(c);
             FreeAlloc(c);
             // No empty check is made, so a failed keystore signature reaches the caller as an

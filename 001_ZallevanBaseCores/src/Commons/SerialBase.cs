@@ -67,10 +67,14 @@ namespace Zallevan.BaseCores.Commons
                 serialPort.Open();
             }
             serialPort.Write(sendData, 0, sendData.Length);
-            // Waits with no limit for the first byte; if the device never answers this never
-            // returns.
+            int j = 0;
+            // Waits for the first byte as the string reads do; no answer within ReadTimeout gives
+            // an empty array.
             while (serialPort.BytesToRead == 0)
             {
+                j++;
+                if (serialPort.ReadTimeout != SerialPort.InfiniteTimeout && j > serialPort.ReadTimeout)
+                    return new byte[0];
                 System.Threading.Thread.Sleep(1);
             }
             // Gives the rest of the reply 50 ms to arrive; bytes arriving later are left for the
@@ -112,11 +116,11 @@ namespace Zallevan.BaseCores.Commons
                 serialPort.Write(toSend);
                 int j = 0;
                 // With ReadTimeout 1000 this gives up after about 1000 iterations, roughly one
-                // second, returning "".
+                // second, returning ""; an infinite ReadTimeout (-1) waits.
                 while (serialPort.BytesToRead == 0)
                 {
                     j++;
-                    if (j > serialPort.ReadTimeout)
+                    if (serialPort.ReadTimeout != SerialPort.InfiniteTimeout && j > serialPort.ReadTimeout)
                         return "";
                     System.Threading.Thread.Sleep(1);
                 }
@@ -213,7 +217,7 @@ namespace Zallevan.BaseCores.Commons
             while (serialPort.BytesToRead == 0)
             {
                 j++;
-                if (j > serialPort.ReadTimeout)
+                if (serialPort.ReadTimeout != SerialPort.InfiniteTimeout && j > serialPort.ReadTimeout)
                     return "";
                 System.Threading.Thread.Sleep(1);
             }

@@ -30,7 +30,7 @@ namespace Zallevan.BaseCores.DataUtils
         {
             int datasize = Marshal.SizeOf(obj);
             IntPtr buff = Marshal.AllocHGlobal(datasize);
-            Marshal.StructureToPtr(obj, buff, true);
+            Marshal.StructureToPtr(obj, buff, false);
             return buff;
         }
         //MD5加密字符串

@@ -389,6 +389,8 @@ namespace Zallevan.BaseCores.Services
 
         public bool LoginOut()
         {
+            // The timer logs in again only after a login that has not been logged out.
+            HasLogin = false;
             IsLogin = false;
             this.OnLoginOut?.Invoke(new CommonInfoFeild { ErrorID = 0, ErrorMsg = "注销成功!" });
             return true;
@@ -440,6 +442,7 @@ namespace Zallevan.BaseCores.Services
 
         public bool Release()
         {
+            HasLogin = false;
             DisConnect();
             return true;
         }
@@ -810,6 +813,9 @@ namespace Zallevan.BaseCores.Services
                 SetAppState(AppState.Stoped);//设置运行状态为已停止
             }
             IsConnected = false;
+            // A frame cut off by the close is dropped, so the next connection starts at a header.
+            pkgInfo.IsHeader = true;
+            pkgInfo.Length = ResponsePacket.HEADER_LENGTH;
             OnDisconnected?.Invoke(errorCode);
             return HandleResult.Ok;
         }

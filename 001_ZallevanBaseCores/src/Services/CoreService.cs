@@ -112,11 +112,14 @@ namespace Zallevan.BaseCores.Services
                 coinCharge.apiCoinType = apiCoinType;
                 coinCharge.BestCharge = "0";
                 // RemoveAll and then Add keeps at most one charge entry per apiCoinType.
-                DynamicItems.ServiceCharge.CoinChargeData.RemoveAll(p => p.apiCoinType == apiCoinType);
-                DynamicItems.ServiceCharge.CoinChargeData.Add(coinCharge);
-                // Assigning the property to itself is kept for any work its setter does; the list
-                // was already changed in place.
-                DynamicItems.ServiceCharge = DynamicItems.ServiceCharge;
+                lock (DynamicItems.ServiceCharge)
+                {
+                    DynamicItems.ServiceCharge.CoinChargeData.RemoveAll(p => p.apiCoinType == apiCoinType);
+                    DynamicItems.ServiceCharge.CoinChargeData.Add(coinCharge);
+                    // Assigning the property to itself is kept for any work its setter does; the list
+                    // was already changed in place.
+                    DynamicItems.ServiceCharge = DynamicItems.ServiceCharge;
+                }
                 return;
             }
             // A request still running for this coin from an earlier tick is aborted, so only the
@@ -168,9 +171,13 @@ namespace Zallevan.BaseCores.Services
                         CoinCharge coinCharge = new CoinCharge();
                         coinCharge.apiCoinType = apiCoinType;
                         coinCharge.BestCharge = rsp.data.Trim();
-                        DynamicItems.ServiceCharge.CoinChargeData.RemoveAll(p => p.apiCoinType == apiCoinType);
-                        DynamicItems.ServiceCharge.CoinChargeData.Add(coinCharge);
-                        DynamicItems.ServiceCharge = DynamicItems.ServiceCharge;
+                        // Each coin's fee thread writes here; one at a time, so no entry is lost.
+                        lock (DynamicItems.ServiceCharge)
+                        {
+                            DynamicItems.ServiceCharge.CoinChargeData.RemoveAll(p => p.apiCoinType == apiCoinType);
+                            DynamicItems.ServiceCharge.CoinChargeData.Add(coinCharge);
+                            DynamicItems.ServiceCharge = DynamicItems.ServiceCharge;
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -207,13 +214,14 @@ namespace Zallevan.BaseCores.Services
         /// <param name="txid"></param>
         public void DelegateGetExchangeData(string coinName, string mainCoinType, string coinType, int coinGroup, string txid, string guid)
         {
-            // Each lookup gets its own thread, and no thread is kept anywhere. KillAllExDataThread
-            // therefore cannot reach these.
+            // Each lookup gets its own thread, kept under its guid so that KillAllExDataThread
+            // can abort it.
             Thread thread = new Thread(() =>
             {
                 GetExchangeData(coinName, mainCoinType, coinType, coinGroup, txid, guid);
             });
             thread.IsBackground = true;
+            ExDataDataThreadList[guid] = thread;
             thread.Start();
         }
         /// <summary>

@@ -176,13 +176,15 @@ namespace Zallevan.BaseCores.Services
         {
             string masterPub = "";
             // GetMasterPubKey throws on an empty device. That exception is swallowed, and the
-            // empty key is read as "not imported yet".
+            // empty key is read as "not imported yet"; a port that failed or gave no answer is
+            // passed on, so a stored wallet is not taken for an empty one.
             try
             {
                 masterPub = GetMasterPubKey();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                if (ex.Message != "硬件钱包尚未导入！") throw;
             }
             if (!string.IsNullOrEmpty(masterPub))
             {
@@ -254,8 +256,9 @@ namespace Zallevan.BaseCores.Services
             {
                 masterPub = GetMasterPubKey();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                if (ex.Message != "硬件钱包尚未导入！") throw;
             }
             if (!string.IsNullOrEmpty(masterPub))
             {
@@ -354,6 +357,9 @@ namespace Zallevan.BaseCores.Services
             HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(verfiyPassWordRequest, false);
             if (hardWareBaseResponse.status == 0)
                 return hardWareBaseResponse.content;
+            // request_id -1 is SerialBase's reply for a port that failed: the device said nothing.
+            if (hardWareBaseResponse.request_id == -1)
+                throw new System.IO.IOException("硬件钱包连接失败！");
             throw new Exception("硬件钱包尚未导入！");
         }
         public bool UpdateWallet(string password, bool updatePwd)

@@ -497,6 +497,9 @@ namespace Zallevan.BaseCores.Services
             // Cleared on every close, so the next Connect opens a new link rather than
             // re-verifying.
             IsConnected = false;
+            // A frame cut off by the close is dropped, so the next connection starts at a header.
+            this.pkgInfo.IsHeader = true;
+            this.pkgInfo.Length = ResponsePacket.HEADER_LENGTH;
             OnDisconnected?.Invoke(errorCode);
             return HandleResult.Ok;
         }

@@ -1530,7 +1530,7 @@ namespace Zallevan.BaseCores.Services
                                                 DynamicItems.WalletOperateBase.needQueryAddress = true;
                                                 if (address != addrData.address)
                                                 {
-                                                    if (!DynamicItems.WorryAddressDictionary.ContainsKey(coinDataEx.Guid))
+                                                    if (!DynamicItems.WorryAddressDictionary.ContainsKey(addrData.apiCoinType))
                                                         DynamicItems.WorryAddressDictionary.Add(addrData.apiCoinType, addrData.mainCoinType);
                                                     logger.ErrorFormat("指令:{0},错误代码:{1},错误信息:{2}",response.pack.Cmd, opRes.ErrorID, opRes.ErrorMsg + "--地址创建错误：生成地址不一致！");
                                                     MessageBoxEvent?.Invoke("生成地址不一致！请联系管理员！");
@@ -1616,14 +1616,13 @@ namespace Zallevan.BaseCores.Services
                                         {
                                             if (!string.IsNullOrEmpty(p.mainCoinType) && !string.IsNullOrEmpty(p.coinType))
                                             {
-                                                // Only one missing bound is filled per record. If
-                                                // amountMax is empty, a missing amountMin stays
-                                                // empty.
+                                                // Each missing bound is filled with its
+                                                // not-limited value.
                                                 if (string.IsNullOrEmpty(p.amountMax))
                                                 {
                                                     p.amountMax = ((int)AmountBalace.MaximumNotLimited).ToString();
                                                 }
-                                                else if (string.IsNullOrEmpty(p.amountMin))
+                                                if (string.IsNullOrEmpty(p.amountMin))
                                                 {
                                                     p.amountMin = ((int)AmountBalace.MinimumNotLimited).ToString();
                                                 }
@@ -2524,10 +2523,9 @@ namespace Zallevan.BaseCores.Services
                 List<LockedUtxo> newLockedUtxo = new List<LockedUtxo>();
                 preliminaryUtxos.ForEach(p =>
                 {
-                    // The single coinLockedDetail instance is reused for every outpoint in this
-                    // loop. Every dictionary entry therefore points at the same object, whose guid
-                    // ends up as the last outpoint's. The failure cleanup further down relies on
-                    // that last guid.
+                    // Each outpoint gets its own lock entry with its own guid; coinLockedDetail
+                    // ends up as the last outpoint's.
+                    coinLockedDetail = new CoinLockedDetail();
                     coinLockedDetail.createTimeStamp = createTimeStamp;
                     coinLockedDetail.guid = p.txid + "@" + p.indexNo;
                     coinLockedDetail.tradeId = tradeId;

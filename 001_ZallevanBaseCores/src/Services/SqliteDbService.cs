@@ -958,7 +958,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public long GetLastPathUpdateTime(long merchantId)
         {
-            var sql = $"select id from tb_zallevan_address_position where merchantId = {merchantId} order by updateTime desc limit 1";
+            var sql = $"select updateTime from tb_zallevan_address_position where merchantId = {merchantId} order by updateTime desc limit 1";
             var count = SqliteDbFactory.QueryObjectBySql(sql);
             if (count == null) return 1;
             return Convert.ToInt64(count.ToString());

@@ -38,6 +38,7 @@ namespace Zallevan.BaseCores.Services
                         SerialList.Add(key.GetValue(value).ToString());
                     }
                 }
+                key.Close();
             }
             return SerialList;
         }

@@ -520,6 +520,9 @@ namespace Zallevan.BaseCores.Services
                 SetAppState(AppState.Stoped);
             }
             this.IsConnected = false;
+            // A frame cut off by the close is dropped, so the next connection starts at a header.
+            pkgInfo.IsHeader = true;
+            pkgInfo.Length = ResponsePacket.HEADER_LENGTH;
             // The errorCode is passed to the host unchanged, so the host can tell a clean close
             // from an error close.
             OnDisconnected?.Invoke(errorCode);
