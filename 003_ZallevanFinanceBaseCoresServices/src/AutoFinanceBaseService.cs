@@ -380,6 +380,7 @@ namespace Zallevan.Finance.BaseCores.Services
         /// </summary>
         public bool Connect()
         {
+            ServiceTimer.Start();
             if (DateTime.Compare(lastConnectTime.AddSeconds(5), DateTime.Now) > 0)
             {
                 return true;
@@ -538,6 +539,7 @@ namespace Zallevan.Finance.BaseCores.Services
 
         public bool Release()
         {
+            ServiceTimer.Stop();
             DisConnect();
             return true;
         }
@@ -864,6 +866,7 @@ namespace Zallevan.Finance.BaseCores.Services
         {
             try
             {
+                ServiceTimer.Stop();
                 return tcp.Stop();
             }
             catch (Exception)

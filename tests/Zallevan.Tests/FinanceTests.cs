@@ -154,6 +154,17 @@ namespace Zallevan.Tests
         }
 
         [Fact]
+        public void F2_ReleasedSessionStaysClosedUntilConnectedAgain()
+        {
+            Manager.Release();
+            Thread.Sleep(6000);
+            Assert.False(Manager.IsConnected);
+            Manager.Connect();
+            Assert.True(Manager.ServiceTimer.Enabled);
+            TestEnv.Until(() => Manager.IsLogin && Manager.IsPush, 20);
+        }
+
+        [Fact]
         public void F3_HttpPollingFillsTokenPermissionBalanceEnergyDiscountAndInterval()
         {
             Assert.NotEmpty(AutoFinanceGlobals.AutoFinanceHttpService.token);
