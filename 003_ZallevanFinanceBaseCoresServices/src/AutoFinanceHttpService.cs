@@ -159,8 +159,8 @@ namespace Zallevan.Finance.BaseCores.Services
                             merchantId = DynamicItems.CurrentUser.merchantId,
                             approveCoinInfos = res.data,
                         };
+                        trxApproveInited = true;
                     }
-                    trxApproveInited = true;
                 }
                 catch (Exception ex)
                 {

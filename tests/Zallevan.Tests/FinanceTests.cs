@@ -176,6 +176,19 @@ namespace Zallevan.Tests
         }
 
         [Fact]
+        public void F3_RefusedApproveListIsAskedAgain()
+        {
+            var http = AutoFinanceGlobals.AutoFinanceHttpService;
+            string token = http.token;
+            DynamicItems.ApproveCoinInformation = new ApproveCoinInformation();
+            http.token = "expired";
+            http.trxApproveInited = false;
+            Thread.Sleep(3000);
+            http.token = token;
+            TestEnv.Until(() => DynamicItems.ApproveCoinInformation.approveCoinInfos?.Count == 1);
+        }
+
+        [Fact]
         public void F4_PassCollectsBalancesAboveTheMinimumUntilTheRuleIsOff()
         {
             f.Deposit(1, 2500000);
