@@ -503,9 +503,7 @@ namespace Zallevan.Finance.BaseCores.Services
                     break;
 
                 case (int)PushType.PUSH_TYPE_MERCHANT_DELETED:
-                    // The condition is reversed here: the client quits when no user is loaded or
-                    // the merchant differs.
-                    if ((DynamicItems.CurrentUser == null || DynamicItems.CurrentUser.merchantId != pushMessage.merchantId) && !DynamicItems.GetForceQuit())
+                    if (DynamicItems.CurrentUser != null && DynamicItems.CurrentUser.merchantId == pushMessage.merchantId && !DynamicItems.GetForceQuit())
                     {
                         //商户账户被删除时重启客户端被挤开
                         DynamicItems.ForceQuit = true;

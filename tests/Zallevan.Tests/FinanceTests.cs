@@ -267,5 +267,19 @@ namespace Zallevan.Tests
             plan.singleFinancePreDeals[0].toAddress = "not an address";
             Assert.False(Manager.PrepareDealFinanceInfo(plan));
         }
+
+        [Fact]
+        public void F5_MerchantDeletedPushQuitsOnlyThatMerchant()
+        {
+            Action<long> push = m => f.Backend.PushFinance(FinanceFixture.Mid, (short)ResponseCommand.pushMessage, new PushMessage { resultCode = 200, type = (int)PushType.PUSH_TYPE_MERCHANT_DELETED, merchantId = m });
+            try
+            {
+                push(9999);
+                Assert.False(TestEnv.Until(DynamicItems.GetForceQuit, 2, false));
+                push(FinanceFixture.Mid);
+                TestEnv.Until(DynamicItems.GetForceQuit);
+            }
+            finally { DynamicItems.ForceQuit = false; }
+        }
     }
 }
