@@ -1,5 +1,6 @@
 using Deveel.Math;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Zallevan.BaseCores.Globals;
@@ -29,8 +30,8 @@ namespace Zallevan.Finance.BaseCores.Services
 
         public string password = "";
 
-        private Dictionary<string, CoinData> operateCoinDatas = new Dictionary<string, CoinData>();
-        private Dictionary<string, Dictionary<string, FinanceBaseEx>> cashFinanceBaseDatas = new Dictionary<string, Dictionary<string, FinanceBaseEx>>();
+        private ConcurrentDictionary<string, CoinData> operateCoinDatas = new ConcurrentDictionary<string, CoinData>();
+        private ConcurrentDictionary<string, ConcurrentDictionary<string, FinanceBaseEx>> cashFinanceBaseDatas = new ConcurrentDictionary<string, ConcurrentDictionary<string, FinanceBaseEx>>();
 
         public Dictionary<string, FinanceMonitorBase> financeMonitorBases = new Dictionary<string, FinanceMonitorBase>();
 
@@ -101,7 +102,7 @@ namespace Zallevan.Finance.BaseCores.Services
                         // is cached, so such a rule is never swept.
                         if (coinData == null)
                             return;
-                        operateCoinDatas.Add(coinData.ApiCoinType, coinData);
+                        operateCoinDatas.TryAdd(coinData.ApiCoinType, coinData);
                     }
                 }
                 ////如果币种为这自动充提币种，并且状态为可用，开始
@@ -109,11 +110,11 @@ namespace Zallevan.Finance.BaseCores.Services
                 {
                     ////添加缓存
                     if (!cashFinanceBaseDatas.ContainsKey(cashFinanceBase.apiCoinType))
-                        cashFinanceBaseDatas.Add(cashFinanceBase.apiCoinType, new Dictionary<string, FinanceBaseEx>());
+                        cashFinanceBaseDatas.TryAdd(cashFinanceBase.apiCoinType, new ConcurrentDictionary<string, FinanceBaseEx>());
 
                     if (!cashFinanceBaseDatas[cashFinanceBase.apiCoinType].ContainsKey(cashFinanceBase.guid))
                     {
-                        cashFinanceBaseDatas[cashFinanceBase.apiCoinType].Add(cashFinanceBase.guid, cashFinanceBase);
+                        cashFinanceBaseDatas[cashFinanceBase.apiCoinType].TryAdd(cashFinanceBase.guid, cashFinanceBase);
                         ////重启后不需要输入密码就开始
                         if (String.IsNullOrEmpty(AutoFinanceGlobals.AutoFinanceService.password))
                         {
@@ -141,9 +142,9 @@ namespace Zallevan.Finance.BaseCores.Services
                     }
                     // Dropping the plan as well means a rule that is enabled again gets a fresh
                     // plan instead of reusing the old one.
-                    cashFinanceBaseDatas[cashFinanceBase.apiCoinType].Remove(cashFinanceBase.guid);
+                    cashFinanceBaseDatas[cashFinanceBase.apiCoinType].TryRemove(cashFinanceBase.guid, out _);
                     if (cashFinanceBasePlans.ContainsKey(cashFinanceBase.guid))
-                        cashFinanceBasePlans.Remove(cashFinanceBase.guid);
+                        cashFinanceBasePlans.TryRemove(cashFinanceBase.guid, out _);
                 }
             }
             finally
@@ -196,9 +197,8 @@ namespace Zallevan.Finance.BaseCores.Services
             }
             try
             {
-                // Add throws on a duplicate guid; that exception is swallowed and the existing
-                // plan stays.
-                cashFinanceBasePlans.Add(cashFinanceBase.guid, financePreDeal);
+                // TryAdd leaves an existing plan for the guid in place.
+                cashFinanceBasePlans.TryAdd(cashFinanceBase.guid, financePreDeal);
             }
             catch { }
 
@@ -349,7 +349,7 @@ namespace Zallevan.Finance.BaseCores.Services
 
                 foreach (string coinType in cashFinanceBaseDatas.Keys)
                 {
-                    Dictionary<string, FinanceBaseEx> dic = null;
+                    ConcurrentDictionary<string, FinanceBaseEx> dic = null;
                     try
                     {
                         dic = cashFinanceBaseDatas[coinType];
@@ -663,6 +663,6 @@ namespace Zallevan.Finance.BaseCores.Services
         /// One plan per rule guid, filled by CreateFinancePlan and cleared when the rule is
         /// disabled or removed.
         /// </summary>
-        private Dictionary<string, FinancePreDealReq> cashFinanceBasePlans = new Dictionary<string, FinancePreDealReq>();
+        private ConcurrentDictionary<string, FinancePreDealReq> cashFinanceBasePlans = new ConcurrentDictionary<string, FinancePreDealReq>();
     }
 }

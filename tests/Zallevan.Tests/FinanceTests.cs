@@ -209,6 +209,20 @@ namespace Zallevan.Tests
         }
 
         [Fact]
+        public void F4_RuleSentWhileAPassWaitsForTheBackEndLeavesThePassRunning()
+        {
+            Local(30001, Rule("m1", 1000000000000, 1));
+            lock (f.Backend.State)
+            {
+                Thread.Sleep(6000);
+                ClearLogs();
+                Local(30001, Rule("m2", 1000000000000, 1));
+            }
+            Assert.Null(TestEnv.Said(Service.transLogs, Methods.GetLanguage("Exception"), 5, false));
+            Local(30001, Rule("m1", 1, 0), Rule("m2", 1, 0));
+        }
+
+        [Fact]
         public void F4_FailedSendLogsAndLeavesTheBalance()
         {
             f.Deposit(4, 1500000);
