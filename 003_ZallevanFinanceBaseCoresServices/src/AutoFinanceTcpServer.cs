@@ -20,13 +20,13 @@ namespace Zallevan.Finance.BaseCores.Services
     };
     public class AutoFinanceTcpServer
     {
-        private ResponsePacket rsp;
+        private readonly Dictionary<IntPtr, ResponsePacket> rsps = new Dictionary<IntPtr, ResponsePacket>();
         private AppState appState = AppState.Stoped;
         private TcpPullServer server = new TcpPullServer();
         private string ip = "127.0.0.1";
         internal ushort port = 10086;
 
-        private readonly PkgInfo pkgInfo = new PkgInfo();
+        private readonly Dictionary<IntPtr, PkgInfo> pkgInfos = new Dictionary<IntPtr, PkgInfo>();
         public AutoFinanceTcpServer() 
         {
             server.OnPrepareListen += OnPrepareListen;
@@ -90,6 +90,7 @@ namespace Zallevan.Finance.BaseCores.Services
 
         private HandleResult OnAccept(IntPtr connId, IntPtr pClient)
         {
+            lock (pkgInfos) pkgInfos[connId] = new PkgInfo();
             return HandleResult.Ok;
         }
 
@@ -120,6 +121,9 @@ namespace Zallevan.Finance.BaseCores.Services
         }
         private HandleResult OnReceive(IntPtr connId, int length)
         {
+            PkgInfo pkgInfo;
+            ResponsePacket rsp;
+            lock (pkgInfos) { pkgInfo = pkgInfos[connId]; rsps.TryGetValue(connId, out rsp); }
             int required = pkgInfo.Length;
             int remained = length;
 
@@ -139,6 +143,7 @@ namespace Zallevan.Finance.BaseCores.Services
                             byte[] pack_head_bytes = new byte[required];
                             Marshal.Copy(pData, pack_head_bytes, 0, required);
                             rsp = AutoFinanceParse.Rsp(pack_head_bytes);
+                            lock (pkgInfos) rsps[connId] = rsp;
                             if (rsp == null || rsp.pack.Length < ResponsePacket.HEADER_LENGTH)
                             {
                                 rsp = null;
@@ -225,6 +230,7 @@ namespace Zallevan.Finance.BaseCores.Services
         }
         private HandleResult OnClose(IntPtr connId, SocketOperation enOperation, int errorCode)
         {
+            lock (pkgInfos) { pkgInfos.Remove(connId); rsps.Remove(connId); }
             return HandleResult.Ok;
         }
 

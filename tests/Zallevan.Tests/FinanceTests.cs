@@ -138,6 +138,26 @@ namespace Zallevan.Tests
         }
 
         [Fact]
+        public void F1_TwoClientsSendingAtOnceEachGetTheirOwnAnswer()
+        {
+            var c = new[] { new TcpClient("127.0.0.1", f.Port), new TcpClient("127.0.0.1", f.Port) };
+            for (int i = 0; i < 4; i++)   // both headers first, then both bodies
+            {
+                byte[] req = AutoFinanceParse.Req(30002, 1, i % 2 + 1, Encoding.UTF8.GetBytes("[]"), 0);
+                c[i % 2].GetStream().Write(req, i < 2 ? 0 : 22, i < 2 ? 22 : 2);
+                Thread.Sleep(300);
+            }
+            for (int i = 0; i < 2; i++)
+                using (c[i])
+                {
+                    byte[] head = new byte[22];
+                    c[i].ReceiveTimeout = 5000;
+                    for (int n = 0, r = 1; n < 22 && r > 0; n += r) r = c[i].GetStream().Read(head, n, 22 - n);
+                    Assert.Equal(i + 1, AutoFinanceParse.Rsp(head).pack.RequestId);
+                }
+        }
+
+        [Fact]
         public void F2_SessionLogsInWithItsIpAndASecondLoginForcesAQuit()
         {
             Assert.Equal("127.0.0.1", Manager.currentIp);
