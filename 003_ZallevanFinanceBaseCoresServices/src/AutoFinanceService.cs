@@ -343,8 +343,8 @@ namespace Zallevan.Finance.BaseCores.Services
                 }
 
 
-                // The available energy is read once per pass and shared by every rule in it; it is
-                // not reduced as transfers are sent.
+                // The available energy is read once per pass and shared by every rule in it; each
+                // rule's budget is taken off it before that rule's transfers are sent.
                 decimal canUseEnergyCount = DynamicItems.ApproveFinancePledge.GetAvailable();
 
                 foreach (string coinType in cashFinanceBaseDatas.Keys)
@@ -429,6 +429,7 @@ namespace Zallevan.Finance.BaseCores.Services
                                 AddLog("ApprovePledgeShortage");
                                 return;
                             }
+                            canUseEnergyCount -= needEnergyCount;
 
                             foreach (TronAutoCollectBalanceVO tronAutoCollectBalanceVO in needFinanceBalanceVOs)
                             {
