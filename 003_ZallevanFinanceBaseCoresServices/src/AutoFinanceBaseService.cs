@@ -428,7 +428,7 @@ namespace Zallevan.Finance.BaseCores.Services
         /// </summary>
         public bool PushRequest()
         {
-            lastLoginTime = DateTime.Now;
+            lastPushTime = DateTime.Now;
 
             PushRequestFeild pushRequestFeild = new PushRequestFeild
             {
@@ -814,7 +814,7 @@ namespace Zallevan.Finance.BaseCores.Services
         {
             if (Next)
             {
-                requestId++;
+                return System.Threading.Interlocked.Increment(ref requestId);
             }
             return requestId;
         }
