@@ -68,7 +68,7 @@ namespace Zallevan.Finance.BaseCores.Services
             }
             catch (Exception ex)
             {
-                
+                SetAppState(AppState.Error);
             }
             return flag;
         }
@@ -225,7 +225,7 @@ namespace Zallevan.Finance.BaseCores.Services
             }
             catch (Exception ex)
             { 
-            
+                this.Send(connId, response.pack.Cmd, new CommonResultRespone<List<FinanceBaseEx>>() { code = 500, message = ex.Message }, response.pack.RequestId);
             }
         }
         private HandleResult OnClose(IntPtr connId, SocketOperation enOperation, int errorCode)
