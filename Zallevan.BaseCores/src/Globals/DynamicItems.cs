@@ -327,7 +327,7 @@ namespace Zallevan.BaseCores.Globals
         public static UserBaseData CurrentUser { get; set; }
 
         private static LanguageInfo languageInfo;
-        private static Dictionary<string, BaseLanguage> langeuageDictionary;
+        private static Dictionary<string, BaseLanguage> languageDictionary;
         /// <summary>
         /// 语言字典
         /// </summary>
@@ -337,9 +337,9 @@ namespace Zallevan.BaseCores.Globals
             // languages share a baseName.
             get
             {
-                if (langeuageDictionary == null)
+                if (languageDictionary == null)
                 {
-                    langeuageDictionary = new Dictionary<string, BaseLanguage>();
+                    languageDictionary = new Dictionary<string, BaseLanguage>();
                     if (languageInfo == null) languageInfo = Methods.Get<LanguageInfo>("", StaticItems.ProgramPath);
                     if (languageInfo == null)
                     {
@@ -348,21 +348,21 @@ namespace Zallevan.BaseCores.Globals
                     }
                     languageInfo.languageData.ForEach(p =>
                     {
-                        langeuageDictionary.Add(p.baseName, p);
+                        languageDictionary.Add(p.baseName, p);
                     });
                 }
-                return langeuageDictionary;
+                return languageDictionary;
             }
             // A null value keeps the current dictionary but still re-saves it. The notification
             // carries the assigned value, which may be null.
             set
             {
-                if (value != null) langeuageDictionary = value;
+                if (value != null) languageDictionary = value;
 
                 // If the dictionary was never read, it is null here and the loop throws. Reading
                 // LangeuageDictionary first avoids that.
                 languageInfo = new LanguageInfo();
-                foreach (var item in langeuageDictionary)
+                foreach (var item in languageDictionary)
                     languageInfo.languageData.Add(item.Value);
                 Methods.Set<LanguageInfo>(languageInfo, "", StaticItems.ProgramPath);
                 AfterItemValueChanged?.Invoke(value, PublicItemType.LangeuageDictionary);
@@ -600,7 +600,7 @@ namespace Zallevan.BaseCores.Globals
             }
         }
 
-        private static RspGetWalletBaseData managerWalletBaseInfomation;
+        private static RspGetWalletBaseData managerWalletBaseInformation;
         /// <summary>
         /// 商户钱包列表
         /// </summary>
@@ -608,9 +608,9 @@ namespace Zallevan.BaseCores.Globals
         {
             get
             {
-                if (managerWalletBaseInfomation == null) managerWalletBaseInfomation = Methods.Get<RspGetWalletBaseData>("", StaticItems.MerchantDataPath);
-                if (managerWalletBaseInfomation == null) managerWalletBaseInfomation = new RspGetWalletBaseData();
-                return managerWalletBaseInfomation;
+                if (managerWalletBaseInformation == null) managerWalletBaseInformation = Methods.Get<RspGetWalletBaseData>("", StaticItems.MerchantDataPath);
+                if (managerWalletBaseInformation == null) managerWalletBaseInformation = new RspGetWalletBaseData();
+                return managerWalletBaseInformation;
             }
             set
             {
@@ -618,14 +618,14 @@ namespace Zallevan.BaseCores.Globals
                 // setter.
                 if (value != null)
                 {
-                    managerWalletBaseInfomation = value;
+                    managerWalletBaseInformation = value;
                     AfterItemValueChanged?.Invoke(value, PublicItemType.ManagerWalletBaseInfomation);
-                    Methods.Set<RspGetWalletBaseData>(managerWalletBaseInfomation, "", StaticItems.MerchantDataPath);
+                    Methods.Set<RspGetWalletBaseData>(managerWalletBaseInformation, "", StaticItems.MerchantDataPath);
                 }
             }
         }
 
-        private static List<RspQueryWalletBalanceFeild> managerWalletBalace;
+        private static List<RspQueryWalletBalanceFeild> managerWalletBalance;
         /// <summary>
         /// 商户钱包余额
         /// </summary>
@@ -633,17 +633,17 @@ namespace Zallevan.BaseCores.Globals
         {
             get
             {
-                if (managerWalletBalace == null) managerWalletBalace = new List<RspQueryWalletBalanceFeild>();
-                return managerWalletBalace;
+                if (managerWalletBalance == null) managerWalletBalance = new List<RspQueryWalletBalanceFeild>();
+                return managerWalletBalance;
             }
             set
             {
-                managerWalletBalace = value;
+                managerWalletBalance = value;
                 AfterItemValueChanged?.Invoke(value, PublicItemType.ManagerWalletBalace);
             }
         }
 
-        private static WalletDetailsInfo managerWalletInfomation;
+        private static WalletDetailsInfo managerWalletInformation;
 
         /// <summary>
         /// 商户钱包信息
@@ -652,16 +652,16 @@ namespace Zallevan.BaseCores.Globals
         {
             get
             {
-                if (managerWalletInfomation == null)
-                    managerWalletInfomation = new WalletDetailsInfo();
-                return managerWalletInfomation;
+                if (managerWalletInformation == null)
+                    managerWalletInformation = new WalletDetailsInfo();
+                return managerWalletInformation;
             }
             set
             {
                 // A null value is ignored, and no notification is raised.
                 if (value != null)
                 {
-                    managerWalletInfomation = value;
+                    managerWalletInformation = value;
                     AfterItemValueChanged?.Invoke(value, PublicItemType.ManagerWalletInfomation);
                 }
             }
@@ -905,8 +905,8 @@ namespace Zallevan.BaseCores.Globals
                         string coinPubSubPKey = CoinBase.GetPubSubPubKeyByPPubKey(coinPubKey, 10001, apiCoinType);
                         string coinAddress = CoinBase.GetAddressByPubKey(coinPubSubPKey, apiCoinType);
                         // Missing coin entries show "----" instead of failing.
-                        var thisCoinbData = AllSupportCoinData.Find(p => p.ApiCoinType == apiCoinType);
-                        var mainCoinbData = AllSupportCoinData.Find(p => p.ApiCoinType == mainApiCoinType);
+                        var thisCoinData = AllSupportCoinData.Find(p => p.ApiCoinType == apiCoinType);
+                        var mainCoinData = AllSupportCoinData.Find(p => p.ApiCoinType == mainApiCoinType);
                         addressDatas.Add(
                             coinAddress,
                             new CoinChiAddressData
@@ -916,8 +916,8 @@ namespace Zallevan.BaseCores.Globals
                                 pubkey = coinPubSubPKey,
                                 addressOnner = "M",
                                 addressIndex = 10001,
-                                coinName = thisCoinbData==null?"----": thisCoinbData.CoinName,
-                                mainCoinName = mainCoinbData == null ? "----" : mainCoinbData.CoinName,
+                                coinName = thisCoinData==null?"----": thisCoinData.CoinName,
+                                mainCoinName = mainCoinData == null ? "----" : mainCoinData.CoinName,
                                 alias = "主地址"
                             });
                     }
