@@ -477,23 +477,10 @@ namespace Zallevan.BaseCores.Globals
                 }
                 return currentWallet;
             }
-            // needInit is computed here, but the assignment, save and notifications below always
-            // run, whether or not the wallet changed.
+            // The assignment, save and notifications below always run, whether or not the wallet
+            // changed.
             set
             {
-                bool needInit = false;
-                if (currentWallet == null && value != null)
-                {
-                    needInit = true;
-                }
-                else if (currentWallet != null && value == null)
-                {
-                    needInit = true;
-                }
-                else if (currentWallet != null && value != null && currentWallet.WalletMasterPubKey != value.WalletMasterPubKey)
-                {
-                    needInit = true;
-                }
                 currentWallet = value;
 
                 // The value is saved even when it is null, and then two separate notifications
