@@ -958,7 +958,7 @@ namespace Zallevan.BaseCores.Globals
             set
             {
                 // Values without data are ignored, and nothing is saved or raised for them.
-                if (value != null && value.data != null && value.data != null)
+                if (value != null && value.data != null)
                 {
                     realTimeMarket = value;
                     AfterItemValueChanged?.Invoke(value, PublicItemType.RealTimeMarket);
