@@ -257,7 +257,7 @@ namespace Zallevan.BaseCores.Globals
         public static int GetCoinDecimals(string apiCoinType)
         {
             ContractData data;
-            if (DynamicItems.ContractDataDictionary.Count == 0) { var load = DynamicItems.ContractDatas; }
+            if (DynamicItems.ContractDataDictionary.Count == 0) _ = DynamicItems.ContractDatas;
             if (DynamicItems.ContractDataDictionary.TryGetValue(apiCoinType, out data) && !string.IsNullOrEmpty(data.decimals))
                 return Convert.ToInt32(data.decimals);
             return 0;
