@@ -406,7 +406,7 @@ namespace Zallevan.Finance.BaseCores.Services
 
                     // A permission-change push triggers a new threshold query, and its reply is
                     // handled under financeSetting.
-                    case ResponseCommand.commonResult33041:
+                    case ResponseCommand.pushPermissionChanged:
                         //用户权限调整推送
                         GetFinanceRechargeSetting();
                         break;
@@ -589,9 +589,9 @@ namespace Zallevan.Finance.BaseCores.Services
             }
             var dataBytes = financeHeart.ToBytes();
             var requestId = this.GetRequestId(true);
-            var req_data = Parse.Req((short)RequestCommand.commonResult33042, 0, 1, requestId, dataBytes, "wins");
+            var req_data = Parse.Req((short)RequestCommand.financeHeartBeat, 0, 1, requestId, dataBytes, "wins");
             bool sendSucceed = this.Send(req_data);
-            logger.Info("归集心跳请求" + (sendSucceed ? "发送成功" : "发送失败") + "，商户号：" + DynamicItems.CurrentUser.merchantId.ToString() + "，账户名：，指令：" + (short)RequestCommand.commonResult33042);
+            logger.Info("归集心跳请求" + (sendSucceed ? "发送成功" : "发送失败") + "，商户号：" + DynamicItems.CurrentUser.merchantId.ToString() + "，账户名：，指令：" + (short)RequestCommand.financeHeartBeat);
             return sendSucceed;
         }
 

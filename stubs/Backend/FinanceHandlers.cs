@@ -47,7 +47,7 @@ namespace Zallevan.Backend
                 else c.Reply(f.Cmd, f.RequestId, new RspCommonFeild { resultCode = 200, resultMsg = "success" });
             };
             Tcp[(short)RequestCommand.reqFinancePre] = FinancePre;
-            Tcp[(short)RequestCommand.commonResult33042] = (c, f) =>
+            Tcp[(short)RequestCommand.financeHeartBeat] = (c, f) =>
             {
                 var req = Serializer<FinanceHeartBeatReq>.ToObject(f.Body);
                 FinancePlan plan;
@@ -80,7 +80,7 @@ namespace Zallevan.Backend
             {
                 setFinance(c, f);
                 var u = State.UserOf(c);
-                if (u != null) PushFinance(u.MerchantId, (short)ResponseCommand.commonResult33041, new RspCommonFeild { resultCode = 200 });
+                if (u != null) PushFinance(u.MerchantId, (short)ResponseCommand.pushPermissionChanged, new RspCommonFeild { resultCode = 200 });
             };
 
             Http["tron/user/token"] = (r, v, b) =>

@@ -289,7 +289,7 @@ namespace Zallevan.Tests
         public void F5_SettingsPushStoredInSqliteRefBlockCachedAndPlanCancelled()
         {
             lock (f.Backend.Balances) f.Backend.FinanceSettings.Add(new CashFinanceBase { guid = "s1", walletPubKey = f.Pub, mainCoinType = "195", coinType = FinanceFixture.Token.Split('@')[1], amountMin = "5" });
-            f.Backend.PushFinance(FinanceFixture.Mid, (short)ResponseCommand.commonResult33041, new RspCommonFeild { resultCode = 200 });
+            f.Backend.PushFinance(FinanceFixture.Mid, (short)ResponseCommand.pushPermissionChanged, new RspCommonFeild { resultCode = 200 });
             TestEnv.Until(() => DynamicItems.SqliteDbService.GetDataFormDb<CashFinanceBase>("", "").Exists(p => p.guid == "s1" && p.amountMax == "-1"));
             Assert.True(DynamicItems.RspRefBlockDictionary.ContainsKey("195@195"));
 

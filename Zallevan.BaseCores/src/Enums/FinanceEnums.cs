@@ -36,7 +36,7 @@ namespace Zallevan.BaseCores.Enums
         /// <summary>归集预处理</summary>
         reqFinancePre = unchecked((short)33040),
         /// <summary>归集心跳</summary>
-        commonResult33042 = unchecked((short)33042),
+        financeHeartBeat = unchecked((short)33042),
         /// <summary>取消归集</summary>
         dropFinance = unchecked((short)33043)
     }
@@ -63,7 +63,7 @@ namespace Zallevan.BaseCores.Enums
         /// <summary>归集预处理回执</summary>
         reqFinancePre = unchecked((short)33040),
         /// <summary>用户权限调整推送</summary>
-        commonResult33041 = unchecked((short)33041),
+        pushPermissionChanged = unchecked((short)33041),
         /// <summary>通用回执（心跳）</summary>
         commonResult = unchecked((short)33042),
         /// <summary>归集结果回执</summary>
