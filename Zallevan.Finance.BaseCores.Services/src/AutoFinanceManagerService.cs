@@ -673,7 +673,7 @@ namespace Zallevan.Finance.BaseCores.Services
         {
             RequestCommand cmd = (RequestCommand)((short)RequestCommand.pullFinance);
             var requestId = GetRequestId(true);
-            var feeCnfg = Methods.GetBtcTransSetting(coinData.MainCoinType);
+            var feeCnfg = Methods.GetMainCoinCharge(coinData.MainCoinType);
             string planId = mainPlanGuid;
 
             if (!IsLogin)
