@@ -42,7 +42,7 @@ namespace Zallevan.BaseCores.Commons
             this.ApiCoinType = CoinType + "@" + CoinType;
             this.EnName = CoinName;
             this.ZhName = ZhName;
-            if (CoinType == 207)
+            if (CoinType == CoinBase.USDT)
             {
                 this.ApiCoinType = "0@31";
                 this.CoinName = "USDT";
