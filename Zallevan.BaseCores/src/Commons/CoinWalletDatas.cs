@@ -55,7 +55,7 @@ namespace Zallevan.BaseCores.Commons
                         var hardenedPrivk = CoinBase.GetSubPrivKeyByPPrivk(ownerCoinPrivk, 2147483648, p.ApiCoinType);
 
                         p.CoinPubKey = CoinBase.GetExPublicKeyByPrivk(hardenedPrivk, p.ApiCoinType);
-                        if (p.CoinGroup != 10004)
+                        if (p.CoinGroup != CoinGroupBase.EOS)
                         {
                             // Child 10001 is derived on both the private and public side so the
                             // two results can be checked against each other. Group 10004 coins
@@ -92,7 +92,7 @@ namespace Zallevan.BaseCores.Commons
                         var hardenedPrivk = CoinBase.GetSubPrivKeyByPPrivk(ownerCoinPrivk, 2147483648, p.ApiCoinType);
 
                         p.CoinPubKey = CoinBase.GetExPublicKeyByPrivk(hardenedPrivk, p.ApiCoinType);
-                        if (p.CoinGroup != 10004)
+                        if (p.CoinGroup != CoinGroupBase.EOS)
                         {
                             var normalPrivk = CoinBase.GetSubPrivKeyByPPrivk(hardenedPrivk, 10001, p.ApiCoinType);
 
