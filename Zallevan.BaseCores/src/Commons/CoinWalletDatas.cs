@@ -64,12 +64,12 @@ namespace Zallevan.BaseCores.Commons
 
                             var pubSubpubKey = CoinBase.GetPubSubPubKeyByPPubKey(p.CoinPubKey, 10001, p.ApiCoinType);
 
-                            var hisMainAddress = CoinBase.GetAddressByPrivk(normalPrivk, p.ApiCoinType);
+                            var privkMainAddress = CoinBase.GetAddressByPrivk(normalPrivk, p.ApiCoinType);
                             var mainAddress = CoinBase.GetAddressByPubKey(pubSubpubKey, p.ApiCoinType);
                             // The public-side address is stored. The check below only confirms it
                             // matches.
                             p.MainAddress = mainAddress;
-                            if (hisMainAddress != mainAddress)
+                            if (privkMainAddress != mainAddress)
                                 throw new System.Exception("公钥生成的地址与私钥生成的地址不一致！");
                         }
                     }
@@ -98,10 +98,10 @@ namespace Zallevan.BaseCores.Commons
 
                             var pubSubpubKey = CoinBase.GetPubSubPubKeyByPPubKey(p.CoinPubKey, 10001, p.ApiCoinType);
 
-                            var hisMainAddress = CoinBase.GetAddressByPrivk(normalPrivk, p.ApiCoinType);
+                            var privkMainAddress = CoinBase.GetAddressByPrivk(normalPrivk, p.ApiCoinType);
                             var mainAddress = CoinBase.GetAddressByPubKey(pubSubpubKey, p.ApiCoinType);
                             p.MainAddress = mainAddress;
-                            if (hisMainAddress != mainAddress)
+                            if (privkMainAddress != mainAddress)
                                 throw new System.Exception("公钥生成的地址与私钥生成的地址不一致！");
                         }
                     }
