@@ -23,9 +23,9 @@ namespace Zallevan.BaseCores.Commons
             set
             {
                 // Needs an '@' in the value, as in CoinData.ApiCoinType.
-                var x = value.Split('@');
-                mainCoinType = x[0];
-                coinType = x[1];
+                var parts = value.Split('@');
+                mainCoinType = parts[0];
+                coinType = parts[1];
             }
         }
         public string coinName { get; set; }

@@ -62,11 +62,11 @@ namespace Zallevan.BaseCores.Commons
             }
             set
             {
-                // Input must contain '@', or x[1] throws IndexOutOfRangeException; null throws
+                // Input must contain '@', or parts[1] throws IndexOutOfRangeException; null throws
                 // too. Parts after a second '@' are dropped, e.g. "a@b@c" keeps "a" and "b".
-                var x = value.Split('@');
-                MainCoinType = x[0];
-                CoinType = x[1];
+                var parts = value.Split('@');
+                MainCoinType = parts[0];
+                CoinType = parts[1];
             }
         }
 

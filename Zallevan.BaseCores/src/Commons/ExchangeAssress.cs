@@ -49,11 +49,11 @@ namespace Zallevan.BaseCores.Commons
             }
             set
             {
-                // The value needs an '@', or x[1] throws; mainCoinType and coinType are set from
+                // The value needs an '@', or parts[1] throws; mainCoinType and coinType are set from
                 // the two parts.
-                var x = value.Split('@');
-                mainCoinType = x[0];
-                coinType = x[1];
+                var parts = value.Split('@');
+                mainCoinType = parts[0];
+                coinType = parts[1];
             }
         }
 

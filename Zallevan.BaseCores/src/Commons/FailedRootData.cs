@@ -19,10 +19,10 @@ namespace Zallevan.BaseCores.Commons
             }
             set
             {
-                // A value without '@' makes x[1] throw.
-                var x = value.Split('@');
-                MainCoinType = x[0];
-                CoinType = x[1];
+                // A value without '@' makes parts[1] throw.
+                var parts = value.Split('@');
+                MainCoinType = parts[0];
+                CoinType = parts[1];
             }
         }
 
