@@ -126,14 +126,14 @@ namespace Zallevan.BaseCores.Commons
                 }
 
                 byte[] reHead = new byte[1];
-                byte[] reHead_ = new byte[1];
+                byte[] reHeadNext = new byte[1];
                 // Slides a two-byte window over the stream until it sees 0xFC followed by 0xFD,
                 // dropping anything before the frame start.
-                while (!(reHead[0] == 0xFC && reHead_[0] == 0xFD))
+                while (!(reHead[0] == 0xFC && reHeadNext[0] == 0xFD))
                 {
-                    reHead[0] = reHead_[0];
-                    reHead_[0] = 0;
-                    serialPort.Read(reHead_, 0, 1);
+                    reHead[0] = reHeadNext[0];
+                    reHeadNext[0] = 0;
+                    serialPort.Read(reHeadNext, 0, 1);
                 }
 
                 byte[] reLen = new byte[4];
