@@ -92,7 +92,7 @@ namespace Zallevan.BaseCores.Commons
         /// <summary>
         /// field is created here, so a new instance never has a null field.
         /// </summary>
-        public EosTransaction() { @field = new EosField(); }
+        public EosTransaction() { field = new EosField(); }
 
         public EosField field { get; set; }
 
