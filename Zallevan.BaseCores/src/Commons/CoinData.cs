@@ -42,7 +42,7 @@ namespace Zallevan.BaseCores.Commons
             this.ApiCoinType = CoinType + "@" + CoinType;
             this.EnName = CoinName;
             this.ZhName = ZhName;
-            if (CoinType == 207)
+            if (CoinType == CoinBase.USDT)
             {
                 this.ApiCoinType = "0@31";
                 this.CoinName = "USDT";
@@ -62,11 +62,11 @@ namespace Zallevan.BaseCores.Commons
             }
             set
             {
-                // Input must contain '@', or x[1] throws IndexOutOfRangeException; null throws
+                // Input must contain '@', or parts[1] throws IndexOutOfRangeException; null throws
                 // too. Parts after a second '@' are dropped, e.g. "a@b@c" keeps "a" and "b".
-                var x = value.Split('@');
-                MainCoinType = x[0];
-                CoinType = x[1];
+                var parts = value.Split('@');
+                MainCoinType = parts[0];
+                CoinType = parts[1];
             }
         }
 

@@ -55,7 +55,7 @@ namespace Zallevan.BaseCores.Commons
                         var hardenedPrivk = CoinBase.GetSubPrivKeyByPPrivk(ownerCoinPrivk, 2147483648, p.ApiCoinType);
 
                         p.CoinPubKey = CoinBase.GetExPublicKeyByPrivk(hardenedPrivk, p.ApiCoinType);
-                        if (p.CoinGroup != 10004)
+                        if (p.CoinGroup != CoinGroupBase.EOS)
                         {
                             // Child 10001 is derived on both the private and public side so the
                             // two results can be checked against each other. Group 10004 coins
@@ -64,12 +64,12 @@ namespace Zallevan.BaseCores.Commons
 
                             var pubSubpubKey = CoinBase.GetPubSubPubKeyByPPubKey(p.CoinPubKey, 10001, p.ApiCoinType);
 
-                            var hisMainAddress = CoinBase.GetAddressByPrivk(normalPrivk, p.ApiCoinType);
+                            var privkMainAddress = CoinBase.GetAddressByPrivk(normalPrivk, p.ApiCoinType);
                             var mainAddress = CoinBase.GetAddressByPubKey(pubSubpubKey, p.ApiCoinType);
                             // The public-side address is stored. The check below only confirms it
                             // matches.
                             p.MainAddress = mainAddress;
-                            if (hisMainAddress != mainAddress)
+                            if (privkMainAddress != mainAddress)
                                 throw new System.Exception("公钥生成的地址与私钥生成的地址不一致！");
                         }
                     }
@@ -92,16 +92,16 @@ namespace Zallevan.BaseCores.Commons
                         var hardenedPrivk = CoinBase.GetSubPrivKeyByPPrivk(ownerCoinPrivk, 2147483648, p.ApiCoinType);
 
                         p.CoinPubKey = CoinBase.GetExPublicKeyByPrivk(hardenedPrivk, p.ApiCoinType);
-                        if (p.CoinGroup != 10004)
+                        if (p.CoinGroup != CoinGroupBase.EOS)
                         {
                             var normalPrivk = CoinBase.GetSubPrivKeyByPPrivk(hardenedPrivk, 10001, p.ApiCoinType);
 
                             var pubSubpubKey = CoinBase.GetPubSubPubKeyByPPubKey(p.CoinPubKey, 10001, p.ApiCoinType);
 
-                            var hisMainAddress = CoinBase.GetAddressByPrivk(normalPrivk, p.ApiCoinType);
+                            var privkMainAddress = CoinBase.GetAddressByPrivk(normalPrivk, p.ApiCoinType);
                             var mainAddress = CoinBase.GetAddressByPubKey(pubSubpubKey, p.ApiCoinType);
                             p.MainAddress = mainAddress;
-                            if (hisMainAddress != mainAddress)
+                            if (privkMainAddress != mainAddress)
                                 throw new System.Exception("公钥生成的地址与私钥生成的地址不一致！");
                         }
                     }
