@@ -885,7 +885,7 @@ namespace Zallevan.BaseCores.Globals
                     Dictionary<string, CoinChiAddressData> addressDatas = new Dictionary<string, CoinChiAddressData>();
                     // Coins whose group is 10004 get an empty, but still cached, address
                     // dictionary.
-                    if (Methods.GetCoinGroup(apiCoinType) != (int)CoinGroup.EOS)
+                    if (Methods.GetCoinGroup(apiCoinType) != CoinGroupBase.EOS)
                     {
                         // A single sub key at index 10001 is derived. The same index is recorded
                         // as addressIndex, and the address is keyed by its own text.
