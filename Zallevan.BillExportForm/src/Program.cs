@@ -14,19 +14,19 @@ namespace Zallevan.BillExportForm
         /// 应用程序的主入口点。
         /// </summary>
         [STAThread]
-        static void Main(string[] argsStr)
+        static void Main(string[] args)
         {
-            if (argsStr == null || argsStr.Length < 1) return;
-            string[] ds = argsStr[0].Split(',');
+            if (args == null || args.Length < 1) return;
+            string[] values = args[0].Split(',');
             // Fewer than seven comma-separated values ends the program silently, since indexes 0
             // to 6 are read below.
-            if (ds == null || ds.Length < 7) return;
+            if (values == null || values.Length < 7) return;
             bool isrun = false;
 
-            // ds[5] names the mutex; it is requested as initially owned, and isrun is false when
+            // values[5] names the mutex; it is requested as initially owned, and isrun is false when
             // another process already holds that name. The result is not checked, so startup
             // continues either way.
-            ClassMain.mutex = new Mutex(true, ds[5], out isrun);
+            ClassMain.mutex = new Mutex(true, values[5], out isrun);
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
@@ -40,9 +40,9 @@ namespace Zallevan.BillExportForm
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh-Hans");//切换语言为zh-Hans
             }
 
-            // ds[2], ds[3] and ds[6] must parse as integers, or Convert.ToInt32 throws before the
+            // values[2], values[3] and values[6] must parse as integers, or Convert.ToInt32 throws before the
             // window opens.
-            Application.Run(new BillExportForm(ds[0], ds[1], Convert.ToInt32(ds[2]), Convert.ToInt32(ds[3]), ds[4], Convert.ToInt32(ds[6])));
+            Application.Run(new BillExportForm(values[0], values[1], Convert.ToInt32(values[2]), Convert.ToInt32(values[3]), values[4], Convert.ToInt32(values[6])));
         }
     }
     public static class ClassMain
