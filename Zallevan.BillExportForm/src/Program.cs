@@ -21,12 +21,12 @@ namespace Zallevan.BillExportForm
             // Fewer than seven comma-separated values ends the program silently, since indexes 0
             // to 6 are read below.
             if (values == null || values.Length < 7) return;
-            bool isrun = false;
+            bool createdNew;
 
-            // values[5] names the mutex; it is requested as initially owned, and isrun is false when
+            // values[5] names the mutex; it is requested as initially owned, and createdNew is false when
             // another process already holds that name. The result is not checked, so startup
             // continues either way.
-            ClassMain.mutex = new Mutex(true, values[5], out isrun);
+            ClassMain.mutex = new Mutex(true, values[5], out createdNew);
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
