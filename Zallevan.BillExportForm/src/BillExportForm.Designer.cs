@@ -89,8 +89,8 @@ namespace Zallevan.BillExportForm
             this.btnSearch.Text = "查询";
             this.btnSearch.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.btnSearch.TextPadding = 0;
-            this.btnSearch.Click += new System.EventHandler(this.btnOK_Click);
-            this.btnSearch.MouseClick += new System.Windows.Forms.MouseEventHandler(this.btnFind_MouseClick);
+            this.btnSearch.Click += new System.EventHandler(this.btnSearch_Click);
+            this.btnSearch.MouseClick += new System.Windows.Forms.MouseEventHandler(this.btnSearch_MouseClick);
             // 
             // baseFormHeader1
             // 
@@ -154,7 +154,7 @@ namespace Zallevan.BillExportForm
             this.btnExport.Text = "导出";
             this.btnExport.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.btnExport.TextPadding = 0;
-            this.btnExport.MouseClick += new System.Windows.Forms.MouseEventHandler(this.dSkinButton1_MouseClick);
+            this.btnExport.MouseClick += new System.Windows.Forms.MouseEventHandler(this.btnExport_MouseClick);
             // 
             // panelControl1
             // 
@@ -481,7 +481,7 @@ namespace Zallevan.BillExportForm
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.Text = "详细信息";
-            this.Load += new System.EventHandler(this.StringForm_Load);
+            this.Load += new System.EventHandler(this.BillExportForm_Load);
             ((System.ComponentModel.ISupportInitialize)(this.panelControl18)).EndInit();
             this.panelControl18.ResumeLayout(false);
             this.panelControl18.PerformLayout();

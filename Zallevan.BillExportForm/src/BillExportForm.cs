@@ -192,12 +192,12 @@ namespace Zallevan.BillExportForm
         }
 
 
-        private void btnOK_Click(object sender, EventArgs e)
+        private void btnSearch_Click(object sender, EventArgs e)
         {
 
         }
 
-        private void StringForm_Load(object sender, EventArgs e)
+        private void BillExportForm_Load(object sender, EventArgs e)
         {
             // Pins the size the form has when it loads, so the user cannot resize it.
             this.MaximumSize = this.MinimumSize = this.Size;
@@ -205,7 +205,7 @@ namespace Zallevan.BillExportForm
             timer1.Start();
         }
 
-        private void btnFind_MouseClick(object sender, MouseEventArgs e)
+        private void btnSearch_MouseClick(object sender, MouseEventArgs e)
         {
             // Only a left click runs the search.
             if (e.Button == MouseButtons.Left)
@@ -479,7 +479,7 @@ namespace Zallevan.BillExportForm
             }
         }
 
-        private void dSkinButton1_MouseClick(object sender, MouseEventArgs e)
+        private void btnExport_MouseClick(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {

@@ -76,7 +76,7 @@ namespace Zallevan.Tests
             return said;
         }
 
-        static string Search(Bef f) { return Click(f, "btnFind_MouseClick"); }
+        static string Search(Bef f) { return Click(f, "btnSearch_MouseClick"); }
 
         [Fact]
         public void B1_OpensWithLocalizedTitleListsColumnsAndYesterday()
@@ -192,10 +192,10 @@ namespace Zallevan.Tests
             string path = Path.Combine(TestEnv.Init(), Guid.NewGuid().ToString("N") + ".xls");
             using (var f = Open())
             {
-                Assert.Null(Click(f, "dSkinButton1_MouseClick", path)); // no rows yet: no dialog
+                Assert.Null(Click(f, "btnExport_MouseClick", path)); // no rows yet: no dialog
                 Assert.False(File.Exists(path));
                 Search(f);
-                Assert.Equal(Methods.GetLanguage("ExportBillSucceed"), Click(f, "dSkinButton1_MouseClick", path));
+                Assert.Equal(Methods.GetLanguage("ExportBillSucceed"), Click(f, "btnExport_MouseClick", path));
                 using (var fs = File.OpenRead(path))
                 {
                     var sheet = new HSSFWorkbook(fs).GetSheetAt(0);
