@@ -37,7 +37,7 @@ namespace Zallevan.BillExportForm
             this.panelControl18 = new DevExpress.XtraEditors.PanelControl();
             this.btnExport = new DSkin.Controls.DSkinButton();
             this.panelControl1 = new DevExpress.XtraEditors.PanelControl();
-            this.lblSerchBefore = new DSkin.Controls.DSkinLabel();
+            this.lblSearchBefore = new DSkin.Controls.DSkinLabel();
             this.lblCount = new DSkin.Controls.DSkinLabel();
             this.lblSearchAfter = new DSkin.Controls.DSkinLabel();
             this.lblToAddress = new DSkin.Controls.DSkinLabel();
@@ -161,7 +161,7 @@ namespace Zallevan.BillExportForm
             this.panelControl1.Appearance.BackColor = System.Drawing.Color.White;
             this.panelControl1.Appearance.Options.UseBackColor = true;
             this.panelControl1.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
-            this.panelControl1.Controls.Add(this.lblSerchBefore);
+            this.panelControl1.Controls.Add(this.lblSearchBefore);
             this.panelControl1.Controls.Add(this.lblCount);
             this.panelControl1.Controls.Add(this.lblSearchAfter);
             this.panelControl1.Location = new System.Drawing.Point(220, 246);
@@ -169,17 +169,17 @@ namespace Zallevan.BillExportForm
             this.panelControl1.Size = new System.Drawing.Size(306, 28);
             this.panelControl1.TabIndex = 59;
             // 
-            // lblSerchBefore
+            // lblSearchBefore
             // 
-            this.lblSerchBefore.Dock = System.Windows.Forms.DockStyle.Right;
-            this.lblSerchBefore.Font = new System.Drawing.Font("微软雅黑", 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
-            this.lblSerchBefore.ForeColor = System.Drawing.Color.DimGray;
-            this.lblSerchBefore.Location = new System.Drawing.Point(181, 0);
-            this.lblSerchBefore.Name = "lblSerchBefore";
-            this.lblSerchBefore.Size = new System.Drawing.Size(63, 28);
-            this.lblSerchBefore.TabIndex = 61;
-            this.lblSerchBefore.Text = "共查询到";
-            this.lblSerchBefore.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.lblSearchBefore.Dock = System.Windows.Forms.DockStyle.Right;
+            this.lblSearchBefore.Font = new System.Drawing.Font("微软雅黑", 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.lblSearchBefore.ForeColor = System.Drawing.Color.DimGray;
+            this.lblSearchBefore.Location = new System.Drawing.Point(181, 0);
+            this.lblSearchBefore.Name = "lblSearchBefore";
+            this.lblSearchBefore.Size = new System.Drawing.Size(63, 28);
+            this.lblSearchBefore.TabIndex = 61;
+            this.lblSearchBefore.Text = "共查询到";
+            this.lblSearchBefore.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // lblCount
             // 
@@ -513,7 +513,7 @@ namespace Zallevan.BillExportForm
         private DSkin.Controls.DSkinLabel lblToAddress;
         private DevExpress.XtraEditors.PanelControl panelControl1;
         private DSkin.Controls.DSkinLabel lblSearchAfter;
-        private DSkin.Controls.DSkinLabel lblSerchBefore;
+        private DSkin.Controls.DSkinLabel lblSearchBefore;
         private DSkin.Controls.DSkinLabel lblCount;
         private DSkin.Controls.DSkinButton btnExport;
         private GridControl gridControl1;

@@ -73,7 +73,7 @@ namespace Zallevan.BillExportForm
             // trailing label is hidden.
             if (BaseCores.Globals.DynamicItems.BaseSetting.language != 0)
             {
-                this.lblSerchBefore.Text = BaseCores.Globals.Methods.GetLanguage("Count");
+                this.lblSearchBefore.Text = BaseCores.Globals.Methods.GetLanguage("Count");
                 this.lblSearchAfter.Visible = false;
             }
             // The search handler compares the combo text with these same localized strings. Any
