@@ -213,7 +213,7 @@ namespace Zallevan.BillExportForm
                 // A new list is made on every search, so an export holds only the rows of the
                 // latest search.
                 exportTransactionDatas = new List<BaseCores.Entitys.Response.ExportTransactionData>();
-                var txID = tbTxidStr.Text.Trim();
+                var toAddress = tbTxidStr.Text.Trim();
                 long stsamp = 0;
                 long etsamp = 0;
                 if (randDateEdit1.EditValue == null)
@@ -341,10 +341,10 @@ namespace Zallevan.BillExportForm
                 }
                 // A blank box adds no condition. Otherwise the text is matched exactly against the
                 // address column.
-                if (txID != "")
+                if (toAddress != "")
                 {
                     // Single quotes are doubled so the text stays inside the SQL string literal.
-                    whereSql += string.Format(@" and a.address = '{0}' ", txID.Replace("'", "''"));
+                    whereSql += string.Format(@" and a.address = '{0}' ", toAddress.Replace("'", "''"));
                 }
                 // "> stsamp - 1" on whole-number timestamps works the same as ">= stsamp", so a
                 // row stamped exactly at the start midnight is included.
