@@ -214,8 +214,8 @@ namespace Zallevan.BillExportForm
                 // latest search.
                 exportTransactionDatas = new List<BaseCores.Entitys.Response.ExportTransactionData>();
                 var toAddress = tbTxidStr.Text.Trim();
-                long stsamp = 0;
-                long etsamp = 0;
+                long startStamp;
+                long endStamp;
                 if (randDateEdit1.EditValue == null)
                 {
                     MessageCall.ShowAlert(this, "EnterStartDate", Zallevan.BaseCores.Commons.MessageType.Alert);
@@ -224,7 +224,7 @@ namespace Zallevan.BillExportForm
                 else
                 {
                     // Uses the date part only, so the range starts at midnight of the start day.
-                    stsamp = BaseCores.Globals.Methods.GetTimeStamp(randDateEdit1.DateTime.Date);
+                    startStamp = BaseCores.Globals.Methods.GetTimeStamp(randDateEdit1.DateTime.Date);
                 }
                 if (randDateEdit2.EditValue == null)
                 {
@@ -236,11 +236,11 @@ namespace Zallevan.BillExportForm
                     // One day is added to the end date so that the whole end day is included. For
                     // example, choosing 1st to 1st gives the range from midnight on the 1st to
                     // midnight on the 2nd.
-                    etsamp = BaseCores.Globals.Methods.GetTimeStamp(randDateEdit2.DateTime.Date.AddDays(1));
+                    endStamp = BaseCores.Globals.Methods.GetTimeStamp(randDateEdit2.DateTime.Date.AddDays(1));
                 }
                 // Because one day was added to the end, equal start and end dates pass this check.
                 // Only an end date before the start date is rejected.
-                if (etsamp - stsamp <= 0)
+                if (endStamp - startStamp <= 0)
                 {
                     MessageCall.ShowAlert(this, "EndDateMustGreaterThanStart", Zallevan.BaseCores.Commons.MessageType.Alert);
                     return;
@@ -248,7 +248,7 @@ namespace Zallevan.BillExportForm
                 // 31 × 24 × 3,600,000 = 2,678,400,000, which is 31 days in milliseconds. With the
                 // added day, choosing the 1st to the 31st spans exactly 31 days and is allowed.
                 // Choosing the 1st to the 32nd day is rejected.
-                if (etsamp - stsamp > 31L * 24 * 3600000)
+                if (endStamp - startStamp > 31L * 24 * 3600000)
                 {
                     MessageCall.ShowAlert(this, "TimeCanNotBiggerThan1M", Zallevan.BaseCores.Commons.MessageType.Alert);
                     return;
@@ -346,12 +346,12 @@ namespace Zallevan.BillExportForm
                     // Single quotes are doubled so the text stays inside the SQL string literal.
                     whereSql += string.Format(@" and a.address = '{0}' ", toAddress.Replace("'", "''"));
                 }
-                // "> stsamp - 1" on whole-number timestamps works the same as ">= stsamp", so a
+                // "> startStamp - 1" on whole-number timestamps works the same as ">= startStamp", so a
                 // row stamped exactly at the start midnight is included.
-                whereSql += string.Format(@" and  a.createTimestamp > {0}  ", stsamp - 1);
+                whereSql += string.Format(@" and  a.createTimestamp > {0}  ", startStamp - 1);
                 // The upper bound is strict, so a row stamped exactly at midnight after the end
                 // day is left out.
-                whereSql += string.Format(@" and  a.createTimestamp < {0}  ", etsamp);
+                whereSql += string.Format(@" and  a.createTimestamp < {0}  ", endStamp);
                 // Newest rows come first, and the result is capped at 300,000 rows.
                 selectSql += whereSql + " order by a.createTimestamp desc limit 300000";
 
