@@ -255,11 +255,11 @@ namespace Zallevan.BillExportForm
                 }
                 // Each wallet key and coin key has its own log table, so the table name is put
                 // into the SQL text rather than bound as a parameter.
-                string tablname = BaseCores.Globals.Methods.GetTransLogTableName(walletPubKey, apiCoinType); ;
+                string tableName = BaseCores.Globals.Methods.GetTransLogTableName(walletPubKey, apiCoinType);
                 string selectSql = @"select a.* 
-                                  from " + tablname + @" a ";
+                                  from " + tableName + @" a ";
                 string selectCount = @"select count(a.guid)
-                                  from " + tablname + @" a ";
+                                  from " + tableName + @" a ";
                 // "1 = 1" lets every later filter start with "and", whichever filters are chosen.
                 string whereSql = string.Format(@" where 1 = 1 ");
 
