@@ -358,15 +358,15 @@ namespace Zallevan.BillExportForm
                 // The count query uses the same filters but without the order and the limit.
                 selectCount += whereSql;
                 int dataCount = BaseCores.Globals.DynamicItems.SqliteDbService.GetDataCount(selectCount);
-                List<BaseCores.Entitys.Response.GeneralTransaction> gtfs = BaseCores.Globals.DynamicItems.SqliteDbService.GetDataFormDb<BaseCores.Entitys.Response.GeneralTransaction>(selectSql);
-                foreach (var gtf in gtfs)
+                List<BaseCores.Entitys.Response.GeneralTransaction> transactions = BaseCores.Globals.DynamicItems.SqliteDbService.GetDataFormDb<BaseCores.Entitys.Response.GeneralTransaction>(selectSql);
+                foreach (var transaction in transactions)
                 {
                     // Each stored row becomes a display row of text values. Amount and fee are
                     // still raw integers in text form here and are converted below.
-                    string noteStr = BaseCores.Globals.Methods.GetNoteStr(gtf.note);
-                    string createTimeStr = BaseCores.DataUtils.Util.GetTime(gtf.createTimestamp).ToString("yyyy-MM-dd HH:mm");
-                    string inStr = BaseCores.Globals.Methods.GetLanguage("TransIn"); ;
-                    string outStr = BaseCores.Globals.Methods.GetLanguage("TransOut"); ;
+                    string noteStr = BaseCores.Globals.Methods.GetNoteStr(transaction.note);
+                    string createTimeStr = BaseCores.DataUtils.Util.GetTime(transaction.createTimestamp).ToString("yyyy-MM-dd HH:mm");
+                    string inStr = BaseCores.Globals.Methods.GetLanguage("TransIn");
+                    string outStr = BaseCores.Globals.Methods.GetLanguage("TransOut");
                     Dictionary<int, string> states = new Dictionary<int, string>();
                     states.Add(0, Zallevan.BaseCores.Globals.Methods.GetLanguage("WaitConfirm"));
                     states.Add(1, Zallevan.BaseCores.Globals.Methods.GetLanguage("Succeed"));
@@ -381,7 +381,7 @@ namespace Zallevan.BillExportForm
                     string statusStr = "";
                     // A row with no txId, a planId starting with "AU" and status 9 gets its own
                     // label. planId must not be null here, because StartsWith is called on it.
-                    if(string.IsNullOrEmpty(gtf.txId) && gtf.planId.StartsWith("AU") && gtf.status == 9)
+                    if(string.IsNullOrEmpty(transaction.txId) && transaction.planId.StartsWith("AU") && transaction.status == 9)
                     {
                         statusStr = BaseCores.Globals.Methods.GetLanguage("FinanceOver");
                     }
@@ -389,23 +389,23 @@ namespace Zallevan.BillExportForm
                     {
                         // Status codes not in the table, such as 14 and 15, show the "Unknown"
                         // text.
-                        statusStr = states.ContainsKey(gtf.status) ? states[gtf.status] : unknownStr;
+                        statusStr = states.ContainsKey(transaction.status) ? states[transaction.status] : unknownStr;
                     }                    
                     // For any type other than 1, the amount gets a leading "-". The BigDecimal
                     // parse below accepts that sign.
                     exportTransactionDatas.Add(new BaseCores.Entitys.Response.ExportTransactionData()
                     {
                         coinName = coinName,
-                        planId = gtf.planId,
-                        txid = gtf.txId,
-                        tradeId = gtf.tradeId,
-                        address = gtf.address,
-                        amount = gtf.type == 1 ? gtf.amount : "-" + gtf.amount,
-                        fee = gtf.fee,
+                        planId = transaction.planId,
+                        txid = transaction.txId,
+                        tradeId = transaction.tradeId,
+                        address = transaction.address,
+                        amount = transaction.type == 1 ? transaction.amount : "-" + transaction.amount,
+                        fee = transaction.fee,
                         createTime = createTimeStr,
-                        type = gtf.type == 1 ? inStr : outStr,
+                        type = transaction.type == 1 ? inStr : outStr,
                         noteStr = noteStr,
-                        memo = gtf.memo,
+                        memo = transaction.memo,
                         status = statusStr
                     });
 
@@ -421,26 +421,26 @@ namespace Zallevan.BillExportForm
                     // The precision is looked up from the combined key, not taken from the
                     // decimals constructor argument.
                     var precision = BaseCores.Globals.Methods.GetCoinDecimals(apiCoinType);
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, precision)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, precision)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, precision)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, precision)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
                 else if (coinGroup == 10000 || coinGroup == 10002 || coinGroup == 10007)
                 {
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 8)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 8)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 8)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 8)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
                 else if (coinGroup == 10001 && mainCoinType == coinType.ToString())
                 {
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
                 else if (coinGroup == 10001 && mainCoinType != coinType.ToString())
@@ -448,28 +448,28 @@ namespace Zallevan.BillExportForm
                     // Here the amount uses the decimals passed to the constructor, while the fee
                     // uses 18 places. With decimals = 6, an amount of "2500000" becomes
                     // 2.50000000.
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, decimals)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, decimals)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
                 else if(coinGroup == 10008)
                 {
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
                 else if(coinGroup == 10006 && mainCoinType != coinType.ToString())
                 {
                     // Here the amount uses decimals, while the fee uses 6 places. For example, a
                     // fee of "1000000" becomes 1.00000000.
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, decimals)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 6)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, decimals)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 6)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
                 // Shows how many rows came back, which is at most 300,000 because of the query
