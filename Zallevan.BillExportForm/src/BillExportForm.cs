@@ -357,7 +357,7 @@ namespace Zallevan.BillExportForm
 
                 // The count query uses the same filters but without the order and the limit.
                 selectCount += whereSql;
-                int dataCount = BaseCores.Globals.DynamicItems.SqliteDbService.GetDataCount(selectCount);
+                BaseCores.Globals.DynamicItems.SqliteDbService.GetDataCount(selectCount);
                 List<BaseCores.Entitys.Response.GeneralTransaction> transactions = BaseCores.Globals.DynamicItems.SqliteDbService.GetDataFormDb<BaseCores.Entitys.Response.GeneralTransaction>(selectSql);
                 foreach (var transaction in transactions)
                 {
