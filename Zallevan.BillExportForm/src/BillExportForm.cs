@@ -427,7 +427,7 @@ namespace Zallevan.BillExportForm
                         row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, precision)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
-                else if (coinGroup == 10000 || coinGroup == 10002 || coinGroup == 10007)
+                else if (coinGroup == CoinGroupBase.BTC || coinGroup == CoinGroupBase.USDT || coinGroup == 10007)
                 {
                     exportTransactionDatas.ForEach(row =>
                     {
@@ -435,7 +435,7 @@ namespace Zallevan.BillExportForm
                         row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 8)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
-                else if (coinGroup == 10001 && mainCoinType == coinType)
+                else if (coinGroup == CoinGroupBase.ETH && mainCoinType == coinType)
                 {
                     exportTransactionDatas.ForEach(row =>
                     {
@@ -443,7 +443,7 @@ namespace Zallevan.BillExportForm
                         row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
-                else if (coinGroup == 10001 && mainCoinType != coinType)
+                else if (coinGroup == CoinGroupBase.ETH && mainCoinType != coinType)
                 {
                     // Here the amount uses the decimals passed to the constructor, while the fee
                     // uses 18 places. With decimals = 6, an amount of "2500000" becomes
@@ -462,7 +462,7 @@ namespace Zallevan.BillExportForm
                         row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
-                else if(coinGroup == 10006 && mainCoinType != coinType)
+                else if(coinGroup == (int)BaseCores.Enums.MainCoinGroup.TRC_TOKEN_20 && mainCoinType != coinType)
                 {
                     // Here the amount uses decimals, while the fee uses 6 places. For example, a
                     // fee of "1000000" becomes 1.00000000.
