@@ -105,89 +105,89 @@ namespace Zallevan.BillExportForm
             randDateEdit1.realComboBox.Properties.NullText = BaseCores.Globals.Methods.GetLanguage("EnterDate");
             randDateEdit2.realComboBox.Properties.NullText = BaseCores.Globals.Methods.GetLanguage("EnterDate");
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn3 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn3.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("CoinType");
-            gridColumn3.FieldName = "coinName";
-            gridColumn3.Name = "gridColumnCoinName";
-            gridColumn3.Visible = true;
-            gridView1.Columns.Add(gridColumn3);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnCoinName = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnCoinName.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("CoinType");
+            gridColumnCoinName.FieldName = "coinName";
+            gridColumnCoinName.Name = "gridColumnCoinName";
+            gridColumnCoinName.Visible = true;
+            gridView1.Columns.Add(gridColumnCoinName);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn9 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn9.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("PlanId");
-            gridColumn9.FieldName = "planId";
-            gridColumn9.Name = "gridColumnPlanId";
-            gridColumn9.Visible = true;
-            gridView1.Columns.Add(gridColumn9);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnPlanId = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnPlanId.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("PlanId");
+            gridColumnPlanId.FieldName = "planId";
+            gridColumnPlanId.Name = "gridColumnPlanId";
+            gridColumnPlanId.Visible = true;
+            gridView1.Columns.Add(gridColumnPlanId);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn4 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn4.Caption = "TXID";
-            gridColumn4.FieldName = "txid";
-            gridColumn4.Name = "gridColumnTxid";
-            gridColumn4.Visible = true;
-            gridView1.Columns.Add(gridColumn4);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnTxid = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnTxid.Caption = "TXID";
+            gridColumnTxid.FieldName = "txid";
+            gridColumnTxid.Name = "gridColumnTxid";
+            gridColumnTxid.Visible = true;
+            gridView1.Columns.Add(gridColumnTxid);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn11 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn11.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TradeId");
-            gridColumn11.FieldName = "tradeId";
-            gridColumn11.Name = "gridColumnTradeId";
-            gridColumn11.Visible = true;
-            gridView1.Columns.Add(gridColumn11);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnTradeId = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnTradeId.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TradeId");
+            gridColumnTradeId.FieldName = "tradeId";
+            gridColumnTradeId.Name = "gridColumnTradeId";
+            gridColumnTradeId.Visible = true;
+            gridView1.Columns.Add(gridColumnTradeId);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn5 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn5.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("ToAddress");
-            gridColumn5.FieldName = "address";
-            gridColumn5.Name = "gridColumnAdress";
-            gridColumn5.Visible = true;
-            gridView1.Columns.Add(gridColumn5);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnAddress = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnAddress.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("ToAddress");
+            gridColumnAddress.FieldName = "address";
+            gridColumnAddress.Name = "gridColumnAdress";
+            gridColumnAddress.Visible = true;
+            gridView1.Columns.Add(gridColumnAddress);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn6 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn6.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BAmount");
-            gridColumn6.FieldName = "amount";
-            gridColumn6.Name = "gridColumnAmount";
-            gridColumn6.Visible = true;
-            gridView1.Columns.Add(gridColumn6);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnAmount = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnAmount.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BAmount");
+            gridColumnAmount.FieldName = "amount";
+            gridColumnAmount.Name = "gridColumnAmount";
+            gridColumnAmount.Visible = true;
+            gridView1.Columns.Add(gridColumnAmount);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn8 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn8.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("Fee");
-            gridColumn8.FieldName = "fee";
-            gridColumn8.Name = "gridColumnFee";
-            gridColumn8.Visible = true;
-            gridView1.Columns.Add(gridColumn8);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnFee = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnFee.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("Fee");
+            gridColumnFee.FieldName = "fee";
+            gridColumnFee.Name = "gridColumnFee";
+            gridColumnFee.Visible = true;
+            gridView1.Columns.Add(gridColumnFee);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn7 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn7.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransTime");
-            gridColumn7.FieldName = "createTime";
-            gridColumn7.Name = "gridColumnTime";
-            gridColumn7.Visible = true;
-            gridView1.Columns.Add(gridColumn7);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnTime = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnTime.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransTime");
+            gridColumnTime.FieldName = "createTime";
+            gridColumnTime.Name = "gridColumnTime";
+            gridColumnTime.Visible = true;
+            gridView1.Columns.Add(gridColumnTime);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn12 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn12.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransType");
-            gridColumn12.FieldName = "type";
-            gridColumn12.Name = "gridColumnType";
-            gridColumn12.Visible = true;
-            gridView1.Columns.Add(gridColumn12);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnType = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnType.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransType");
+            gridColumnType.FieldName = "type";
+            gridColumnType.Name = "gridColumnType";
+            gridColumnType.Visible = true;
+            gridView1.Columns.Add(gridColumnType);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn13 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn13.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BusinessType");
-            gridColumn13.FieldName = "noteStr";
-            gridColumn13.Name = "gridColumnBusinessType";
-            gridColumn13.Visible = true;
-            gridView1.Columns.Add(gridColumn13);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnBusinessType = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnBusinessType.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BusinessType");
+            gridColumnBusinessType.FieldName = "noteStr";
+            gridColumnBusinessType.Name = "gridColumnBusinessType";
+            gridColumnBusinessType.Visible = true;
+            gridView1.Columns.Add(gridColumnBusinessType);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn16 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn16.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BusinessTag");
-            gridColumn16.FieldName = "memo";
-            gridColumn16.Name = "gridColumnMemo";
-            gridColumn16.Visible = true;
-            gridView1.Columns.Add(gridColumn16);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnMemo = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnMemo.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BusinessTag");
+            gridColumnMemo.FieldName = "memo";
+            gridColumnMemo.Name = "gridColumnMemo";
+            gridColumnMemo.Visible = true;
+            gridView1.Columns.Add(gridColumnMemo);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn15 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn15.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransStatus");
-            gridColumn15.FieldName = "status";
-            gridColumn15.Name = "gridColumnStatus";
-            gridColumn15.Visible = true;
-            gridView1.Columns.Add(gridColumn15);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnStatus = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnStatus.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransStatus");
+            gridColumnStatus.FieldName = "status";
+            gridColumnStatus.Name = "gridColumnStatus";
+            gridColumnStatus.Visible = true;
+            gridView1.Columns.Add(gridColumnStatus);
 
         }
 
