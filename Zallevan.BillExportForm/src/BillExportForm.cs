@@ -136,7 +136,7 @@ namespace Zallevan.BillExportForm
             DevExpress.XtraGrid.Columns.GridColumn gridColumnAddress = new DevExpress.XtraGrid.Columns.GridColumn();
             gridColumnAddress.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("ToAddress");
             gridColumnAddress.FieldName = "address";
-            gridColumnAddress.Name = "gridColumnAdress";
+            gridColumnAddress.Name = "gridColumnAddress";
             gridColumnAddress.Visible = true;
             gridView1.Columns.Add(gridColumnAddress);
 
