@@ -73,7 +73,7 @@ namespace Zallevan.BillExportForm
             // trailing label is hidden.
             if (BaseCores.Globals.DynamicItems.BaseSetting.language != 0)
             {
-                this.lblSerchBefore.Text = BaseCores.Globals.Methods.GetLanguage("Count");
+                this.lblSearchBefore.Text = BaseCores.Globals.Methods.GetLanguage("Count");
                 this.lblSearchAfter.Visible = false;
             }
             // The search handler compares the combo text with these same localized strings. Any
@@ -105,99 +105,99 @@ namespace Zallevan.BillExportForm
             randDateEdit1.realComboBox.Properties.NullText = BaseCores.Globals.Methods.GetLanguage("EnterDate");
             randDateEdit2.realComboBox.Properties.NullText = BaseCores.Globals.Methods.GetLanguage("EnterDate");
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn3 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn3.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("CoinType");
-            gridColumn3.FieldName = "coinName";
-            gridColumn3.Name = "gridColumnCoinName";
-            gridColumn3.Visible = true;
-            gridView1.Columns.Add(gridColumn3);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnCoinName = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnCoinName.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("CoinType");
+            gridColumnCoinName.FieldName = "coinName";
+            gridColumnCoinName.Name = "gridColumnCoinName";
+            gridColumnCoinName.Visible = true;
+            gridView1.Columns.Add(gridColumnCoinName);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn9 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn9.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("PlanId");
-            gridColumn9.FieldName = "planId";
-            gridColumn9.Name = "gridColumnPlanId";
-            gridColumn9.Visible = true;
-            gridView1.Columns.Add(gridColumn9);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnPlanId = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnPlanId.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("PlanId");
+            gridColumnPlanId.FieldName = "planId";
+            gridColumnPlanId.Name = "gridColumnPlanId";
+            gridColumnPlanId.Visible = true;
+            gridView1.Columns.Add(gridColumnPlanId);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn4 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn4.Caption = "TXID";
-            gridColumn4.FieldName = "txid";
-            gridColumn4.Name = "gridColumnTxid";
-            gridColumn4.Visible = true;
-            gridView1.Columns.Add(gridColumn4);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnTxid = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnTxid.Caption = "TXID";
+            gridColumnTxid.FieldName = "txid";
+            gridColumnTxid.Name = "gridColumnTxid";
+            gridColumnTxid.Visible = true;
+            gridView1.Columns.Add(gridColumnTxid);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn11 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn11.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TradeId");
-            gridColumn11.FieldName = "tradeId";
-            gridColumn11.Name = "gridColumnTradeId";
-            gridColumn11.Visible = true;
-            gridView1.Columns.Add(gridColumn11);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnTradeId = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnTradeId.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TradeId");
+            gridColumnTradeId.FieldName = "tradeId";
+            gridColumnTradeId.Name = "gridColumnTradeId";
+            gridColumnTradeId.Visible = true;
+            gridView1.Columns.Add(gridColumnTradeId);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn5 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn5.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("ToAddress");
-            gridColumn5.FieldName = "address";
-            gridColumn5.Name = "gridColumnAdress";
-            gridColumn5.Visible = true;
-            gridView1.Columns.Add(gridColumn5);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnAddress = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnAddress.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("ToAddress");
+            gridColumnAddress.FieldName = "address";
+            gridColumnAddress.Name = "gridColumnAddress";
+            gridColumnAddress.Visible = true;
+            gridView1.Columns.Add(gridColumnAddress);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn6 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn6.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BAmount");
-            gridColumn6.FieldName = "amount";
-            gridColumn6.Name = "gridColumnAmount";
-            gridColumn6.Visible = true;
-            gridView1.Columns.Add(gridColumn6);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnAmount = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnAmount.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BAmount");
+            gridColumnAmount.FieldName = "amount";
+            gridColumnAmount.Name = "gridColumnAmount";
+            gridColumnAmount.Visible = true;
+            gridView1.Columns.Add(gridColumnAmount);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn8 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn8.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("Fee");
-            gridColumn8.FieldName = "fee";
-            gridColumn8.Name = "gridColumnFee";
-            gridColumn8.Visible = true;
-            gridView1.Columns.Add(gridColumn8);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnFee = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnFee.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("Fee");
+            gridColumnFee.FieldName = "fee";
+            gridColumnFee.Name = "gridColumnFee";
+            gridColumnFee.Visible = true;
+            gridView1.Columns.Add(gridColumnFee);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn7 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn7.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransTime");
-            gridColumn7.FieldName = "createTime";
-            gridColumn7.Name = "gridColumnTime";
-            gridColumn7.Visible = true;
-            gridView1.Columns.Add(gridColumn7);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnTime = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnTime.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransTime");
+            gridColumnTime.FieldName = "createTime";
+            gridColumnTime.Name = "gridColumnTime";
+            gridColumnTime.Visible = true;
+            gridView1.Columns.Add(gridColumnTime);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn12 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn12.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransType");
-            gridColumn12.FieldName = "type";
-            gridColumn12.Name = "gridColumnType";
-            gridColumn12.Visible = true;
-            gridView1.Columns.Add(gridColumn12);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnType = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnType.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransType");
+            gridColumnType.FieldName = "type";
+            gridColumnType.Name = "gridColumnType";
+            gridColumnType.Visible = true;
+            gridView1.Columns.Add(gridColumnType);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn13 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn13.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BusinessType");
-            gridColumn13.FieldName = "noteStr";
-            gridColumn13.Name = "gridColumnBusinessType";
-            gridColumn13.Visible = true;
-            gridView1.Columns.Add(gridColumn13);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnBusinessType = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnBusinessType.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BusinessType");
+            gridColumnBusinessType.FieldName = "noteStr";
+            gridColumnBusinessType.Name = "gridColumnBusinessType";
+            gridColumnBusinessType.Visible = true;
+            gridView1.Columns.Add(gridColumnBusinessType);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn16 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn16.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BusinessTag");
-            gridColumn16.FieldName = "memo";
-            gridColumn16.Name = "gridColumnMemo";
-            gridColumn16.Visible = true;
-            gridView1.Columns.Add(gridColumn16);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnMemo = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnMemo.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("BusinessTag");
+            gridColumnMemo.FieldName = "memo";
+            gridColumnMemo.Name = "gridColumnMemo";
+            gridColumnMemo.Visible = true;
+            gridView1.Columns.Add(gridColumnMemo);
 
-            DevExpress.XtraGrid.Columns.GridColumn gridColumn15 = new DevExpress.XtraGrid.Columns.GridColumn();
-            gridColumn15.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransStatus");
-            gridColumn15.FieldName = "status";
-            gridColumn15.Name = "gridColumnStatus";
-            gridColumn15.Visible = true;
-            gridView1.Columns.Add(gridColumn15);
+            DevExpress.XtraGrid.Columns.GridColumn gridColumnStatus = new DevExpress.XtraGrid.Columns.GridColumn();
+            gridColumnStatus.Caption = Zallevan.BaseCores.Globals.Methods.GetLanguage("TransStatus");
+            gridColumnStatus.FieldName = "status";
+            gridColumnStatus.Name = "gridColumnStatus";
+            gridColumnStatus.Visible = true;
+            gridView1.Columns.Add(gridColumnStatus);
 
         }
 
 
-        private void btnOK_Click(object sender, EventArgs e)
+        private void btnSearch_Click(object sender, EventArgs e)
         {
 
         }
 
-        private void StringForm_Load(object sender, EventArgs e)
+        private void BillExportForm_Load(object sender, EventArgs e)
         {
             // Pins the size the form has when it loads, so the user cannot resize it.
             this.MaximumSize = this.MinimumSize = this.Size;
@@ -205,7 +205,7 @@ namespace Zallevan.BillExportForm
             timer1.Start();
         }
 
-        private void btnFind_MouseClick(object sender, MouseEventArgs e)
+        private void btnSearch_MouseClick(object sender, MouseEventArgs e)
         {
             // Only a left click runs the search.
             if (e.Button == MouseButtons.Left)
@@ -213,9 +213,9 @@ namespace Zallevan.BillExportForm
                 // A new list is made on every search, so an export holds only the rows of the
                 // latest search.
                 exportTransactionDatas = new List<BaseCores.Entitys.Response.ExportTransactionData>();
-                var txID = tbTxidStr.Text.Trim();
-                long stsamp = 0;
-                long etsamp = 0;
+                var toAddress = tbTxidStr.Text.Trim();
+                long startStamp;
+                long endStamp;
                 if (randDateEdit1.EditValue == null)
                 {
                     MessageCall.ShowAlert(this, "EnterStartDate", Zallevan.BaseCores.Commons.MessageType.Alert);
@@ -224,7 +224,7 @@ namespace Zallevan.BillExportForm
                 else
                 {
                     // Uses the date part only, so the range starts at midnight of the start day.
-                    stsamp = BaseCores.Globals.Methods.GetTimeStamp(randDateEdit1.DateTime.Date);
+                    startStamp = BaseCores.Globals.Methods.GetTimeStamp(randDateEdit1.DateTime.Date);
                 }
                 if (randDateEdit2.EditValue == null)
                 {
@@ -236,11 +236,11 @@ namespace Zallevan.BillExportForm
                     // One day is added to the end date so that the whole end day is included. For
                     // example, choosing 1st to 1st gives the range from midnight on the 1st to
                     // midnight on the 2nd.
-                    etsamp = BaseCores.Globals.Methods.GetTimeStamp(randDateEdit2.DateTime.Date.AddDays(1));
+                    endStamp = BaseCores.Globals.Methods.GetTimeStamp(randDateEdit2.DateTime.Date.AddDays(1));
                 }
                 // Because one day was added to the end, equal start and end dates pass this check.
                 // Only an end date before the start date is rejected.
-                if (etsamp - stsamp <= 0)
+                if (endStamp - startStamp <= 0)
                 {
                     MessageCall.ShowAlert(this, "EndDateMustGreaterThanStart", Zallevan.BaseCores.Commons.MessageType.Alert);
                     return;
@@ -248,18 +248,18 @@ namespace Zallevan.BillExportForm
                 // 31 × 24 × 3,600,000 = 2,678,400,000, which is 31 days in milliseconds. With the
                 // added day, choosing the 1st to the 31st spans exactly 31 days and is allowed.
                 // Choosing the 1st to the 32nd day is rejected.
-                if (etsamp - stsamp > 31L * 24 * 3600000)
+                if (endStamp - startStamp > 31L * 24 * 3600000)
                 {
                     MessageCall.ShowAlert(this, "TimeCanNotBiggerThan1M", Zallevan.BaseCores.Commons.MessageType.Alert);
                     return;
                 }
                 // Each wallet key and coin key has its own log table, so the table name is put
                 // into the SQL text rather than bound as a parameter.
-                string tablname = BaseCores.Globals.Methods.GetTransLogTableName(walletPubKey, apiCoinType); ;
+                string tableName = BaseCores.Globals.Methods.GetTransLogTableName(walletPubKey, apiCoinType);
                 string selectSql = @"select a.* 
-                                  from " + tablname + @" a ";
+                                  from " + tableName + @" a ";
                 string selectCount = @"select count(a.guid)
-                                  from " + tablname + @" a ";
+                                  from " + tableName + @" a ";
                 // "1 = 1" lets every later filter start with "and", whichever filters are chosen.
                 string whereSql = string.Format(@" where 1 = 1 ");
 
@@ -341,32 +341,32 @@ namespace Zallevan.BillExportForm
                 }
                 // A blank box adds no condition. Otherwise the text is matched exactly against the
                 // address column.
-                if (txID != "")
+                if (toAddress != "")
                 {
                     // Single quotes are doubled so the text stays inside the SQL string literal.
-                    whereSql += string.Format(@" and a.address = '{0}' ", txID.Replace("'", "''"));
+                    whereSql += string.Format(@" and a.address = '{0}' ", toAddress.Replace("'", "''"));
                 }
-                // "> stsamp - 1" on whole-number timestamps works the same as ">= stsamp", so a
+                // "> startStamp - 1" on whole-number timestamps works the same as ">= startStamp", so a
                 // row stamped exactly at the start midnight is included.
-                whereSql += string.Format(@" and  a.createTimestamp > {0}  ", stsamp - 1);
+                whereSql += string.Format(@" and  a.createTimestamp > {0}  ", startStamp - 1);
                 // The upper bound is strict, so a row stamped exactly at midnight after the end
                 // day is left out.
-                whereSql += string.Format(@" and  a.createTimestamp < {0}  ", etsamp);
+                whereSql += string.Format(@" and  a.createTimestamp < {0}  ", endStamp);
                 // Newest rows come first, and the result is capped at 300,000 rows.
                 selectSql += whereSql + " order by a.createTimestamp desc limit 300000";
 
                 // The count query uses the same filters but without the order and the limit.
                 selectCount += whereSql;
-                int dataCount = BaseCores.Globals.DynamicItems.SqliteDbService.GetDataCount(selectCount);
-                List<BaseCores.Entitys.Response.GeneralTransaction> gtfs = BaseCores.Globals.DynamicItems.SqliteDbService.GetDataFormDb<BaseCores.Entitys.Response.GeneralTransaction>(selectSql);
-                foreach (var gtf in gtfs)
+                BaseCores.Globals.DynamicItems.SqliteDbService.GetDataCount(selectCount);
+                List<BaseCores.Entitys.Response.GeneralTransaction> transactions = BaseCores.Globals.DynamicItems.SqliteDbService.GetDataFormDb<BaseCores.Entitys.Response.GeneralTransaction>(selectSql);
+                foreach (var transaction in transactions)
                 {
                     // Each stored row becomes a display row of text values. Amount and fee are
                     // still raw integers in text form here and are converted below.
-                    string noteStr = BaseCores.Globals.Methods.GetNoteStr(gtf.note);
-                    string createTimeStr = BaseCores.DataUtils.Util.GetTime(gtf.createTimestamp).ToString("yyyy-MM-dd HH:mm");
-                    string inStr = BaseCores.Globals.Methods.GetLanguage("TransIn"); ;
-                    string outStr = BaseCores.Globals.Methods.GetLanguage("TransOut"); ;
+                    string noteStr = BaseCores.Globals.Methods.GetNoteStr(transaction.note);
+                    string createTimeStr = BaseCores.DataUtils.Util.GetTime(transaction.createTimestamp).ToString("yyyy-MM-dd HH:mm");
+                    string inStr = BaseCores.Globals.Methods.GetLanguage("TransIn");
+                    string outStr = BaseCores.Globals.Methods.GetLanguage("TransOut");
                     Dictionary<int, string> states = new Dictionary<int, string>();
                     states.Add(0, Zallevan.BaseCores.Globals.Methods.GetLanguage("WaitConfirm"));
                     states.Add(1, Zallevan.BaseCores.Globals.Methods.GetLanguage("Succeed"));
@@ -381,7 +381,7 @@ namespace Zallevan.BillExportForm
                     string statusStr = "";
                     // A row with no txId, a planId starting with "AU" and status 9 gets its own
                     // label. planId must not be null here, because StartsWith is called on it.
-                    if(string.IsNullOrEmpty(gtf.txId) && gtf.planId.StartsWith("AU") && gtf.status == 9)
+                    if(string.IsNullOrEmpty(transaction.txId) && transaction.planId.StartsWith("AU") && transaction.status == 9)
                     {
                         statusStr = BaseCores.Globals.Methods.GetLanguage("FinanceOver");
                     }
@@ -389,23 +389,23 @@ namespace Zallevan.BillExportForm
                     {
                         // Status codes not in the table, such as 14 and 15, show the "Unknown"
                         // text.
-                        statusStr = states.ContainsKey(gtf.status) ? states[gtf.status] : unknownStr;
+                        statusStr = states.ContainsKey(transaction.status) ? states[transaction.status] : unknownStr;
                     }                    
                     // For any type other than 1, the amount gets a leading "-". The BigDecimal
                     // parse below accepts that sign.
                     exportTransactionDatas.Add(new BaseCores.Entitys.Response.ExportTransactionData()
                     {
                         coinName = coinName,
-                        planId = gtf.planId,
-                        txid = gtf.txId,
-                        tradeId = gtf.tradeId,
-                        address = gtf.address,
-                        amount = gtf.type == 1 ? gtf.amount : "-" + gtf.amount,
-                        fee = gtf.fee,
+                        planId = transaction.planId,
+                        txid = transaction.txId,
+                        tradeId = transaction.tradeId,
+                        address = transaction.address,
+                        amount = transaction.type == 1 ? transaction.amount : "-" + transaction.amount,
+                        fee = transaction.fee,
                         createTime = createTimeStr,
-                        type = gtf.type == 1 ? inStr : outStr,
+                        type = transaction.type == 1 ? inStr : outStr,
                         noteStr = noteStr,
-                        memo = gtf.memo,
+                        memo = transaction.memo,
                         status = statusStr
                     });
 
@@ -421,55 +421,55 @@ namespace Zallevan.BillExportForm
                     // The precision is looked up from the combined key, not taken from the
                     // decimals constructor argument.
                     var precision = BaseCores.Globals.Methods.GetCoinDecimals(apiCoinType);
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, precision)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, precision)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, precision)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, precision)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
-                else if (coinGroup == 10000 || coinGroup == 10002 || coinGroup == 10007)
+                else if (coinGroup == CoinGroupBase.BTC || coinGroup == CoinGroupBase.USDT || coinGroup == 10007)
                 {
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 8)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 8)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 8)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 8)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
-                else if (coinGroup == 10001 && mainCoinType == coinType.ToString())
+                else if (coinGroup == CoinGroupBase.ETH && mainCoinType == coinType)
                 {
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
-                else if (coinGroup == 10001 && mainCoinType != coinType.ToString())
+                else if (coinGroup == CoinGroupBase.ETH && mainCoinType != coinType)
                 {
                     // Here the amount uses the decimals passed to the constructor, while the fee
                     // uses 18 places. With decimals = 6, an amount of "2500000" becomes
                     // 2.50000000.
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, decimals)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, decimals)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
                 else if(coinGroup == 10008)
                 {
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 18)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
-                else if(coinGroup == 10006 && mainCoinType != coinType.ToString())
+                else if(coinGroup == (int)BaseCores.Enums.MainCoinGroup.TRC_TOKEN_20 && mainCoinType != coinType)
                 {
                     // Here the amount uses decimals, while the fee uses 6 places. For example, a
                     // fee of "1000000" becomes 1.00000000.
-                    exportTransactionDatas.ForEach(gtf =>
+                    exportTransactionDatas.ForEach(row =>
                     {
-                        gtf.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, decimals)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
-                        gtf.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(gtf.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 6)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.amount = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.amount).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, decimals)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
+                        row.fee = BaseCores.Globals.Methods.Get3AmountStr(Deveel.Math.BigDecimal.Parse(row.fee).Divide(Zallevan.BaseCores.Globals.Methods.GetPower(10, 6)).SetScale(8, Deveel.Math.RoundingMode.Down).ToPlainString(), 8);
                     });
                 }
                 // Shows how many rows came back, which is at most 300,000 because of the query
@@ -479,7 +479,7 @@ namespace Zallevan.BillExportForm
             }
         }
 
-        private void dSkinButton1_MouseClick(object sender, MouseEventArgs e)
+        private void btnExport_MouseClick(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
