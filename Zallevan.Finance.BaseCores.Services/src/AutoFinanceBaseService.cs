@@ -438,7 +438,7 @@ namespace Zallevan.Finance.BaseCores.Services
             //数据处理
             byte[] bodyBytes = Serializer<PushRequestFeild>.ToBytes(pushRequestFeild);
             //处理协议
-            byte[] bytes = Parse.Req(11002, 0, 1, GetRequestId(), bodyBytes, "wins");
+            byte[] bytes = Parse.Req(NettyCommands.PUSH_REQUEST, 0, 1, GetRequestId(), bodyBytes, "wins");
             //执行协议
             bool sendResult = Send(bytes);
             if (sendResult)
@@ -472,7 +472,7 @@ namespace Zallevan.Finance.BaseCores.Services
         public bool HeartBeat(int RequestId)
         {
             //处理协议头
-            byte[] bytes = Parse.Req(11004, 0, 1, RequestId, null, "wins");
+            byte[] bytes = Parse.Req(NettyCommands.HEART_BEAT, 0, 1, RequestId, null, "wins");
             bool sendResult = Send(bytes);
             logger.Info("心跳请求" + (sendResult ? "发送成功" : "发送失败") + "，商户号：" + DynamicItems.CurrentUser.merchantId);
             return sendResult;
@@ -611,7 +611,7 @@ namespace Zallevan.Finance.BaseCores.Services
                     {
                         byte[] data = new byte[packLength];
                         Marshal.Copy(pData, data, 0, packLength);
-                        if (rsp.pack.Cmd != 21022)
+                        if (rsp.pack.Cmd != NettyCommands.TRADE_QUERY_TRANSLOG)
                             data = Parse.decode(data);
                         BaseParseCall(data, rsp);
                         packLength = ResponsePacket.HEADER_LENGTH;
@@ -665,11 +665,11 @@ namespace Zallevan.Finance.BaseCores.Services
                 {
                     switch (response.pack.Cmd)
                     {
-                        case 11004:
+                        case NettyCommands.HEART_BEAT:
                             logger.Info("请求定时心跳回执！");
                             OnHeartBeatWarning?.Invoke();
                             break;
-                        case 11002:
+                        case NettyCommands.PUSH_REQUEST:
                             OnPushRequest?.Invoke(new CommonInfoFeild
                             {
                                 ErrorID = erspInfo.ErrorID
