@@ -149,30 +149,30 @@ namespace Zallevan.Finance.BaseCores.Services
         /// <summary>
         /// 精简计数器
         /// </summary>
-        private int serviceT;
+        private int heartBeatTicks;
         /// <summary>
         /// 线程计数器
         /// </summary>
-        private int threadCount;
+        private int tickCount;
         /// <summary>
         /// 定时线程程序
         /// </summary>
         private void serviceTimer_Elapsed(Object sender, ElapsedEventArgs e)
         {
-            threadCount++;
+            tickCount++;
             if (Methods.GetInternetConnectedState())
             {
-                if (HasLogin && threadCount % 2 == 0 && !DynamicItems.GetForceQuit())
+                if (HasLogin && tickCount % 2 == 0 && !DynamicItems.GetForceQuit())
                 {
                     if (IsConnected && IsLogin)
                     {
-                        if (serviceT < 30)
+                        if (heartBeatTicks < 30)
                         {
-                            serviceT++;
+                            heartBeatTicks++;
                         }
                         else
                         {
-                            serviceT = 0;
+                            heartBeatTicks = 0;
                             HeartBeatNm(GetRequestId());
                         }
                         if (!IsPush)
@@ -342,15 +342,15 @@ namespace Zallevan.Finance.BaseCores.Services
             {
                 if (ip.Contains(":"))
                 {
-                    string[] s = ip.Split(':');
-                    config.IP = s[0];
-                    config.Port = Convert.ToInt32(s[1]);
+                    string[] ipAndPort = ip.Split(':');
+                    config.IP = ipAndPort[0];
+                    config.Port = Convert.ToInt32(ipAndPort[1]);
                 }
                 else if (ip.Contains("："))
                 {
-                    string[] s = ip.Split('：');
-                    config.IP = s[0];
-                    config.Port = Convert.ToInt32(s[1]);
+                    string[] ipAndPort = ip.Split('：');
+                    config.IP = ipAndPort[0];
+                    config.Port = Convert.ToInt32(ipAndPort[1]);
                 }
                 else
                 {
@@ -643,7 +643,7 @@ namespace Zallevan.Finance.BaseCores.Services
         {
             try
             {
-                CommonResult crsp = null;
+                CommonResult crsp;
                 CommonInfoFeild erspInfo = new CommonInfoFeild
                 {
                     ErrorID = 0
