@@ -194,11 +194,8 @@ namespace Zallevan.Finance.BaseCores.Services
                     case ResponseCommand.pullFinanceResult:
                         {
                             //main回执
-                            RspCollectFeild collectFeild = null;
+                            RspCollectFeild collectFeild;
                             collectFeild = bytes.ToObject<RspCollectFeild>();
-                            collectFeild.resultCode = collectFeild.resultCode;
-                            collectFeild.resultMsg = collectFeild.resultMsg;
-                            collectFeild.resultData = collectFeild.resultData;
                             if (this.FinanceOperate.ContainsKey(collectFeild.uid))
                             {
                                 if (!string.IsNullOrEmpty(collectFeild.resultData))
@@ -248,13 +245,13 @@ namespace Zallevan.Finance.BaseCores.Services
                     case ResponseCommand.pushTx:
                         {
                             //push回执
-                            PushTransactionFeild pushFeild = null;
+                            PushTransactionFeild pushFeild;
                             pushFeild = bytes.ToObject<PushTransactionFeild>();
                             if (pushFeild != null)
                             {
                                 if (FinanceMonitorStr.ContainsKey(pushFeild.txId))
                                 {
-                                    string info_str = "";
+                                    string info_str;
                                     // Status 2 means the transfer failed. Any other status is
                                     // reported as success.
                                     if (pushFeild.status == 2)
@@ -288,7 +285,7 @@ namespace Zallevan.Finance.BaseCores.Services
                     case ResponseCommand.financeSetting:
                         if (info.ErrorID == 0)
                         {
-                            RspCashFinanceRechargeFeild financeSettingList = null;
+                            RspCashFinanceRechargeFeild financeSettingList;
                             financeSettingList = bytes.ToObject<RspCashFinanceRechargeFeild>();
                             if (financeSettingList != null)
                             {
@@ -345,7 +342,7 @@ namespace Zallevan.Finance.BaseCores.Services
                         //消息推送
                         if (info.ErrorID == 0)
                         {
-                            PushMessage pushMessage = null;
+                            PushMessage pushMessage;
                             pushMessage = bytes.ToObject<PushMessage>();
                             if (pushMessage != null)
                             {
@@ -360,7 +357,7 @@ namespace Zallevan.Finance.BaseCores.Services
                     case ResponseCommand.refblock:
                         if (info.ErrorID == 0)
                         {
-                            RspRefBlock refFeild = null;
+                            RspRefBlock refFeild;
                             refFeild = bytes.ToObject<RspRefBlock>();
                             if (refFeild != null && refFeild.resultCode == 200)
                             {
@@ -602,7 +599,7 @@ namespace Zallevan.Finance.BaseCores.Services
         /// </summary>
         public bool GetFinanceRechargeSetting()
         {
-            RequestCommand cmd = (RequestCommand)((short)RequestCommand.financeSetting);
+            RequestCommand cmd = RequestCommand.financeSetting;
             if (DynamicItems.CurrentWallet == null)
             {
                 return false;
@@ -649,7 +646,7 @@ namespace Zallevan.Finance.BaseCores.Services
         public bool GetRefBlock(string apiCoinType)
         {
             string mainCoinType = apiCoinType.Split('@')[0];
-            RequestCommand cmd = (RequestCommand)((short)RequestCommand.refblock);
+            RequestCommand cmd = RequestCommand.refblock;
             if (!IsLogin)
             {
                 return false;
@@ -660,7 +657,7 @@ namespace Zallevan.Finance.BaseCores.Services
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 apiCoinType = mainCoinType + "@" + mainCoinType
             };
-            var dataBytes = feid.ToBytes();
+            feid.ToBytes();
             var requestId = GetRequestId(true);
             return SendDataToService(feid, (short)cmd, this, "QueryRefInfo", requestId);
         }
@@ -671,9 +668,9 @@ namespace Zallevan.Finance.BaseCores.Services
         /// </summary>
         public bool TransactionOpetate(string settingGuid, ExchangeAssress ExchangeAssressData, string signTxStr, CoinData coinData, string fromAddress, SendBuilder sendBuilder, List<string> ToAddress = null, int trancType = 0, string mainPlanGuid = "", bool transferBySmart = false, string message = "")
         {
-            RequestCommand cmd = (RequestCommand)((short)RequestCommand.pullFinance);
+            RequestCommand cmd = RequestCommand.pullFinance;
             var requestId = GetRequestId(true);
-            var feeCnfg = Methods.GetBtcTransSetting(coinData.MainCoinType);
+            Methods.GetBtcTransSetting(coinData.MainCoinType);
             string planId = mainPlanGuid;
 
             if (!IsLogin)
@@ -682,7 +679,7 @@ namespace Zallevan.Finance.BaseCores.Services
             }
 
             SendTag sendTag = new SendTag();
-            string send_build = "";
+            string send_build;
 
             // Only TRC20 and ERC20 token coins attach the builder. For every other coin group,
             // sendBuild is the JSON of an empty list.
@@ -708,7 +705,7 @@ namespace Zallevan.Finance.BaseCores.Services
             request.merchantId = DynamicItems.CurrentUser.merchantId;
             request.userId = DynamicItems.CurrentUser.userId;
             request.walletPubKey = DynamicItems.CurrentWallet.WalletMasterPubKey;
-            request.businessType = 3;
+            request.businessType = (int)TransactionType.collect;
             request.tradeMemo = "";
             // tradeApplyData starts with a six-digit marker for trancType 0, 1 or 2, followed by
             // each destination address after an "@". For example, trancType 1 with ToAddress [a,
@@ -742,9 +739,8 @@ namespace Zallevan.Finance.BaseCores.Services
                 addresses += (addresses == "" ? p : "@" + p);
             });
             request.addresses = addresses;
-            var mainCoinType = coinData.MainCoinType;
-            var dataBytes = request.ToBytes();
-            var time = Util.GetTimeStamp();
+            request.ToBytes();
+            Util.GetTimeStamp();
             // The uid is assigned after the ToBytes call above. SendDataToService serializes the
             // request again, so the uid is still sent. It must stay set before that call, because
             // the receipt is matched on it.
