@@ -144,19 +144,19 @@ namespace Zallevan.Finance.BaseCores.Services
             var cmd = (short)RequestCommand.dropFinance;
             var requestId = this.GetRequestId(true);
 
-            var collectFeild = new DropFinanceReq()
+            var dropFinanceReq = new DropFinanceReq()
             {
                 planId = mainPlanGuid,
                 apiCoinType = apiCoinType,
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 userId = DynamicItems.CurrentUser.userId
             };
-            var dataBytes = collectFeild.ToBytes();
+            var dataBytes = dropFinanceReq.ToBytes();
             var req_data = Parse.Req(cmd, 0, 1, requestId, dataBytes, "wins");
             bool sendSucceed = Send(req_data);
-            var adr = string.Format("取消归集请求{0}，商户号：{1}", sendSucceed ? "发送成功" : "发送失败", DynamicItems.CurrentUser.merchantId.ToString());
+            var logText = string.Format("取消归集请求{0}，商户号：{1}", sendSucceed ? "发送成功" : "发送失败", DynamicItems.CurrentUser.merchantId.ToString());
 
-            logger.Info(adr);
+            logger.Info(logText);
 
             return sendSucceed;
         }
@@ -609,12 +609,12 @@ namespace Zallevan.Finance.BaseCores.Services
                 return false;
             }
 
-            var feid = new ReqFinanceRechargeFeild()
+            var rechargeSettingReq = new ReqFinanceRechargeFeild()
             {
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 walletPubKey = DynamicItems.CurrentWallet.WalletMasterPubKey,
             };
-            return SendDataToService(feid, (short)cmd, this, "QueryColletionSetting");
+            return SendDataToService(rechargeSettingReq, (short)cmd, this, "QueryColletionSetting");
         }
 
         /// <summary>
@@ -652,14 +652,14 @@ namespace Zallevan.Finance.BaseCores.Services
                 return false;
             }
 
-            var feid = new ReqRefBlock()
+            var refBlockReq = new ReqRefBlock()
             {
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 apiCoinType = mainCoinType + "@" + mainCoinType
             };
-            feid.ToBytes();
+            refBlockReq.ToBytes();
             var requestId = GetRequestId(true);
-            return SendDataToService(feid, (short)cmd, this, "QueryRefInfo", requestId);
+            return SendDataToService(refBlockReq, (short)cmd, this, "QueryRefInfo", requestId);
         }
 
         /// <summary>
@@ -808,7 +808,7 @@ namespace Zallevan.Finance.BaseCores.Services
         /// </summary>
         private bool SendDataToService<T>(T request, short cmd, AutoFinanceBaseService baseService, string key, int reqId = -1)
         {
-            string financeDroped = Methods.GetLanguage(key);
+            string requestName = Methods.GetLanguage(key);
             {
                 int requestId = reqId;
                 if (reqId == -1)
@@ -821,14 +821,14 @@ namespace Zallevan.Finance.BaseCores.Services
 
                 if (sendSucceed)
                 {
-                    baseService.BaseServiceStateStrChanged?.Invoke(Methods.GetLanguage("RequestSenducceed", financeDroped));
-                    baseService.logger.Info(Methods.GetLanguage("RequestSenducceed", financeDroped) + " ，mechantId：" + DynamicItems.CurrentUser.merchantId.ToString() + "，cmd：" + cmd.ToString());
+                    baseService.BaseServiceStateStrChanged?.Invoke(Methods.GetLanguage("RequestSenducceed", requestName));
+                    baseService.logger.Info(Methods.GetLanguage("RequestSenducceed", requestName) + " ，mechantId：" + DynamicItems.CurrentUser.merchantId.ToString() + "，cmd：" + cmd.ToString());
                 }
                 else
                 {
 
-                    baseService.BaseServiceStateStrChanged?.Invoke(Methods.GetLanguage("RequestSendFailed", financeDroped));
-                    baseService.logger.Info(Methods.GetLanguage("RequestSendFailed", financeDroped) + " ，mechantId：" + DynamicItems.CurrentUser.merchantId.ToString() + "，cmd：" + cmd.ToString());
+                    baseService.BaseServiceStateStrChanged?.Invoke(Methods.GetLanguage("RequestSendFailed", requestName));
+                    baseService.logger.Info(Methods.GetLanguage("RequestSendFailed", requestName) + " ，mechantId：" + DynamicItems.CurrentUser.merchantId.ToString() + "，cmd：" + cmd.ToString());
                 }
 
                 return sendSucceed;
