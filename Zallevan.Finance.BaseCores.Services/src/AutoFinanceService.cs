@@ -251,7 +251,7 @@ namespace Zallevan.Finance.BaseCores.Services
         /// Refreshes the TRON balance and energy at most once per minute. The test is strictly
         /// greater than one minute, so with 5-second ticks the gap is a little over 60 seconds.
         /// </summary>
-        private void serviceTimer1_Elapsed(object sender, ElapsedEventArgs e)
+        private void balanceTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             DateTime now = DateTime.Now;
             if (now.Subtract(lastQueryTime).TotalMinutes > 1)
@@ -632,17 +632,17 @@ namespace Zallevan.Finance.BaseCores.Services
         }
 
 
-        public Timer ServiceTimer1
+        public Timer BalanceTimer
         {
             get
             {
-                if (serviceTimer1 == null)
+                if (balanceTimer == null)
                 {
-                    serviceTimer1 = new Timer();
-                    serviceTimer1.Interval = 5000;
-                    serviceTimer1.Elapsed += new ElapsedEventHandler(serviceTimer1_Elapsed);
+                    balanceTimer = new Timer();
+                    balanceTimer.Interval = 5000;
+                    balanceTimer.Elapsed += new ElapsedEventHandler(balanceTimer_Elapsed);
                 }
-                return serviceTimer1;
+                return balanceTimer;
             }
         }
 
@@ -653,12 +653,12 @@ namespace Zallevan.Finance.BaseCores.Services
         public void Start()
         {
             ServiceTimer.Start();
-            ServiceTimer1.Start();
+            BalanceTimer.Start();
         }
 
 
         Timer serviceTimer;
-        Timer serviceTimer1;
+        Timer balanceTimer;
 
         /// <summary>
         /// One plan per rule guid, filled by CreateFinancePlan and cleared when the rule is
