@@ -349,23 +349,23 @@ namespace Zallevan.Finance.BaseCores.Services
 
                 foreach (string coinType in cashFinanceBaseDatas.Keys)
                 {
-                    ConcurrentDictionary<string, FinanceBaseEx> dic = null;
+                    ConcurrentDictionary<string, FinanceBaseEx> coinRules = null;
                     try
                     {
-                        dic = cashFinanceBaseDatas[coinType];
+                        coinRules = cashFinanceBaseDatas[coinType];
                     }
                     catch (Exception)
                     {
                     }
-                    if (dic == null)
+                    if (coinRules == null)
                         continue;
 
-                    foreach (string financeBaseIceGuid in dic.Keys)
+                    foreach (string financeBaseIceGuid in coinRules.Keys)
                     {
                         FinanceBaseEx financeBase = null;
                         try
                         {
-                            financeBase = dic[financeBaseIceGuid];
+                            financeBase = coinRules[financeBaseIceGuid];
                         }
                         catch (Exception)
                         {
@@ -564,7 +564,7 @@ namespace Zallevan.Finance.BaseCores.Services
             {
                 sendBuilder.fee = tronEnergy.estimatedTrx;
                 sendBuilder.net = 0;
-                sendBuilder.energy = (long)tronEnergy.energyUsed;
+                sendBuilder.energy = tronEnergy.energyUsed;
             }
             else
             {
@@ -576,39 +576,36 @@ namespace Zallevan.Finance.BaseCores.Services
             ExchangeAssress exchangeAssress = new ExchangeAssress(operateCoinData.ApiCoinType);
             exchangeAssress.addresses.Add(tronAutoCollectBalanceVO.address);
 
-            Trx20Transaction trxCRC20Transaction = new Trx20Transaction();
-            trxCRC20Transaction.from = tronAutoCollectBalanceVO.address;
-            trxCRC20Transaction.to = financeBase.address;
-            trxCRC20Transaction.ref_block_num = refBlock.blockHeight;
-            trxCRC20Transaction.ref_block_hash = refBlock.blockId;
-            trxCRC20Transaction.contract_address = operateCoinData.CoinType;
+            Trx20Transaction trc20Transaction = new Trx20Transaction();
+            trc20Transaction.from = tronAutoCollectBalanceVO.address;
+            trc20Transaction.to = financeBase.address;
+            trc20Transaction.ref_block_num = refBlock.blockHeight;
+            trc20Transaction.ref_block_hash = refBlock.blockId;
+            trc20Transaction.contract_address = operateCoinData.CoinType;
             // Converts back to integer base units, truncating. For example, 1.234567 with 6
             // decimals gives "1234567".
             string txAmount = amount.SetScale(operateCoinData.Decimals, RoundingMode.Down).Multiply(Methods.GetPower(10, operateCoinData.Decimals)).SetScale(0, RoundingMode.Down).ToPlainString();
-            trxCRC20Transaction.amount = txAmount;
+            trc20Transaction.amount = txAmount;
 
 
-            string txContent1 = JsonConvert.SerializeObject(trxCRC20Transaction);
-            string txRaw = CoinBase.NewTransactionByJson(txContent1, operateCoinData.ApiCoinType);
+            string txContent = JsonConvert.SerializeObject(trc20Transaction);
+            string txRaw = CoinBase.NewTransactionByJson(txContent, operateCoinData.ApiCoinType);
 
-            List<long> indexs = new List<long>();
-            List<string> addresses3 = new List<string>();
-            addresses3.Add(financeBase.address);
+            List<long> indexes = new List<long>();
             // The signer receives the derivation index of the source deposit address. Its key
             // signs the transfer.
-            indexs.Add(Convert.ToInt64(tronAutoCollectBalanceVO.addressIndex));
-            bool signatured = false;
-            string signTxRaw = DynamicItems.HardWareWalletService.SignatureTransaction(txRaw, AutoFinanceGlobals.AutoFinanceService.password, indexs, operateCoinData.ApiCoinType, "", 2,
+            indexes.Add(tronAutoCollectBalanceVO.addressIndex);
+            string signTxRaw = DynamicItems.HardWareWalletService.SignatureTransaction(txRaw, AutoFinanceGlobals.AutoFinanceService.password, indexes, operateCoinData.ApiCoinType, "", 2,
                                                         Methods.GetLanguage("HereAreSomeTransNeedConfirm", amount, operateCoinData.CoinName, Methods.GetLanguage("Finance")));
-            string remark = Methods.GetLanguage("AutoFinanceFromToAmount", trxCRC20Transaction.from, trxCRC20Transaction.to, amount.ToPlainString() + " " + operateCoinData.CoinName);
+            string remark = Methods.GetLanguage("AutoFinanceFromToAmount", trc20Transaction.from, trc20Transaction.to, amount.ToPlainString() + " " + operateCoinData.CoinName);
 
             // On failure only a log line is written; the balance is left in place and can qualify
             // again on the next pass.
             if (!AutoFinanceGlobals.AutoFinanceManagerService.TransactionOpetate(financeBase.guid, exchangeAssress, signTxRaw, operateCoinData,
-                trxCRC20Transaction.from, sendBuilder, new List<string>() { trxCRC20Transaction.to },
+                trc20Transaction.from, sendBuilder, new List<string>() { trc20Transaction.to },
                 1, plan.mainPlanGuid, true, remark))
             {
-                AddLog(Methods.GetLanguage("AutoFinanceSendServiceFailed", trxCRC20Transaction.from, trxCRC20Transaction.to, amount.ToPlainString() + " " + operateCoinData.CoinName));
+                AddLog(Methods.GetLanguage("AutoFinanceSendServiceFailed", trc20Transaction.from, trc20Transaction.to, amount.ToPlainString() + " " + operateCoinData.CoinName));
             }
         }
 
