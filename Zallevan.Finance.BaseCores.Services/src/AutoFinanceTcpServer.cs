@@ -45,7 +45,7 @@ namespace Zallevan.Finance.BaseCores.Services
         }
         public bool Start(string ip, ushort port)
         {
-            bool flag = false;
+            bool started = false;
             try
             {
                 SetAppState(AppState.Starting);
@@ -58,7 +58,7 @@ namespace Zallevan.Finance.BaseCores.Services
 
                     //api通信端口
                     #region 启动Api通试端口
-                    flag = true;
+                    started = true;
                     #endregion
                 }
                 else
@@ -70,7 +70,7 @@ namespace Zallevan.Finance.BaseCores.Services
             {
                 SetAppState(AppState.Error);
             }
-            return flag;
+            return started;
         }
         //停止Api通信服务端口
         private void Stop()
@@ -108,8 +108,8 @@ namespace Zallevan.Finance.BaseCores.Services
                     //当为空时，不发送空包
                     return true;
                 }
-                byte[] sb = Encoding.UTF8.GetBytes(msg);
-                byte[] data = AutoFinanceParse.Req(nettyCommand, 1L, requestId, sb, 200);
+                byte[] body = Encoding.UTF8.GetBytes(msg);
+                byte[] data = AutoFinanceParse.Req(nettyCommand, 1L, requestId, body, 200);
                 
                 return server.Send(connId, data, data.Length);
             }
@@ -204,22 +204,22 @@ namespace Zallevan.Finance.BaseCores.Services
                                 AutoFinanceGlobals.AutoFinanceService.InitFinanceData(p);
                             });
                         }
-                        CommonResultRespone<List<FinanceBaseEx>> respone_obj = new CommonResultRespone<List<FinanceBaseEx>>()
+                        CommonResultRespone<List<FinanceBaseEx>> setRulesResponse = new CommonResultRespone<List<FinanceBaseEx>>()
                         {
                             code = 200,
                             message = "success",
                             data = AutoFinanceGlobals.AutoFinanceService.GetFinanceBaseIces()
                         };
-                        this.Send(connId, (short)30001, respone_obj, response.pack.RequestId);
+                        this.Send(connId, (short)30001, setRulesResponse, response.pack.RequestId);
                         break;
                     case 30002:
-                        CommonResultRespone<List<FinanceBaseEx>> respone_obj1 = new CommonResultRespone<List<FinanceBaseEx>>()
+                        CommonResultRespone<List<FinanceBaseEx>> listRulesResponse = new CommonResultRespone<List<FinanceBaseEx>>()
                         {
                             code = 200,
                             message = "success",
                             data = AutoFinanceGlobals.AutoFinanceService.GetFinanceBaseIces()
                         };
-                        this.Send(connId, (short)30002, respone_obj1, response.pack.RequestId);
+                        this.Send(connId, (short)30002, listRulesResponse, response.pack.RequestId);
                         break;
                 }
             }
