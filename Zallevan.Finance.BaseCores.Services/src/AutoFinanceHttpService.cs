@@ -43,7 +43,7 @@ namespace Zallevan.Finance.BaseCores.Services
         /// </summary>
         private System.Timers.Timer managerServiceTimer = null;
         private bool packageSuc;
-        private bool logining;
+        private bool gettingToken;
         #endregion
         /// <summary>
         /// 管理服务器定时器时间到后执行事件
@@ -274,8 +274,8 @@ namespace Zallevan.Finance.BaseCores.Services
                     var sign = Methods.Md5Sign(DynamicItems.CurrentUser.userName + DynamicItems.MacDevice.deviceGuid + DynamicItems.CurrentUser.merchantId.ToString(), Methods.mskey);
                     headerDic.Add("sign", sign);
                     var postData = new { merchantId = DynamicItems.CurrentUser.merchantId, userName = DynamicItems.CurrentUser.userName };
-                    var jobInfoJson = JsonConvert.SerializeObject(postData);
-                    var results = JsonConvert.DeserializeObject<PackageInfoResponse>(HttpProvider.HttpPostRaw(url, jobInfoJson, headerDic, "POST"));
+                    var postJson = JsonConvert.SerializeObject(postData);
+                    var results = JsonConvert.DeserializeObject<PackageInfoResponse>(HttpProvider.HttpPostRaw(url, postJson, headerDic, "POST"));
 
                     if (results.code == 200 && results.data != null)
                     {
@@ -325,9 +325,9 @@ namespace Zallevan.Finance.BaseCores.Services
 
         public void GetToken()
         {
-            if (logining)
+            if (gettingToken)
                 return;
-            logining = true;
+            gettingToken = true;
             new Thread(() =>
             {
                 try
@@ -359,7 +359,7 @@ namespace Zallevan.Finance.BaseCores.Services
                 }
                 finally
                 {
-                    logining = false;
+                    gettingToken = false;
                 }
             })
             { IsBackground = true }.Start();
@@ -449,12 +449,12 @@ namespace Zallevan.Finance.BaseCores.Services
         {
             try
             {
-                string ContractBase58Address = CoinBase.TransferParamsAbi(toAddress, "1", apiCoinType);
+                string transferParams = CoinBase.TransferParamsAbi(toAddress, "1", apiCoinType);
                 string[] coinInfos = apiCoinType.Split('@');
                 var url = hostStr.EndsWith("/") ? hostStr : hostStr + "/";
                 var headerDic = new Dictionary<string, string>();
                 headerDic.Add("Bearer", token);
-                var res = JsonConvert.DeserializeObject<CommonResultRespone<TronEnergyDTO>>(HttpProvider.HttpPostRaw(url + "/tron/resource/fee" + string.Format("?ownerAddress={0}&&contractAddress={1}&&parameter={2}", string.IsNullOrEmpty(fromAddress) ? "TSaRZDiBPD8Rd5vrvX8a4zgunHczM9mj8S" : fromAddress, coinInfos[1], ContractBase58Address), "", headerDic, "GET"));
+                var res = JsonConvert.DeserializeObject<CommonResultRespone<TronEnergyDTO>>(HttpProvider.HttpPostRaw(url + "/tron/resource/fee" + string.Format("?ownerAddress={0}&&contractAddress={1}&&parameter={2}", string.IsNullOrEmpty(fromAddress) ? "TSaRZDiBPD8Rd5vrvX8a4zgunHczM9mj8S" : fromAddress, coinInfos[1], transferParams), "", headerDic, "GET"));
                 if (res != null && res.code == 200 && res.data != null)
                 {
                     if (coinInfos[0] == coinInfos[1])
@@ -486,11 +486,11 @@ namespace Zallevan.Finance.BaseCores.Services
             {
                 var headerDic = new Dictionary<string, string>();
                 headerDic.Add("Bearer", token);
-                var res1 = JsonConvert.DeserializeObject<CommonResultRespone<TrxResourceRsp>>(HttpProvider.HttpPostRaw(url + "/tron/resource/address" + string.Format("?address={0}", address), address, headerDic, "GET"));
-                if (res1 != null && res1.data != null)
+                var res = JsonConvert.DeserializeObject<CommonResultRespone<TrxResourceRsp>>(HttpProvider.HttpPostRaw(url + "/tron/resource/address" + string.Format("?address={0}", address), address, headerDic, "GET"));
+                if (res != null && res.data != null)
                 {
-                    res1.data.address = address;
-                    return res1.data;
+                    res.data.address = address;
+                    return res.data;
                 }
             }
             catch (Exception e)
@@ -743,17 +743,17 @@ namespace Zallevan.Finance.BaseCores.Services
         {
             var url = host;
             var headerDic = new Dictionary<string, string>();
-            var pramsDic = new Dictionary<string, string>();
+            var paramDic = new Dictionary<string, string>();
             try
             {
-                var req = HttpProvider.HttpExcute(new HttpRequestParameter()
+                var response = HttpProvider.HttpExcute(new HttpRequestParameter()
                 {
                     Url = url,
                     IsPost = false,
                     Encoding = Encoding.UTF8,
-                    Parameters = pramsDic
+                    Parameters = paramDic
                 }, headerDic);
-                var body = req.Body;
+                var body = response.Body;
 
                 if (!string.IsNullOrEmpty(body) && StrRegex.ValidateIPAddress(body))
                 {
@@ -776,7 +776,7 @@ namespace Zallevan.Finance.BaseCores.Services
         {
             var url = StaticItems.CommonSetting.apiHostUrl + "ip";
             var headerDic = new Dictionary<string, string>();
-            var pramsDic = new Dictionary<string, string>();
+            var paramDic = new Dictionary<string, string>();
             try
             {
                 var exResult = JsonConvert.DeserializeObject<CommonResultRespone>(HttpProvider.HttpExcute(new HttpRequestParameter()
@@ -784,7 +784,7 @@ namespace Zallevan.Finance.BaseCores.Services
                     Url = url,
                     IsPost = false,
                     Encoding = Encoding.UTF8,
-                    Parameters = pramsDic
+                    Parameters = paramDic
                 }, headerDic).Body);
                 if (exResult.code == 200 && !string.IsNullOrEmpty(exResult.message))
                 {
