@@ -285,18 +285,18 @@ namespace Zallevan.Finance.BaseCores.Services
                     case ResponseCommand.financeSetting:
                         if (info.ErrorID == 0)
                         {
-                            RspCashFinanceRechargeFeild financeSettingList;
-                            financeSettingList = bytes.ToObject<RspCashFinanceRechargeFeild>();
-                            if (financeSettingList != null)
+                            RspCashFinanceRechargeFeild financeSettingRsp;
+                            financeSettingRsp = bytes.ToObject<RspCashFinanceRechargeFeild>();
+                            if (financeSettingRsp != null)
                             {
                                 // Existing rows for the wallet are deleted before the new
                                 // thresholds are inserted, so the table matches the latest reply.
                                 // The pubkey comes from the reply, or from the current wallet if
                                 // the reply has none. Single quotes are doubled for the SQL
                                 // literal.
-                                if (!String.IsNullOrEmpty(financeSettingList.walletPubKey))
+                                if (!String.IsNullOrEmpty(financeSettingRsp.walletPubKey))
                                 {
-                                    var delSql = string.Format("delete from tb_zallevan_finance_address where walletPubKey = '{0}'", financeSettingList.walletPubKey.Replace("'", "''"));
+                                    var delSql = string.Format("delete from tb_zallevan_finance_address where walletPubKey = '{0}'", financeSettingRsp.walletPubKey.Replace("'", "''"));
                                     DynamicItems.SqliteDbService.OperateDataBase(delSql);
                                 }
                                 else if (DynamicItems.CurrentWallet != null)
@@ -309,7 +309,7 @@ namespace Zallevan.Finance.BaseCores.Services
                                 // Rows without both a mainCoinType and a coinType are skipped. A
                                 // missing amountMax becomes "-1", meaning no threshold. Only when
                                 // amountMax is present does a missing amountMin become "0".
-                                financeSettingList.CashFinanceBaseData.ForEach(p =>
+                                financeSettingRsp.CashFinanceBaseData.ForEach(p =>
                                 {
                                     if (!String.IsNullOrEmpty(p.mainCoinType) && !String.IsNullOrEmpty(p.coinType))
                                     {
