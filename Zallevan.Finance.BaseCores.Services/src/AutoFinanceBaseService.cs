@@ -149,30 +149,30 @@ namespace Zallevan.Finance.BaseCores.Services
         /// <summary>
         /// 精简计数器
         /// </summary>
-        private int serviceT;
+        private int heartBeatTicks;
         /// <summary>
         /// 线程计数器
         /// </summary>
-        private int threadCount;
+        private int tickCount;
         /// <summary>
         /// 定时线程程序
         /// </summary>
         private void serviceTimer_Elapsed(Object sender, ElapsedEventArgs e)
         {
-            threadCount++;
+            tickCount++;
             if (Methods.GetInternetConnectedState())
             {
-                if (HasLogin && threadCount % 2 == 0 && !DynamicItems.GetForceQuit())
+                if (HasLogin && tickCount % 2 == 0 && !DynamicItems.GetForceQuit())
                 {
                     if (IsConnected && IsLogin)
                     {
-                        if (serviceT < 30)
+                        if (heartBeatTicks < 30)
                         {
-                            serviceT++;
+                            heartBeatTicks++;
                         }
                         else
                         {
-                            serviceT = 0;
+                            heartBeatTicks = 0;
                             HeartBeatNm(GetRequestId());
                         }
                         if (!IsPush)
@@ -342,15 +342,15 @@ namespace Zallevan.Finance.BaseCores.Services
             {
                 if (ip.Contains(":"))
                 {
-                    string[] s = ip.Split(':');
-                    config.IP = s[0];
-                    config.Port = Convert.ToInt32(s[1]);
+                    string[] ipAndPort = ip.Split(':');
+                    config.IP = ipAndPort[0];
+                    config.Port = Convert.ToInt32(ipAndPort[1]);
                 }
                 else if (ip.Contains("："))
                 {
-                    string[] s = ip.Split('：');
-                    config.IP = s[0];
-                    config.Port = Convert.ToInt32(s[1]);
+                    string[] ipAndPort = ip.Split('：');
+                    config.IP = ipAndPort[0];
+                    config.Port = Convert.ToInt32(ipAndPort[1]);
                 }
                 else
                 {
@@ -438,7 +438,7 @@ namespace Zallevan.Finance.BaseCores.Services
             //数据处理
             byte[] bodyBytes = Serializer<PushRequestFeild>.ToBytes(pushRequestFeild);
             //处理协议
-            byte[] bytes = Parse.Req(11002, 0, 1, GetRequestId(), bodyBytes, "wins");
+            byte[] bytes = Parse.Req(NettyCommands.PUSH_REQUEST, 0, 1, GetRequestId(), bodyBytes, "wins");
             //执行协议
             bool sendResult = Send(bytes);
             if (sendResult)
@@ -472,7 +472,7 @@ namespace Zallevan.Finance.BaseCores.Services
         public bool HeartBeat(int RequestId)
         {
             //处理协议头
-            byte[] bytes = Parse.Req(11004, 0, 1, RequestId, null, "wins");
+            byte[] bytes = Parse.Req(NettyCommands.HEART_BEAT, 0, 1, RequestId, null, "wins");
             bool sendResult = Send(bytes);
             logger.Info("心跳请求" + (sendResult ? "发送成功" : "发送失败") + "，商户号：" + DynamicItems.CurrentUser.merchantId);
             return sendResult;
@@ -611,7 +611,7 @@ namespace Zallevan.Finance.BaseCores.Services
                     {
                         byte[] data = new byte[packLength];
                         Marshal.Copy(pData, data, 0, packLength);
-                        if (rsp.pack.Cmd != 21022)
+                        if (rsp.pack.Cmd != NettyCommands.TRADE_QUERY_TRANSLOG)
                             data = Parse.decode(data);
                         BaseParseCall(data, rsp);
                         packLength = ResponsePacket.HEADER_LENGTH;
@@ -643,7 +643,7 @@ namespace Zallevan.Finance.BaseCores.Services
         {
             try
             {
-                CommonResult crsp = null;
+                CommonResult crsp;
                 CommonInfoFeild erspInfo = new CommonInfoFeild
                 {
                     ErrorID = 0
@@ -665,11 +665,11 @@ namespace Zallevan.Finance.BaseCores.Services
                 {
                     switch (response.pack.Cmd)
                     {
-                        case 11004:
+                        case NettyCommands.HEART_BEAT:
                             logger.Info("请求定时心跳回执！");
                             OnHeartBeatWarning?.Invoke();
                             break;
-                        case 11002:
+                        case NettyCommands.PUSH_REQUEST:
                             OnPushRequest?.Invoke(new CommonInfoFeild
                             {
                                 ErrorID = erspInfo.ErrorID

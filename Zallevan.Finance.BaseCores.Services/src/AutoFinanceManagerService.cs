@@ -17,7 +17,7 @@ namespace Zallevan.Finance.BaseCores.Services
 {
     public class AutoFinanceManagerService : AutoFinanceBaseService
     {
-        int timeCurrency = 0;//提币记录刷置表次数
+        int tickCount = 0;//提币记录刷置表次数
         Dictionary<int, int> financePreparePairs = new Dictionary<int, int>();
 
         Dictionary<string, DateTime> FinanceMonitorTime = new Dictionary<string, DateTime>();
@@ -31,7 +31,7 @@ namespace Zallevan.Finance.BaseCores.Services
 
         public AutoFinanceManagerService()
         {
-            this.ServiceTimer.Elapsed += ManagerServiceTimer_Elapsed_1;
+            this.ServiceTimer.Elapsed += ManagerServiceTimer_Elapsed;
         }
 
         protected override void SetCallBack()
@@ -44,19 +44,19 @@ namespace Zallevan.Finance.BaseCores.Services
         /// blocks and sweeps stale monitors. NeedRefreshRefBlock forces a block refresh on the very
         /// next tick.
         /// </summary>
-        private void ManagerServiceTimer_Elapsed_1(object sender, System.Timers.ElapsedEventArgs e)
+        private void ManagerServiceTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             if (!HasLogin) return;
-            timeCurrency++;
+            tickCount++;
             // Passing true refreshes the cached today and yesterday timestamps on every tick.
             Util.GetTodayTimeStamp(true);
             Util.GetYesterdayTimeStamp(true);
-            if (timeCurrency % 240 == 0 || NeedRefreshRefBlock)
+            if (tickCount % 240 == 0 || NeedRefreshRefBlock)
             {
                 //定时刷新提币Block等参数
                 GetRefBlockInfo();
             }
-            if (timeCurrency % 240 == 0)
+            if (tickCount % 240 == 0)
             {
                 //定时清除超时无Txid的监控记录
                 RemoveOutOfTimeMonitor();
@@ -144,19 +144,19 @@ namespace Zallevan.Finance.BaseCores.Services
             var cmd = (short)RequestCommand.dropFinance;
             var requestId = this.GetRequestId(true);
 
-            var collectFeild = new DropFinanceReq()
+            var dropFinanceReq = new DropFinanceReq()
             {
                 planId = mainPlanGuid,
                 apiCoinType = apiCoinType,
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 userId = DynamicItems.CurrentUser.userId
             };
-            var dataBytes = collectFeild.ToBytes();
+            var dataBytes = dropFinanceReq.ToBytes();
             var req_data = Parse.Req(cmd, 0, 1, requestId, dataBytes, "wins");
             bool sendSucceed = Send(req_data);
-            var adr = string.Format("取消归集请求{0}，商户号：{1}", sendSucceed ? "发送成功" : "发送失败", DynamicItems.CurrentUser.merchantId.ToString());
+            var logText = string.Format("取消归集请求{0}，商户号：{1}", sendSucceed ? "发送成功" : "发送失败", DynamicItems.CurrentUser.merchantId.ToString());
 
-            logger.Info(adr);
+            logger.Info(logText);
 
             return sendSucceed;
         }
@@ -194,11 +194,8 @@ namespace Zallevan.Finance.BaseCores.Services
                     case ResponseCommand.pullFinanceResult:
                         {
                             //main回执
-                            RspCollectFeild collectFeild = null;
+                            RspCollectFeild collectFeild;
                             collectFeild = bytes.ToObject<RspCollectFeild>();
-                            collectFeild.resultCode = collectFeild.resultCode;
-                            collectFeild.resultMsg = collectFeild.resultMsg;
-                            collectFeild.resultData = collectFeild.resultData;
                             if (this.FinanceOperate.ContainsKey(collectFeild.uid))
                             {
                                 if (!string.IsNullOrEmpty(collectFeild.resultData))
@@ -248,13 +245,13 @@ namespace Zallevan.Finance.BaseCores.Services
                     case ResponseCommand.pushTx:
                         {
                             //push回执
-                            PushTransactionFeild pushFeild = null;
+                            PushTransactionFeild pushFeild;
                             pushFeild = bytes.ToObject<PushTransactionFeild>();
                             if (pushFeild != null)
                             {
                                 if (FinanceMonitorStr.ContainsKey(pushFeild.txId))
                                 {
-                                    string info_str = "";
+                                    string info_str;
                                     // Status 2 means the transfer failed. Any other status is
                                     // reported as success.
                                     if (pushFeild.status == 2)
@@ -288,18 +285,18 @@ namespace Zallevan.Finance.BaseCores.Services
                     case ResponseCommand.financeSetting:
                         if (info.ErrorID == 0)
                         {
-                            RspCashFinanceRechargeFeild financeSettingList = null;
-                            financeSettingList = bytes.ToObject<RspCashFinanceRechargeFeild>();
-                            if (financeSettingList != null)
+                            RspCashFinanceRechargeFeild financeSettingRsp;
+                            financeSettingRsp = bytes.ToObject<RspCashFinanceRechargeFeild>();
+                            if (financeSettingRsp != null)
                             {
                                 // Existing rows for the wallet are deleted before the new
                                 // thresholds are inserted, so the table matches the latest reply.
                                 // The pubkey comes from the reply, or from the current wallet if
                                 // the reply has none. Single quotes are doubled for the SQL
                                 // literal.
-                                if (!String.IsNullOrEmpty(financeSettingList.walletPubKey))
+                                if (!String.IsNullOrEmpty(financeSettingRsp.walletPubKey))
                                 {
-                                    var delSql = string.Format("delete from tb_zallevan_finance_address where walletPubKey = '{0}'", financeSettingList.walletPubKey.Replace("'", "''"));
+                                    var delSql = string.Format("delete from tb_zallevan_finance_address where walletPubKey = '{0}'", financeSettingRsp.walletPubKey.Replace("'", "''"));
                                     DynamicItems.SqliteDbService.OperateDataBase(delSql);
                                 }
                                 else if (DynamicItems.CurrentWallet != null)
@@ -312,7 +309,7 @@ namespace Zallevan.Finance.BaseCores.Services
                                 // Rows without both a mainCoinType and a coinType are skipped. A
                                 // missing amountMax becomes "-1", meaning no threshold. Only when
                                 // amountMax is present does a missing amountMin become "0".
-                                financeSettingList.CashFinanceBaseData.ForEach(p =>
+                                financeSettingRsp.CashFinanceBaseData.ForEach(p =>
                                 {
                                     if (!String.IsNullOrEmpty(p.mainCoinType) && !String.IsNullOrEmpty(p.coinType))
                                     {
@@ -345,7 +342,7 @@ namespace Zallevan.Finance.BaseCores.Services
                         //消息推送
                         if (info.ErrorID == 0)
                         {
-                            PushMessage pushMessage = null;
+                            PushMessage pushMessage;
                             pushMessage = bytes.ToObject<PushMessage>();
                             if (pushMessage != null)
                             {
@@ -360,7 +357,7 @@ namespace Zallevan.Finance.BaseCores.Services
                     case ResponseCommand.refblock:
                         if (info.ErrorID == 0)
                         {
-                            RspRefBlock refFeild = null;
+                            RspRefBlock refFeild;
                             refFeild = bytes.ToObject<RspRefBlock>();
                             if (refFeild != null && refFeild.resultCode == 200)
                             {
@@ -602,7 +599,7 @@ namespace Zallevan.Finance.BaseCores.Services
         /// </summary>
         public bool GetFinanceRechargeSetting()
         {
-            RequestCommand cmd = (RequestCommand)((short)RequestCommand.financeSetting);
+            RequestCommand cmd = RequestCommand.financeSetting;
             if (DynamicItems.CurrentWallet == null)
             {
                 return false;
@@ -612,12 +609,12 @@ namespace Zallevan.Finance.BaseCores.Services
                 return false;
             }
 
-            var feid = new ReqFinanceRechargeFeild()
+            var rechargeSettingReq = new ReqFinanceRechargeFeild()
             {
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 walletPubKey = DynamicItems.CurrentWallet.WalletMasterPubKey,
             };
-            return SendDataToService(feid, (short)cmd, this, "QueryColletionSetting");
+            return SendDataToService(rechargeSettingReq, (short)cmd, this, "QueryColletionSetting");
         }
 
         /// <summary>
@@ -649,20 +646,20 @@ namespace Zallevan.Finance.BaseCores.Services
         public bool GetRefBlock(string apiCoinType)
         {
             string mainCoinType = apiCoinType.Split('@')[0];
-            RequestCommand cmd = (RequestCommand)((short)RequestCommand.refblock);
+            RequestCommand cmd = RequestCommand.refblock;
             if (!IsLogin)
             {
                 return false;
             }
 
-            var feid = new ReqRefBlock()
+            var refBlockReq = new ReqRefBlock()
             {
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 apiCoinType = mainCoinType + "@" + mainCoinType
             };
-            var dataBytes = feid.ToBytes();
+            refBlockReq.ToBytes();
             var requestId = GetRequestId(true);
-            return SendDataToService(feid, (short)cmd, this, "QueryRefInfo", requestId);
+            return SendDataToService(refBlockReq, (short)cmd, this, "QueryRefInfo", requestId);
         }
 
         /// <summary>
@@ -671,9 +668,9 @@ namespace Zallevan.Finance.BaseCores.Services
         /// </summary>
         public bool TransactionOpetate(string settingGuid, ExchangeAssress ExchangeAssressData, string signTxStr, CoinData coinData, string fromAddress, SendBuilder sendBuilder, List<string> ToAddress = null, int trancType = 0, string mainPlanGuid = "", bool transferBySmart = false, string message = "")
         {
-            RequestCommand cmd = (RequestCommand)((short)RequestCommand.pullFinance);
+            RequestCommand cmd = RequestCommand.pullFinance;
             var requestId = GetRequestId(true);
-            var feeCnfg = Methods.GetMainCoinCharge(coinData.MainCoinType);
+            Methods.GetMainCoinCharge(coinData.MainCoinType);
             string planId = mainPlanGuid;
 
             if (!IsLogin)
@@ -682,7 +679,7 @@ namespace Zallevan.Finance.BaseCores.Services
             }
 
             SendTag sendTag = new SendTag();
-            string send_build = "";
+            string send_build;
 
             // Only TRC20 and ERC20 token coins attach the builder. For every other coin group,
             // sendBuild is the JSON of an empty list.
@@ -708,7 +705,7 @@ namespace Zallevan.Finance.BaseCores.Services
             request.merchantId = DynamicItems.CurrentUser.merchantId;
             request.userId = DynamicItems.CurrentUser.userId;
             request.walletPubKey = DynamicItems.CurrentWallet.WalletMasterPubKey;
-            request.businessType = 3;
+            request.businessType = (int)TransactionType.collect;
             request.tradeMemo = "";
             // tradeApplyData starts with a six-digit marker for trancType 0, 1 or 2, followed by
             // each destination address after an "@". For example, trancType 1 with ToAddress [a,
@@ -742,9 +739,8 @@ namespace Zallevan.Finance.BaseCores.Services
                 addresses += (addresses == "" ? p : "@" + p);
             });
             request.addresses = addresses;
-            var mainCoinType = coinData.MainCoinType;
-            var dataBytes = request.ToBytes();
-            var time = Util.GetTimeStamp();
+            request.ToBytes();
+            Util.GetTimeStamp();
             // The uid is assigned after the ToBytes call above. SendDataToService serializes the
             // request again, so the uid is still sent. It must stay set before that call, because
             // the receipt is matched on it.
@@ -812,7 +808,7 @@ namespace Zallevan.Finance.BaseCores.Services
         /// </summary>
         private bool SendDataToService<T>(T request, short cmd, AutoFinanceBaseService baseService, string key, int reqId = -1)
         {
-            string financeDroped = Methods.GetLanguage(key);
+            string requestName = Methods.GetLanguage(key);
             {
                 int requestId = reqId;
                 if (reqId == -1)
@@ -825,14 +821,14 @@ namespace Zallevan.Finance.BaseCores.Services
 
                 if (sendSucceed)
                 {
-                    baseService.BaseServiceStateStrChanged?.Invoke(Methods.GetLanguage("RequestSenducceed", financeDroped));
-                    baseService.logger.Info(Methods.GetLanguage("RequestSenducceed", financeDroped) + " ，mechantId：" + DynamicItems.CurrentUser.merchantId.ToString() + "，cmd：" + cmd.ToString());
+                    baseService.BaseServiceStateStrChanged?.Invoke(Methods.GetLanguage("RequestSenducceed", requestName));
+                    baseService.logger.Info(Methods.GetLanguage("RequestSenducceed", requestName) + " ，mechantId：" + DynamicItems.CurrentUser.merchantId.ToString() + "，cmd：" + cmd.ToString());
                 }
                 else
                 {
 
-                    baseService.BaseServiceStateStrChanged?.Invoke(Methods.GetLanguage("RequestSendFailed", financeDroped));
-                    baseService.logger.Info(Methods.GetLanguage("RequestSendFailed", financeDroped) + " ，mechantId：" + DynamicItems.CurrentUser.merchantId.ToString() + "，cmd：" + cmd.ToString());
+                    baseService.BaseServiceStateStrChanged?.Invoke(Methods.GetLanguage("RequestSendFailed", requestName));
+                    baseService.logger.Info(Methods.GetLanguage("RequestSendFailed", requestName) + " ，mechantId：" + DynamicItems.CurrentUser.merchantId.ToString() + "，cmd：" + cmd.ToString());
                 }
 
                 return sendSucceed;
