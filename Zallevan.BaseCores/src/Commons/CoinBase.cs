@@ -1057,7 +1057,7 @@ namespace Zallevan.BaseCores.Commons
             // Matching is on the exact string, so "2@2" is grouped but "2@02" or " 2@2" falls to
             // 20000. The earlier branches win, which matters for any string that would match more
             // than one.
-            int coinGroup = 0;
+            int coinGroup;
             if (
                 apiCoinType == "0@0"
                 || apiCoinType == "206@206"
