@@ -1732,7 +1732,7 @@ namespace Zallevan.BaseCores.Commons
             // constructor argument, so both branches keep the same set of coins.
             allCoins = allCoins.FindAll(p => p.Used == true);
 
-            allCoins.ForEach((Action<CoinData>)(p =>
+            allCoins.ForEach(p =>
             {
                 // TEC and TECO stay enabled even when the native library does not list them. Every
                 // other coin depends on an exact, case-sensitive name match.
@@ -1754,7 +1754,7 @@ namespace Zallevan.BaseCores.Commons
                     }
                 }
             }
-            ));
+            );
 
             return allCoins;
         }
