@@ -1837,7 +1837,7 @@ namespace Zallevan.BaseCores.Commons
         {
             // Both the coin code and the prefix come from the same GetApiCoinType value. For
             // "0@31" the coin code is BTC, so the prefix is GetPrePrivk(BTC).
-            var c = GetExportedPrivKey(m_key, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)), CoinBase.GetPrePrivk(CoinBase.GetApiCoinType(coin_type)));
+            var c = GetExportedPrivKey(m_key, CoinBase.GetApiCoinType(coin_type), CoinBase.GetPrePrivk(CoinBase.GetApiCoinType(coin_type)));
             string privkey = Methods.IntPtrToString(c);
             FreeAlloc(c);//释放内存
             if (string.IsNullOrEmpty(privkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
@@ -1854,7 +1854,7 @@ namespace Zallevan.BaseCores.Commons
         {
             // The variable is named pubkey, but it holds the coin master key returned by
             // GetCoinMasterKey.
-            var c = GetCoinMasterKey(privk, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)));
+            var c = GetCoinMasterKey(privk, CoinBase.GetApiCoinType(coin_type));
             string pubkey = Methods.IntPtrToString(c);
             FreeAlloc(c);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
@@ -1912,7 +1912,7 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetPublicKeyByPrivk(string privk, string coin_type)
         {
-            var c = GetPublicKey(privk, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)));
+            var c = GetPublicKey(privk, CoinBase.GetApiCoinType(coin_type));
             string pubkey = Methods.IntPtrToString(c);
             FreeAlloc(c);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
@@ -1929,7 +1929,7 @@ namespace Zallevan.BaseCores.Commons
         {
             // This uses the same code and prefix pair as GetAddressByPrivk, so a key pair yields
             // one address whichever path is used.
-            var c = GetAddressUsePublicKey(pubkey, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)), CoinBase.GetPreAddr(CoinBase.GetApiCoinType(coin_type)));
+            var c = GetAddressUsePublicKey(pubkey, CoinBase.GetApiCoinType(coin_type), CoinBase.GetPreAddr(CoinBase.GetApiCoinType(coin_type)));
             string addr = Methods.IntPtrToString(c);
             FreeAlloc(c);
             if (string.IsNullOrEmpty(addr)) throw new Exception("非法的公钥！(" + coin_type + "）");
@@ -1944,7 +1944,7 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetExPublicKeyByPrivk(string privk, string coin_type)
         {
-            var c = GetExPublicKey(privk, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)));
+            var c = GetExPublicKey(privk, CoinBase.GetApiCoinType(coin_type));
             string pubkey = Methods.IntPtrToString(c);
             FreeAlloc(c);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
@@ -2039,7 +2039,7 @@ namespace Zallevan.BaseCores.Commons
         {
             // Unlike the two methods above, this resolves the coin through
             // CoinBase.GetApiCoinType, which reads the second part of the string.
-            var c = GetPrivSubPubKey(pprivkey, index, Convert.ToInt32(CoinBase.GetApiCoinType(apiCoinType)));
+            var c = GetPrivSubPubKey(pprivkey, index, CoinBase.GetApiCoinType(apiCoinType));
             string pubkey = Methods.IntPtrToString(c);
             FreeAlloc(c);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("50012:非法的私钥！");
@@ -2061,7 +2061,7 @@ namespace Zallevan.BaseCores.Commons
             {
                 // sign=true is passed so that the signing code matches the one
                 // NewTransactionByJson used to build the transaction.
-                var c = SignSignature(tx, privkeys, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type, true)), reserved);
+                var c = SignSignature(tx, privkeys, CoinBase.GetApiCoinType(coin_type, true), reserved);
                 string hex = Methods.IntPtrToString(c);
                 FreeAlloc(c);
                 // An empty result is returned as is, not thrown, so callers must treat "" as a
@@ -2072,7 +2072,7 @@ namespace Zallevan.BaseCores.Commons
             {
                 // This must use the same sign=true mapping as NewTransactionByJson. Otherwise a
                 // "0@31" transaction built as USDT would be signed as BTC.
-                var c = Signature(tx, privkeys, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type, true)));
+                var c = Signature(tx, privkeys, CoinBase.GetApiCoinType(coin_type, true));
                 string hex = Methods.IntPtrToString(c);
                 FreeAlloc(c);
                 return hex;
@@ -2091,7 +2091,7 @@ namespace Zallevan.BaseCores.Commons
         {
             // sign=true as in the private-key path, so "0@31" is signed with the code
             // NewTransactionByJson built it with.
-            var c = SignatureByKS(tx, ks_file, pass, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type, true)));
+            var c = SignatureByKS(tx, ks_file, pass, CoinBase.GetApiCoinType(coin_type, true));
             string hex = Methods.IntPtrToString(c);
             FreeAlloc(c);
             // No empty check is made, so a failed keystore signature reaches the caller as an
@@ -2109,7 +2109,7 @@ namespace Zallevan.BaseCores.Commons
         {
             // sign=true makes "0@31" build a USDT transaction. SignatureByPrivkeys uses the same
             // flag, so the two steps agree on the code.
-            var c = NewTransaction(tx_json_str, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type, true)));
+            var c = NewTransaction(tx_json_str, CoinBase.GetApiCoinType(coin_type, true));
             string json = Methods.IntPtrToString(c);
             FreeAlloc(c);
             // The result is returned unchecked. Callers must detect an empty or invalid JSON
@@ -2130,7 +2130,7 @@ namespace Zallevan.BaseCores.Commons
             // does not mean the address is syntactically wrong.
             try
             {
-                bool ok = VerifyAddress(addr, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)));
+                bool ok = VerifyAddress(addr, CoinBase.GetApiCoinType(coin_type));
                 return ok;
             }
             catch
