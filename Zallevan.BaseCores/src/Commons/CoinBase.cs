@@ -799,9 +799,9 @@ namespace Zallevan.BaseCores.Commons
         /// <summary>
         /// 释放内存
         /// </summary>
-        /// <param name="oc"></param>
+        /// <param name="ptr"></param>
         [System.Runtime.InteropServices.DllImport(dll_path, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        static extern void FreeAlloc(IntPtr oc);
+        static extern void FreeAlloc(IntPtr ptr);
 
         /// <summary>
         /// 获取支持交易的币种列表
@@ -1768,13 +1768,13 @@ namespace Zallevan.BaseCores.Commons
         {
             // The language value goes straight to the native call. The summary documents 0 and 1,
             // and no range check is done here.
-            var c = GetMnemonic(language);
+            var ptr = GetMnemonic(language);
             // The native string is copied into managed memory first. It must be freed only after
             // this copy, and exactly once.
-            string mnemonic = Methods.IntPtrToString(c);
+            string mnemonic = Methods.IntPtrToString(ptr);
             // Freeing happens before the empty check, so the buffer is released on the failure
             // path too.
-            FreeAlloc(c);//释放内存
+            FreeAlloc(ptr);//释放内存
             // Null and empty results are both treated as a failed generation.
             if (string.IsNullOrEmpty(mnemonic)) throw new Exception("获取助记词出错！");
             return mnemonic;
@@ -1787,9 +1787,9 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetSeedByMemoryCode(string memoryWord)
         {
-            var c = GetSeed(memoryWord);
-            string seed = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetSeed(memoryWord);
+            string seed = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             // An empty seed is reported as an invalid mnemonic, the only error signal available
             // from the native call.
             if (string.IsNullOrEmpty(seed)) throw new Exception("非法的助记词！");
@@ -1803,9 +1803,9 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetMasterKeyBySeed(string seed)
         {
-            var c = GetMasterKey(seed);
-            string mkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetMasterKey(seed);
+            string mkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             // An empty result means the native library rejected the seed.
             if (string.IsNullOrEmpty(mkey)) throw new Exception("非法的种子！");
             return mkey;
@@ -1820,9 +1820,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // Coin code 0 is passed for the master key. GetExPublicKeyByPrivk passes the resolved
             // coin code instead.
-            var c = GetExPublicKey(privk, 0);
-            string pubk = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetExPublicKey(privk, 0);
+            string pubk = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubk)) throw new Exception("非法的顶级私钥");
             return pubk;
         }
@@ -1837,9 +1837,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // Both the coin code and the prefix come from the same GetApiCoinType value. For
             // "0@31" the coin code is BTC, so the prefix is GetPrePrivk(BTC).
-            var c = GetExportedPrivKey(m_key, CoinBase.GetApiCoinType(coin_type), CoinBase.GetPrePrivk(CoinBase.GetApiCoinType(coin_type)));
-            string privkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetExportedPrivKey(m_key, CoinBase.GetApiCoinType(coin_type), CoinBase.GetPrePrivk(CoinBase.GetApiCoinType(coin_type)));
+            string privkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(privkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
             return privkey;
         }
@@ -1854,9 +1854,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // The variable is named pubkey, but it holds the coin master key returned by
             // GetCoinMasterKey.
-            var c = GetCoinMasterKey(privk, CoinBase.GetApiCoinType(coin_type));
-            string pubkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetCoinMasterKey(privk, CoinBase.GetApiCoinType(coin_type));
+            string pubkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
             return pubkey;
         }
@@ -1897,9 +1897,9 @@ namespace Zallevan.BaseCores.Commons
             // disagree.
             int t = CoinBase.GetApiCoinType(coin_type);
             int preAddr = CoinBase.GetPreAddr(t);
-            var c = GetAddressUsePrivkey(privk, t, preAddr);
-            string address = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetAddressUsePrivkey(privk, t, preAddr);
+            string address = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(address)) throw new Exception("非法的私钥！(" + coin_type + "）");
             return address;
         }
@@ -1912,9 +1912,9 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetPublicKeyByPrivk(string privk, string coin_type)
         {
-            var c = GetPublicKey(privk, CoinBase.GetApiCoinType(coin_type));
-            string pubkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetPublicKey(privk, CoinBase.GetApiCoinType(coin_type));
+            string pubkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
             return pubkey;
         }
@@ -1929,9 +1929,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // This uses the same code and prefix pair as GetAddressByPrivk, so a key pair yields
             // one address whichever path is used.
-            var c = GetAddressUsePublicKey(pubkey, CoinBase.GetApiCoinType(coin_type), CoinBase.GetPreAddr(CoinBase.GetApiCoinType(coin_type)));
-            string addr = Methods.IntPtrToString(c);
-            FreeAlloc(c);
+            var ptr = GetAddressUsePublicKey(pubkey, CoinBase.GetApiCoinType(coin_type), CoinBase.GetPreAddr(CoinBase.GetApiCoinType(coin_type)));
+            string addr = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);
             if (string.IsNullOrEmpty(addr)) throw new Exception("非法的公钥！(" + coin_type + "）");
             return addr;
         }
@@ -1944,9 +1944,9 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetExPublicKeyByPrivk(string privk, string coin_type)
         {
-            var c = GetExPublicKey(privk, CoinBase.GetApiCoinType(coin_type));
-            string pubkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetExPublicKey(privk, CoinBase.GetApiCoinType(coin_type));
+            string pubkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
             return pubkey;
         }
@@ -2000,9 +2000,9 @@ namespace Zallevan.BaseCores.Commons
             // CoinBase.GetApiCoinType. The first and second parts of the string are read
             // differently, so callers must pass the same string shape as elsewhere.
             int reallyCoinType = Methods.GetRealApiCoinType(apiCoinType);
-            var c = GetSubPrivKey(pprivk, index, reallyCoinType);
-            string privkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetSubPrivKey(pprivk, index, reallyCoinType);
+            string privkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             // The numeric prefix in the message lets callers tell this failure from the public-key
             // ones (50011, 50012).
             if (string.IsNullOrEmpty(privkey)) throw new Exception("50010:非法的私钥！");
@@ -2021,9 +2021,9 @@ namespace Zallevan.BaseCores.Commons
             // This uses the same resolver as GetSubPrivKeyByPPrivk. GetCoinMasterKeyByPubk calls
             // this twice and passes its own coin string through unchanged.
             int reallyCoinType = Methods.GetRealApiCoinType(apiCoinType);
-            var c = GetPubSubPubKey(ppubkey, index, reallyCoinType);
-            string pubkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetPubSubPubKey(ppubkey, index, reallyCoinType);
+            string pubkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("50011:非法的公钥！");
             return pubkey;
         }
@@ -2039,9 +2039,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // Unlike the two methods above, this resolves the coin through
             // CoinBase.GetApiCoinType, which reads the second part of the string.
-            var c = GetPrivSubPubKey(pprivkey, index, CoinBase.GetApiCoinType(apiCoinType));
-            string pubkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetPrivSubPubKey(pprivkey, index, CoinBase.GetApiCoinType(apiCoinType));
+            string pubkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("50012:非法的私钥！");
             return pubkey;
         }
@@ -2061,9 +2061,9 @@ namespace Zallevan.BaseCores.Commons
             {
                 // sign=true is passed so that the signing code matches the one
                 // NewTransactionByJson used to build the transaction.
-                var c = SignSignature(tx, privkeys, CoinBase.GetApiCoinType(coin_type, true), reserved);
-                string hex = Methods.IntPtrToString(c);
-                FreeAlloc(c);
+                var ptr = SignSignature(tx, privkeys, CoinBase.GetApiCoinType(coin_type, true), reserved);
+                string hex = Methods.IntPtrToString(ptr);
+                FreeAlloc(ptr);
                 // An empty result is returned as is, not thrown, so callers must treat "" as a
                 // failed signature.
                 return hex;
@@ -2072,9 +2072,9 @@ namespace Zallevan.BaseCores.Commons
             {
                 // This must use the same sign=true mapping as NewTransactionByJson. Otherwise a
                 // "0@31" transaction built as USDT would be signed as BTC.
-                var c = Signature(tx, privkeys, CoinBase.GetApiCoinType(coin_type, true));
-                string hex = Methods.IntPtrToString(c);
-                FreeAlloc(c);
+                var ptr = Signature(tx, privkeys, CoinBase.GetApiCoinType(coin_type, true));
+                string hex = Methods.IntPtrToString(ptr);
+                FreeAlloc(ptr);
                 return hex;
             }
         }
@@ -2091,9 +2091,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // sign=true as in the private-key path, so "0@31" is signed with the code
             // NewTransactionByJson built it with.
-            var c = SignatureByKS(tx, ks_file, pass, CoinBase.GetApiCoinType(coin_type, true));
-            string hex = Methods.IntPtrToString(c);
-            FreeAlloc(c);
+            var ptr = SignatureByKS(tx, ks_file, pass, CoinBase.GetApiCoinType(coin_type, true));
+            string hex = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);
             // No empty check is made, so a failed keystore signature reaches the caller as an
             // empty or null string.
             return hex;
@@ -2109,9 +2109,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // sign=true makes "0@31" build a USDT transaction. SignatureByPrivkeys uses the same
             // flag, so the two steps agree on the code.
-            var c = NewTransaction(tx_json_str, CoinBase.GetApiCoinType(coin_type, true));
-            string json = Methods.IntPtrToString(c);
-            FreeAlloc(c);
+            var ptr = NewTransaction(tx_json_str, CoinBase.GetApiCoinType(coin_type, true));
+            string json = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);
             // The result is returned unchecked. Callers must detect an empty or invalid JSON
             // result themselves.
             return json;
@@ -2147,9 +2147,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // The native buffer is copied into a managed string before FreeAlloc releases it.
             // Reading the pointer after the free would read released memory.
-            var c = GetSupportedCoins();
-            string jsonStr = Methods.IntPtrToString(c);
-            FreeAlloc(c);
+            var ptr = GetSupportedCoins();
+            string jsonStr = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);
             // This is expected to be a JSON array of coin short names. If the native call returns
             // "null" or an empty string, the result is null, and GetNewCoinDatas then throws when
             // it calls Find on it.
@@ -2166,9 +2166,9 @@ namespace Zallevan.BaseCores.Commons
         public static int EstimateBandwidth(string tx_json_str, string apiCoinType)
         {
             // The coin is read from the first part, so TRON tokens ("195@<contract>") resolve to 195.
-            var c = NewTransaction(tx_json_str, GetRealApiCoinType(apiCoinType));
-            string raw = Methods.IntPtrToString(c);
-            FreeAlloc(c);
+            var ptr = NewTransaction(tx_json_str, GetRealApiCoinType(apiCoinType));
+            string raw = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);
             // Bytes of the unsigned transaction plus one 65-byte signature; 0 when it cannot be built.
             return string.IsNullOrEmpty(raw) ? 0 : raw.Length / 2 + 65;
         }
