@@ -639,10 +639,10 @@ namespace Zallevan.BaseCores.Commons
         /// <summary>
         /// 获取种子
         /// </summary>
-        /// <param name="mnenomic"></param>
+        /// <param name="mnemonic"></param>
         /// <returns></returns>
         [System.Runtime.InteropServices.DllImport(dll_path, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        static extern IntPtr GetSeed(string mnenomic);
+        static extern IntPtr GetSeed(string mnemonic);
 
         /// <summary>
         /// 根据种子获取顶级私钥
