@@ -1852,13 +1852,11 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetCoinMasterKeyByPrivk(string privk, string coin_type)
         {
-            // The variable is named pubkey, but it holds the coin master key returned by
-            // GetCoinMasterKey.
             var ptr = GetCoinMasterKey(privk, CoinBase.GetApiCoinType(coin_type));
-            string pubkey = Methods.IntPtrToString(ptr);
+            string coinMasterKey = Methods.IntPtrToString(ptr);
             FreeAlloc(ptr);//释放内存
-            if (string.IsNullOrEmpty(pubkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
-            return pubkey;
+            if (string.IsNullOrEmpty(coinMasterKey)) throw new Exception("非法的私钥！(" + coin_type + "）");
+            return coinMasterKey;
         }
 
         /// <summary>
