@@ -1869,17 +1869,17 @@ namespace Zallevan.BaseCores.Commons
         {
             // 2147483692 is 2147483648 + 44 (2^31 + 44). It is above int.MaxValue, which is why
             // the index parameter of GetPubSubPubKey is long.
-            var c_init = GetPubSubPubKeyByPPubKey(pubkey, 2147483692, coin_type);
+            var purposePubKey = GetPubSubPubKeyByPPubKey(pubkey, 2147483692, coin_type);
             // GetPubSubPubKeyByPPubKey already throws on an empty result. This check only matters
             // if that method changes.
-            if (string.IsNullOrEmpty(c_init)) throw new Exception("非法的公钥！(" + coin_type + "）");
+            if (string.IsNullOrEmpty(purposePubKey)) throw new Exception("非法的公钥！(" + coin_type + "）");
             // The second step derives from the result of the first, using the coin code from
             // GetApiCoinType as the index. For "2@2" that index is 2. The order of the two steps
             // cannot be swapped.
-            var c = GetPubSubPubKeyByPPubKey(c_init, CoinBase.GetApiCoinType(coin_type), coin_type);
+            var coinMasterPubKey = GetPubSubPubKeyByPPubKey(purposePubKey, CoinBase.GetApiCoinType(coin_type), coin_type);
 
-            if (string.IsNullOrEmpty(c)) throw new Exception("非法的公钥！(" + coin_type + "）");
-            return c;
+            if (string.IsNullOrEmpty(coinMasterPubKey)) throw new Exception("非法的公钥！(" + coin_type + "）");
+            return coinMasterPubKey;
         }
 
         /// <summary>
