@@ -1893,9 +1893,9 @@ namespace Zallevan.BaseCores.Commons
             // The code is computed once here and reused for the prefix lookup. GetAddressByPubKey
             // must produce the same pair for the same coin string, or the two address paths would
             // disagree.
-            int t = CoinBase.GetApiCoinType(coin_type);
-            int preAddr = CoinBase.GetPreAddr(t);
-            var ptr = GetAddressUsePrivkey(privk, t, preAddr);
+            int coinCode = CoinBase.GetApiCoinType(coin_type);
+            int preAddr = CoinBase.GetPreAddr(coinCode);
+            var ptr = GetAddressUsePrivkey(privk, coinCode, preAddr);
             string address = Methods.IntPtrToString(ptr);
             FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(address)) throw new Exception("非法的私钥！(" + coin_type + "）");
