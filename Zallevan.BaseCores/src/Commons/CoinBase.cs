@@ -1961,12 +1961,12 @@ namespace Zallevan.BaseCores.Commons
             // "a@b" with a not "60" and not the "0@31" pair, the result is b, or a when b is not a
             // number (a token contract such as TRON's "195@T..."). "Testnet"-style
             // strings without '@' throw IndexOutOfRangeException when read at index 1.
-            string[] coin_con = coin_type.Split('@');
-            if (coin_con[0] == "60")
+            string[] coinAry = coin_type.Split('@');
+            if (coinAry[0] == "60")
             {
                 return CoinBase.ETH;
             }
-            else if (coin_con[0] == "0" && coin_con[1] == "31")
+            else if (coinAry[0] == "0" && coinAry[1] == "31")
             {
                 // Signing and transaction building pass sign=true, so "0@31" reaches the native
                 // library as USDT (207). Key and address derivation use the default and get BTC
@@ -1981,7 +1981,7 @@ namespace Zallevan.BaseCores.Commons
                 // returned 60. A non-numeric second part is a token contract (TRON's "195@T..."),
                 // which takes the code of its chain, the first part.
                 int code;
-                return int.TryParse(coin_con[1], out code) ? code : Convert.ToInt32(coin_con[0]);
+                return int.TryParse(coinAry[1], out code) ? code : Convert.ToInt32(coinAry[0]);
             }
         }
 
