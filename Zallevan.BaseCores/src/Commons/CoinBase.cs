@@ -639,10 +639,10 @@ namespace Zallevan.BaseCores.Commons
         /// <summary>
         /// 获取种子
         /// </summary>
-        /// <param name="mnenomic"></param>
+        /// <param name="mnemonic"></param>
         /// <returns></returns>
         [System.Runtime.InteropServices.DllImport(dll_path, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        static extern IntPtr GetSeed(string mnenomic);
+        static extern IntPtr GetSeed(string mnemonic);
 
         /// <summary>
         /// 根据种子获取顶级私钥
@@ -799,9 +799,9 @@ namespace Zallevan.BaseCores.Commons
         /// <summary>
         /// 释放内存
         /// </summary>
-        /// <param name="oc"></param>
+        /// <param name="ptr"></param>
         [System.Runtime.InteropServices.DllImport(dll_path, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        static extern void FreeAlloc(IntPtr oc);
+        static extern void FreeAlloc(IntPtr ptr);
 
         /// <summary>
         /// 获取支持交易的币种列表
@@ -1057,7 +1057,7 @@ namespace Zallevan.BaseCores.Commons
             // Matching is on the exact string, so "2@2" is grouped but "2@02" or " 2@2" falls to
             // 20000. The earlier branches win, which matters for any string that would match more
             // than one.
-            int coinGroup = 0;
+            int coinGroup;
             if (
                 apiCoinType == "0@0"
                 || apiCoinType == "206@206"
@@ -1732,7 +1732,7 @@ namespace Zallevan.BaseCores.Commons
             // constructor argument, so both branches keep the same set of coins.
             allCoins = allCoins.FindAll(p => p.Used == true);
 
-            allCoins.ForEach((Action<CoinData>)(p =>
+            allCoins.ForEach(p =>
             {
                 // TEC and TECO stay enabled even when the native library does not list them. Every
                 // other coin depends on an exact, case-sensitive name match.
@@ -1754,7 +1754,7 @@ namespace Zallevan.BaseCores.Commons
                     }
                 }
             }
-            ));
+            );
 
             return allCoins;
         }
@@ -1768,13 +1768,13 @@ namespace Zallevan.BaseCores.Commons
         {
             // The language value goes straight to the native call. The summary documents 0 and 1,
             // and no range check is done here.
-            var c = GetMnemonic(language);
+            var ptr = GetMnemonic(language);
             // The native string is copied into managed memory first. It must be freed only after
             // this copy, and exactly once.
-            string mnemonic = Methods.IntPtrToString(c);
+            string mnemonic = Methods.IntPtrToString(ptr);
             // Freeing happens before the empty check, so the buffer is released on the failure
             // path too.
-            FreeAlloc(c);//释放内存
+            FreeAlloc(ptr);//释放内存
             // Null and empty results are both treated as a failed generation.
             if (string.IsNullOrEmpty(mnemonic)) throw new Exception("获取助记词出错！");
             return mnemonic;
@@ -1787,9 +1787,9 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetSeedByMemoryCode(string memoryWord)
         {
-            var c = GetSeed(memoryWord);
-            string seed = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetSeed(memoryWord);
+            string seed = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             // An empty seed is reported as an invalid mnemonic, the only error signal available
             // from the native call.
             if (string.IsNullOrEmpty(seed)) throw new Exception("非法的助记词！");
@@ -1803,9 +1803,9 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetMasterKeyBySeed(string seed)
         {
-            var c = GetMasterKey(seed);
-            string mkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetMasterKey(seed);
+            string mkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             // An empty result means the native library rejected the seed.
             if (string.IsNullOrEmpty(mkey)) throw new Exception("非法的种子！");
             return mkey;
@@ -1820,9 +1820,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // Coin code 0 is passed for the master key. GetExPublicKeyByPrivk passes the resolved
             // coin code instead.
-            var c = GetExPublicKey(privk, 0);
-            string pubk = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetExPublicKey(privk, 0);
+            string pubk = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubk)) throw new Exception("非法的顶级私钥");
             return pubk;
         }
@@ -1837,9 +1837,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // Both the coin code and the prefix come from the same GetApiCoinType value. For
             // "0@31" the coin code is BTC, so the prefix is GetPrePrivk(BTC).
-            var c = GetExportedPrivKey(m_key, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)), CoinBase.GetPrePrivk(CoinBase.GetApiCoinType(coin_type)));
-            string privkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetExportedPrivKey(m_key, CoinBase.GetApiCoinType(coin_type), CoinBase.GetPrePrivk(CoinBase.GetApiCoinType(coin_type)));
+            string privkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(privkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
             return privkey;
         }
@@ -1852,13 +1852,11 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetCoinMasterKeyByPrivk(string privk, string coin_type)
         {
-            // The variable is named pubkey, but it holds the coin master key returned by
-            // GetCoinMasterKey.
-            var c = GetCoinMasterKey(privk, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)));
-            string pubkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
-            if (string.IsNullOrEmpty(pubkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
-            return pubkey;
+            var ptr = GetCoinMasterKey(privk, CoinBase.GetApiCoinType(coin_type));
+            string coinMasterKey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
+            if (string.IsNullOrEmpty(coinMasterKey)) throw new Exception("非法的私钥！(" + coin_type + "）");
+            return coinMasterKey;
         }
 
         /// <summary>
@@ -1871,17 +1869,17 @@ namespace Zallevan.BaseCores.Commons
         {
             // 2147483692 is 2147483648 + 44 (2^31 + 44). It is above int.MaxValue, which is why
             // the index parameter of GetPubSubPubKey is long.
-            var c_init = GetPubSubPubKeyByPPubKey(pubkey, 2147483692, coin_type);
+            var purposePubKey = GetPubSubPubKeyByPPubKey(pubkey, 2147483692, coin_type);
             // GetPubSubPubKeyByPPubKey already throws on an empty result. This check only matters
             // if that method changes.
-            if (string.IsNullOrEmpty(c_init)) throw new Exception("非法的公钥！(" + coin_type + "）");
+            if (string.IsNullOrEmpty(purposePubKey)) throw new Exception("非法的公钥！(" + coin_type + "）");
             // The second step derives from the result of the first, using the coin code from
             // GetApiCoinType as the index. For "2@2" that index is 2. The order of the two steps
             // cannot be swapped.
-            var c = GetPubSubPubKeyByPPubKey(c_init, CoinBase.GetApiCoinType(coin_type), coin_type);
+            var coinMasterPubKey = GetPubSubPubKeyByPPubKey(purposePubKey, CoinBase.GetApiCoinType(coin_type), coin_type);
 
-            if (string.IsNullOrEmpty(c)) throw new Exception("非法的公钥！(" + coin_type + "）");
-            return c;
+            if (string.IsNullOrEmpty(coinMasterPubKey)) throw new Exception("非法的公钥！(" + coin_type + "）");
+            return coinMasterPubKey;
         }
 
         /// <summary>
@@ -1895,11 +1893,11 @@ namespace Zallevan.BaseCores.Commons
             // The code is computed once here and reused for the prefix lookup. GetAddressByPubKey
             // must produce the same pair for the same coin string, or the two address paths would
             // disagree.
-            int t = CoinBase.GetApiCoinType(coin_type);
-            int preAddr = CoinBase.GetPreAddr(t);
-            var c = GetAddressUsePrivkey(privk, t, preAddr);
-            string address = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            int coinCode = CoinBase.GetApiCoinType(coin_type);
+            int preAddr = CoinBase.GetPreAddr(coinCode);
+            var ptr = GetAddressUsePrivkey(privk, coinCode, preAddr);
+            string address = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(address)) throw new Exception("非法的私钥！(" + coin_type + "）");
             return address;
         }
@@ -1912,9 +1910,9 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetPublicKeyByPrivk(string privk, string coin_type)
         {
-            var c = GetPublicKey(privk, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)));
-            string pubkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetPublicKey(privk, CoinBase.GetApiCoinType(coin_type));
+            string pubkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
             return pubkey;
         }
@@ -1929,9 +1927,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // This uses the same code and prefix pair as GetAddressByPrivk, so a key pair yields
             // one address whichever path is used.
-            var c = GetAddressUsePublicKey(pubkey, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)), CoinBase.GetPreAddr(CoinBase.GetApiCoinType(coin_type)));
-            string addr = Methods.IntPtrToString(c);
-            FreeAlloc(c);
+            var ptr = GetAddressUsePublicKey(pubkey, CoinBase.GetApiCoinType(coin_type), CoinBase.GetPreAddr(CoinBase.GetApiCoinType(coin_type)));
+            string addr = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);
             if (string.IsNullOrEmpty(addr)) throw new Exception("非法的公钥！(" + coin_type + "）");
             return addr;
         }
@@ -1944,9 +1942,9 @@ namespace Zallevan.BaseCores.Commons
         /// <returns></returns>
         public static string GetExPublicKeyByPrivk(string privk, string coin_type)
         {
-            var c = GetExPublicKey(privk, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)));
-            string pubkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetExPublicKey(privk, CoinBase.GetApiCoinType(coin_type));
+            string pubkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("非法的私钥！(" + coin_type + "）");
             return pubkey;
         }
@@ -1963,12 +1961,12 @@ namespace Zallevan.BaseCores.Commons
             // "a@b" with a not "60" and not the "0@31" pair, the result is b, or a when b is not a
             // number (a token contract such as TRON's "195@T..."). "Testnet"-style
             // strings without '@' throw IndexOutOfRangeException when read at index 1.
-            string[] coin_con = coin_type.Split('@');
-            if (coin_con[0] == "60")
+            string[] coinAry = coin_type.Split('@');
+            if (coinAry[0] == "60")
             {
                 return CoinBase.ETH;
             }
-            else if (coin_con[0] == "0" && coin_con[1] == "31")
+            else if (coinAry[0] == "0" && coinAry[1] == "31")
             {
                 // Signing and transaction building pass sign=true, so "0@31" reaches the native
                 // library as USDT (207). Key and address derivation use the default and get BTC
@@ -1983,7 +1981,7 @@ namespace Zallevan.BaseCores.Commons
                 // returned 60. A non-numeric second part is a token contract (TRON's "195@T..."),
                 // which takes the code of its chain, the first part.
                 int code;
-                return int.TryParse(coin_con[1], out code) ? code : Convert.ToInt32(coin_con[0]);
+                return int.TryParse(coinAry[1], out code) ? code : Convert.ToInt32(coinAry[0]);
             }
         }
 
@@ -2000,9 +1998,9 @@ namespace Zallevan.BaseCores.Commons
             // CoinBase.GetApiCoinType. The first and second parts of the string are read
             // differently, so callers must pass the same string shape as elsewhere.
             int reallyCoinType = Methods.GetRealApiCoinType(apiCoinType);
-            var c = GetSubPrivKey(pprivk, index, reallyCoinType);
-            string privkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetSubPrivKey(pprivk, index, reallyCoinType);
+            string privkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             // The numeric prefix in the message lets callers tell this failure from the public-key
             // ones (50011, 50012).
             if (string.IsNullOrEmpty(privkey)) throw new Exception("50010:非法的私钥！");
@@ -2021,9 +2019,9 @@ namespace Zallevan.BaseCores.Commons
             // This uses the same resolver as GetSubPrivKeyByPPrivk. GetCoinMasterKeyByPubk calls
             // this twice and passes its own coin string through unchanged.
             int reallyCoinType = Methods.GetRealApiCoinType(apiCoinType);
-            var c = GetPubSubPubKey(ppubkey, index, reallyCoinType);
-            string pubkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetPubSubPubKey(ppubkey, index, reallyCoinType);
+            string pubkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("50011:非法的公钥！");
             return pubkey;
         }
@@ -2035,13 +2033,13 @@ namespace Zallevan.BaseCores.Commons
         /// <param name="index"></param>
         /// <param name="coin_type"></param>
         /// <returns></returns>
-        public static string GetPrivSubPubKeyByPubKey(string pprivkey, uint index, string apiCoinType)
+        public static string GetPrivSubPubKeyByPPrivk(string pprivkey, uint index, string apiCoinType)
         {
             // Unlike the two methods above, this resolves the coin through
             // CoinBase.GetApiCoinType, which reads the second part of the string.
-            var c = GetPrivSubPubKey(pprivkey, index, Convert.ToInt32(CoinBase.GetApiCoinType(apiCoinType)));
-            string pubkey = Methods.IntPtrToString(c);
-            FreeAlloc(c);//释放内存
+            var ptr = GetPrivSubPubKey(pprivkey, index, CoinBase.GetApiCoinType(apiCoinType));
+            string pubkey = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);//释放内存
             if (string.IsNullOrEmpty(pubkey)) throw new Exception("50012:非法的私钥！");
             return pubkey;
         }
@@ -2061,9 +2059,9 @@ namespace Zallevan.BaseCores.Commons
             {
                 // sign=true is passed so that the signing code matches the one
                 // NewTransactionByJson used to build the transaction.
-                var c = SignSignature(tx, privkeys, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type, true)), reserved);
-                string hex = Methods.IntPtrToString(c);
-                FreeAlloc(c);
+                var ptr = SignSignature(tx, privkeys, CoinBase.GetApiCoinType(coin_type, true), reserved);
+                string hex = Methods.IntPtrToString(ptr);
+                FreeAlloc(ptr);
                 // An empty result is returned as is, not thrown, so callers must treat "" as a
                 // failed signature.
                 return hex;
@@ -2072,9 +2070,9 @@ namespace Zallevan.BaseCores.Commons
             {
                 // This must use the same sign=true mapping as NewTransactionByJson. Otherwise a
                 // "0@31" transaction built as USDT would be signed as BTC.
-                var c = Signature(tx, privkeys, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type, true)));
-                string hex = Methods.IntPtrToString(c);
-                FreeAlloc(c);
+                var ptr = Signature(tx, privkeys, CoinBase.GetApiCoinType(coin_type, true));
+                string hex = Methods.IntPtrToString(ptr);
+                FreeAlloc(ptr);
                 return hex;
             }
         }
@@ -2091,9 +2089,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // sign=true as in the private-key path, so "0@31" is signed with the code
             // NewTransactionByJson built it with.
-            var c = SignatureByKS(tx, ks_file, pass, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type, true)));
-            string hex = Methods.IntPtrToString(c);
-            FreeAlloc(c);
+            var ptr = SignatureByKS(tx, ks_file, pass, CoinBase.GetApiCoinType(coin_type, true));
+            string hex = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);
             // No empty check is made, so a failed keystore signature reaches the caller as an
             // empty or null string.
             return hex;
@@ -2109,9 +2107,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // sign=true makes "0@31" build a USDT transaction. SignatureByPrivkeys uses the same
             // flag, so the two steps agree on the code.
-            var c = NewTransaction(tx_json_str, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type, true)));
-            string json = Methods.IntPtrToString(c);
-            FreeAlloc(c);
+            var ptr = NewTransaction(tx_json_str, CoinBase.GetApiCoinType(coin_type, true));
+            string json = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);
             // The result is returned unchecked. Callers must detect an empty or invalid JSON
             // result themselves.
             return json;
@@ -2130,7 +2128,7 @@ namespace Zallevan.BaseCores.Commons
             // does not mean the address is syntactically wrong.
             try
             {
-                bool ok = VerifyAddress(addr, Convert.ToInt32(CoinBase.GetApiCoinType(coin_type)));
+                bool ok = VerifyAddress(addr, CoinBase.GetApiCoinType(coin_type));
                 return ok;
             }
             catch
@@ -2147,9 +2145,9 @@ namespace Zallevan.BaseCores.Commons
         {
             // The native buffer is copied into a managed string before FreeAlloc releases it.
             // Reading the pointer after the free would read released memory.
-            var c = GetSupportedCoins();
-            string jsonStr = Methods.IntPtrToString(c);
-            FreeAlloc(c);
+            var ptr = GetSupportedCoins();
+            string jsonStr = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);
             // This is expected to be a JSON array of coin short names. If the native call returns
             // "null" or an empty string, the result is null, and GetNewCoinDatas then throws when
             // it calls Find on it.
@@ -2166,9 +2164,9 @@ namespace Zallevan.BaseCores.Commons
         public static int EstimateBandwidth(string tx_json_str, string apiCoinType)
         {
             // The coin is read from the first part, so TRON tokens ("195@<contract>") resolve to 195.
-            var c = NewTransaction(tx_json_str, GetRealApiCoinType(apiCoinType));
-            string raw = Methods.IntPtrToString(c);
-            FreeAlloc(c);
+            var ptr = NewTransaction(tx_json_str, GetRealApiCoinType(apiCoinType));
+            string raw = Methods.IntPtrToString(ptr);
+            FreeAlloc(ptr);
             // Bytes of the unsigned transaction plus one 65-byte signature; 0 when it cannot be built.
             return string.IsNullOrEmpty(raw) ? 0 : raw.Length / 2 + 65;
         }
