@@ -54,11 +54,11 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public ManagerService()
         {
-            ServiceTimer.Elapsed += ManagerServiceTimer_Elapsed_1;
+            ServiceTimer.Elapsed += ServiceTimer_Elapsed;
             ManagerServiceTimer.Start();
         }
 
-        private void ManagerServiceTimer_Elapsed_1(object sender, System.Timers.ElapsedEventArgs e)
+        private void ServiceTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             // Nothing runs until login, and timeCurrency does not advance before then.
             if (!HasLogin) return;
@@ -142,7 +142,7 @@ namespace Zallevan.BaseCores.Services
                 {
                     managerServiceTimer = new System.Timers.Timer();
                     // The interval is 30 seconds, and it is independent of ServiceTimer, which
-                    // drives ManagerServiceTimer_Elapsed_1.
+                    // drives ServiceTimer_Elapsed.
                     managerServiceTimer.Interval = 30 * 1000;
                     managerServiceTimer.Elapsed += managerServiceTimer_Elapsed;
                 }
