@@ -21,7 +21,7 @@ namespace Zallevan.BaseCores.Services
     public class ManagerService : BaseService
     {
         private System.Timers.Timer managerServiceTimer;
-        private int timeCurrency = 0;
+        private int serviceTimerTicks = 0;
         public bool hasGetSupportCoin = false;
         public bool hasGetCurrentUserSupportCoin = false;
         private bool queryBaseUserSucceed = false;//是否已查询用户基础信息
@@ -31,7 +31,7 @@ namespace Zallevan.BaseCores.Services
         public OnExportChildEventHandler OnExportChildEvent;
         private List<CoinDataEx> createChildPathOperation;
 
-        private int threadCount = 0;
+        private int managerTimerTicks = 0;
         private Dictionary<int, int> AddOrAlterTypeDictionary = new Dictionary<int, int>();
         private Dictionary<int, string> AddAlterWalletDictionary = new Dictionary<int, string>();
 
@@ -60,16 +60,16 @@ namespace Zallevan.BaseCores.Services
 
         private void ServiceTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // Nothing runs until login, and timeCurrency does not advance before then.
+            // Nothing runs until login, and serviceTimerTicks does not advance before then.
             if (!HasLogin) return;
-            // Each tick picks its work by timeCurrency's remainder. Every 20th tick retries the
+            // Each tick picks its work by serviceTimerTicks's remainder. Every 20th tick retries the
             // failed root-key syncs. Other even ticks refresh amounts and the finance settings.
             // Every 5th tick, including the 20th, polls addresses, balances, applications and
             // history.
-            timeCurrency++;
+            serviceTimerTicks++;
             // Because of the else-if, a tick divisible by 20 skips the even-tick work. For
             // example, tick 20 runs the root retry and the mod-5 block, but not InitAddressAmount.
-            if (timeCurrency % 20 == 0)
+            if (serviceTimerTicks % 20 == 0)
             {
                 if (DynamicItems.FailedRootDictionary != null && DynamicItems.FailedRootDictionary.Count > 0)
                 {
@@ -97,7 +97,7 @@ namespace Zallevan.BaseCores.Services
                     });
                 }
             }
-            else if (timeCurrency % 2 == 0)
+            else if (serviceTimerTicks % 2 == 0)
             {
                 if (DynamicItems.WalletOperateBase.needInitAmount)
                 {
@@ -108,7 +108,7 @@ namespace Zallevan.BaseCores.Services
                     GetFinanceRechargeSetting();
                 }
             }
-            if (timeCurrency % 5 == 0)
+            if (serviceTimerTicks % 5 == 0)
             {
                 GetWalletAddress();
                 GetWalletAmount();
@@ -228,9 +228,9 @@ namespace Zallevan.BaseCores.Services
         {
             // The counter advances even before login. Every 4th tick (about 2 minutes at 30 s)
             // refreshes proxy addresses, and that call checks login itself.
-            threadCount++;
+            managerTimerTicks++;
 
-            if (threadCount % 4 == 0)
+            if (managerTimerTicks % 4 == 0)
             {
                 GetAllProxyAddressData();
             }
