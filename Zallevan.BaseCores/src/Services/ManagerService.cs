@@ -182,12 +182,12 @@ namespace Zallevan.BaseCores.Services
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 coinPubKey = coinData.CoinPubKey,
             };
-            byte[] deg = Serializer<ReqCreateChildPathFeild>.ToBytes(feild);
+            byte[] bytes = Serializer<ReqCreateChildPathFeild>.ToBytes(feild);
             int requestId = GetRequestId(true);
             // The pending entry is recorded before sending, so the resCreateChildPath reply can
             // match it by requestId. The entry stays in the list even if Send returns false.
             CreateChildPathOperation.Add(new CoinDataEx() { RequestId = requestId, OpCoinData = coinData, Guid = guid });
-            byte[] package = Parse.Req((short)TransactionCmd.resCreateChildPath, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.resCreateChildPath, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("请求新子路径（地址）信息" + (result ? "发送成功" : "发送失败") +
@@ -213,9 +213,9 @@ namespace Zallevan.BaseCores.Services
             feild.address = address;
             feild.merchantId = DynamicItems.CurrentUser.merchantId;
 
-            byte[] deg = Serializer<ReqAlterPathAliasFeild>.ToBytes(feild);
+            byte[] bytes = Serializer<ReqAlterPathAliasFeild>.ToBytes(feild);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.reqAlterPathAlias, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.reqAlterPathAlias, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("修改地址别名" + (result ? "发送成功" : "发送失败") +
@@ -1683,9 +1683,9 @@ namespace Zallevan.BaseCores.Services
         {
             if (!IsLogin) return false;
 
-            byte[] deg = Serializer<ProxyAddrConfig>.ToBytes(reqSetProxyAddrConfig);
+            byte[] bytes = Serializer<ProxyAddrConfig>.ToBytes(reqSetProxyAddrConfig);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.reqSetProxyAddress, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.reqSetProxyAddress, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("向服务器发起代付地址配置" + (result ? "发送成功" : "发送失败") +
@@ -1730,9 +1730,9 @@ namespace Zallevan.BaseCores.Services
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 proxyPrivKeys = proxyKeys
             };
-            byte[] deg = Serializer<ReqUpdateProxyPrivKey>.ToBytes(req);
+            byte[] bytes = Serializer<ReqUpdateProxyPrivKey>.ToBytes(req);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.resSetProxyPrivKeys, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.resSetProxyPrivKeys, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("向服务器发起代付信息同步" + (result ? "发送成功" : "发送失败") +
@@ -1811,9 +1811,9 @@ namespace Zallevan.BaseCores.Services
             {
                 merchantId = DynamicItems.CurrentUser.merchantId
             };
-            byte[] deg = Serializer<ReqProxyQuery>.ToBytes(reqProxyQuery);
+            byte[] bytes = Serializer<ReqProxyQuery>.ToBytes(reqProxyQuery);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.resGetProxyCoin, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.resGetProxyCoin, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("获取代付币种阈值" + (result ? "发送成功" : "发送失败") +
@@ -1989,9 +1989,9 @@ namespace Zallevan.BaseCores.Services
                 subCoinType = subCoinType
             };
 
-            byte[] deg = Serializer<ReqProxyAddressQuery>.ToBytes(reqProxyAddress);
+            byte[] bytes = Serializer<ReqProxyAddressQuery>.ToBytes(reqProxyAddress);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.resGetProxyAddress, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.resGetProxyAddress, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("获取代付地址配置" + (result ? "发送成功" : "发送失败") +
@@ -2309,9 +2309,9 @@ namespace Zallevan.BaseCores.Services
         {
             if (!IsLogin) return false;
 
-            byte[] deg = Serializer<ProxyConfig>.ToBytes(reqSetProxyConfig);
+            byte[] bytes = Serializer<ProxyConfig>.ToBytes(reqSetProxyConfig);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.resSetProxyCoin, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.resSetProxyCoin, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("向服务器发起代付地址配置" + (result ? "发送成功" : "发送失败") + "，商户号：" + DynamicItems.CurrentUser.merchantId
