@@ -1930,12 +1930,12 @@ namespace Zallevan.BaseCores.Services
             // The flag is reset before sending, so the 30-second timer keeps retrying until an OK
             // reply arrives.
             queryBaseWalletSucceed = false;
-            int result = (ushort)TransactionCmd.resQueryWallet;
+            short opCmd = (short)TransactionCmd.resQueryWallet;
             if (!IsLogin) return false;
 
             ReqCommonMerchantIdFeild req = new ReqCommonMerchantIdFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryWalletInfoRequestSucceed, StaticItems.LanguageCmd.QueryWalletInfoRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryWalletInfoRequestSucceed, StaticItems.LanguageCmd.QueryWalletInfoRequestFailed, -1);
         }
 
         /// <summary>
@@ -1944,13 +1944,13 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool QueryWalletDetails(string deviceGuid)
         {
-            int result = (ushort)TransactionCmd.reqQueryWalletDetails;
+            short opCmd = (short)TransactionCmd.reqQueryWalletDetails;
             if (!IsLogin) return false;
 
             ReqQueryWalletDetailsFeild req = new ReqQueryWalletDetailsFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.deviceGuid = deviceGuid;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryWalletDetailsRequestSucceed, StaticItems.LanguageCmd.QueryWalletDetailsRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryWalletDetailsRequestSucceed, StaticItems.LanguageCmd.QueryWalletDetailsRequestFailed, -1);
         }
 
         /// <summary>
@@ -1960,13 +1960,13 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool QueryWalletBalance(string walletPubKey)
         {
-            int result = (ushort)TransactionCmd.resQueryWalletBalanceFeild;
+            short opCmd = (short)TransactionCmd.resQueryWalletBalanceFeild;
             if (!IsLogin) return false;
 
             ReqQueryWalletBalanceFeild req = new ReqQueryWalletBalanceFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.walletPubKey = walletPubKey;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryWalletBalanceRequestSucceed, StaticItems.LanguageCmd.QueryWalletBalanceRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryWalletBalanceRequestSucceed, StaticItems.LanguageCmd.QueryWalletBalanceRequestFailed, -1);
         }
         /// <summary>
         /// 查询代付地址配置信息
@@ -2022,13 +2022,13 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool AddOrAlterUserInfo(ReqSetUserInfoFeild userInfo, int operateType)
         {
-            int result = (ushort)TransactionCmd.resCreateUserInfo;
+            short opCmd = (short)TransactionCmd.resCreateUserInfo;
             if (!IsLogin) return false;
             int requestId = GetRequestId(true);
             // The operation type is keyed by requestId, so the reply handler can tell an add from
             // an alter.
             AddOrAlterTypeDictionary.Add(requestId, operateType);
-            return Methods.SendDataToService(userInfo, (short)result, this, StaticItems.LanguageCmd.AddOrAlterUserInfoRequestSucceed, StaticItems.LanguageCmd.AddOrAlterUserInfoRequestFailed, requestId);
+            return Methods.SendDataToService(userInfo, opCmd, this, StaticItems.LanguageCmd.AddOrAlterUserInfoRequestSucceed, StaticItems.LanguageCmd.AddOrAlterUserInfoRequestFailed, requestId);
         }
 
         /// <summary>
@@ -2038,12 +2038,12 @@ namespace Zallevan.BaseCores.Services
         public bool QueryUserInfo()
         {
             queryBaseUserSucceed = false;
-            int result = (ushort)TransactionCmd.resQueryUserInfo;
+            short opCmd = (short)TransactionCmd.resQueryUserInfo;
             if (!IsLogin) return false;
 
             ReqCommonMerchantIdFeild req = new ReqCommonMerchantIdFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryUserInfoRequestSucceed, StaticItems.LanguageCmd.QueryUserInfoRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryUserInfoRequestSucceed, StaticItems.LanguageCmd.QueryUserInfoRequestFailed, -1);
         }
 
         /// <summary>
@@ -2053,7 +2053,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool UpdateApplyData(RspTsaApplicationFeild rspTsaApplicationFeild)
         {
-            int result = (ushort)TransactionCmd.resTsaApplicationOperate;
+            short opCmd = (short)TransactionCmd.resTsaApplicationOperate;
             if (!IsLogin) return false;
 
             if (rspTsaApplicationFeild != null)
@@ -2073,7 +2073,7 @@ namespace Zallevan.BaseCores.Services
             req.userId = DynamicItems.CurrentUser.userId;
             req.userType = DynamicItems.CurrentUser.userType;
             req.tradeId = rspTsaApplicationFeild.tradeId;
-            bool sendResult = Methods.SendDataToService(req, (short)result, this, "提币申请记录审核/驳回操作", "", -1);
+            bool sendResult = Methods.SendDataToService(req, opCmd, this, "提币申请记录审核/驳回操作", "", -1);
             if (!sendResult)
             {
                 if (rspTsaApplicationFeild != null)
@@ -2115,7 +2115,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool UpdateCoinPubKeyToService(string walletPubKey, string coinPubKey,string apiCoinType)
         {
-            int result = (ushort)TransactionCmd.resCreateRootPath;
+            short opCmd = (short)TransactionCmd.resCreateRootPath;
             if (!IsLogin) return false;
             string mainCoinType;
             string[] strArr = apiCoinType.Split('@');
@@ -2130,7 +2130,7 @@ namespace Zallevan.BaseCores.Services
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.coinPubkey = coinPubKey;
             req.walletPubkey = walletPubKey;
-            return Methods.SendDataToService(req, (short)result, this, "同步币种公钥", "", -1);
+            return Methods.SendDataToService(req, opCmd, this, "同步币种公钥", "", -1);
         }
 
         /// <summary>
@@ -2140,7 +2140,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool QueryUserDatails(long userId, string keyStore = "")
         {
-            int result = (ushort)TransactionCmd.resQueryUserDetails;
+            short opCmd = (short)TransactionCmd.resQueryUserDetails;
             if (!IsLogin) return false;
 
             ReqCommonMerchantIdUserIdFeild req = new ReqCommonMerchantIdUserIdFeild();
@@ -2150,7 +2150,7 @@ namespace Zallevan.BaseCores.Services
             // The keyStore is kept per request, so the detail reply can trigger the wallet
             // binding.
             if (keyStore != "") AddAlterWalletDictionary.Add(requestId, keyStore);
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryUserDetailsRequestSucceed, StaticItems.LanguageCmd.QueryUserDetailsRequestFailed, requestId);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryUserDetailsRequestSucceed, StaticItems.LanguageCmd.QueryUserDetailsRequestFailed, requestId);
         }
 
         /// <summary>
@@ -2160,13 +2160,13 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool QueryPermissionInfo(long userId)
         {
-            int result = (ushort)TransactionCmd.resQueryPermission;
+            short opCmd = (short)TransactionCmd.resQueryPermission;
             if (!IsLogin) return false;
 
             ReqCommonMerchantIdUserIdFeild req = new ReqCommonMerchantIdUserIdFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.userId = userId;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryPermissionInfoRequestSucceed, StaticItems.LanguageCmd.QueryPermissionInfoRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryPermissionInfoRequestSucceed, StaticItems.LanguageCmd.QueryPermissionInfoRequestFailed, -1);
         }
 
         /// <summary>
@@ -2177,14 +2177,14 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool AlterUserStatus(long userId, int status)
         {
-            int result = (ushort)TransactionCmd.reqAlterUserStatus;
+            short opCmd = (short)TransactionCmd.reqAlterUserStatus;
             if (!IsLogin) return false;
 
             ReqAlterUserStatusFeild req = new ReqAlterUserStatusFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.userId = userId;
             req.status = status;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.AlterUserStatusRequestSucceed, StaticItems.LanguageCmd.AlterUserStatusRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.AlterUserStatusRequestSucceed, StaticItems.LanguageCmd.AlterUserStatusRequestFailed, -1);
         }
 
         /// <summary>
@@ -2196,7 +2196,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool OperateWalletInfo(ReqSetWalletInfoFeild walletInfo, int operateType, string walletMasterKey)
         {
-            int result = (ushort)TransactionCmd.resCreateWallet;
+            short opCmd = (short)TransactionCmd.resCreateWallet;
             if (!IsLogin) return false;
             int requestId = GetRequestId(true);
             AddOrAlterTypeDictionary.Add(requestId, operateType);
@@ -2204,7 +2204,7 @@ namespace Zallevan.BaseCores.Services
             // master key was given.
             if (!string.IsNullOrEmpty(walletMasterKey) && walletInfo.userId == DynamicItems.CurrentUser.userId)
                 AddAlterWalletDictionary.Add(requestId, walletMasterKey + "@" + walletInfo.walletPubKey);
-            return Methods.SendDataToService(walletInfo, (short)result, this, StaticItems.LanguageCmd.OperateWalletRequestSucceed, StaticItems.LanguageCmd.OperateWalletRequestFailed, requestId);
+            return Methods.SendDataToService(walletInfo, opCmd, this, StaticItems.LanguageCmd.OperateWalletRequestSucceed, StaticItems.LanguageCmd.OperateWalletRequestFailed, requestId);
         }
 
         /// <summary>
@@ -2217,7 +2217,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool UntyingWalletInfo(long userId, string walletPubKey, string deviceGuid, int status)
         {
-            int result = (ushort)TransactionCmd.reqUntyingWalletInfo;
+            short opCmd = (short)TransactionCmd.reqUntyingWalletInfo;
             if (!IsLogin) return false;
 
             ReqUntyingWalletBind req = new ReqUntyingWalletBind();
@@ -2226,7 +2226,7 @@ namespace Zallevan.BaseCores.Services
             req.status = status;
             req.deviceGuid = deviceGuid;
             req.walletPubKey = walletPubKey;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.WalletBindRequestSucceed, StaticItems.LanguageCmd.WalletBindRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.WalletBindRequestSucceed, StaticItems.LanguageCmd.WalletBindRequestFailed, -1);
         }
 
         /// <summary>
@@ -2237,7 +2237,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool AlterLoginPassword(long userId, string oloPwd, string newPwd)
         {
-            int result = (ushort)TransactionCmd.resQuit;
+            short opCmd = (short)TransactionCmd.resQuit;
             if (!IsLogin) return false;
 
             ReqAlterPasswordFeild req = new ReqAlterPasswordFeild();
@@ -2246,7 +2246,7 @@ namespace Zallevan.BaseCores.Services
             // Both passwords are AES-encrypted with AesHelper before they are sent.
             req.oldpassword = AesHelper.Encrypt(oloPwd);
             req.newpassword = AesHelper.Encrypt(newPwd);
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.AlterPasswordRequestSucceed, StaticItems.LanguageCmd.AlterPasswordRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.AlterPasswordRequestSucceed, StaticItems.LanguageCmd.AlterPasswordRequestFailed, -1);
         }
 
         /// <summary>
