@@ -174,7 +174,7 @@ namespace Zallevan.BaseCores.Services
         public bool CreateChildPath(CoinData coinData, string guid = "", string alias = "")
         {
             if (!IsLogin) return false;
-            ReqCreateChildPathFeild feild = new ReqCreateChildPathFeild
+            ReqCreateChildPathFeild req = new ReqCreateChildPathFeild
             {
                 coinType = coinData.MainCoinType,
                 alias = alias,
@@ -182,7 +182,7 @@ namespace Zallevan.BaseCores.Services
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 coinPubKey = coinData.CoinPubKey,
             };
-            byte[] bytes = Serializer<ReqCreateChildPathFeild>.ToBytes(feild);
+            byte[] bytes = Serializer<ReqCreateChildPathFeild>.ToBytes(req);
             int requestId = GetRequestId(true);
             // The pending entry is recorded before sending, so the resCreateChildPath reply can
             // match it by requestId. The entry stays in the list even if Send returns false.
@@ -207,13 +207,13 @@ namespace Zallevan.BaseCores.Services
         {
             if (!IsLogin) return false;
 
-            ReqAlterPathAliasFeild feild = new ReqAlterPathAliasFeild();
-            feild.coinType = mainCoinType;
-            feild.alias = alias;
-            feild.address = address;
-            feild.merchantId = DynamicItems.CurrentUser.merchantId;
+            ReqAlterPathAliasFeild req = new ReqAlterPathAliasFeild();
+            req.coinType = mainCoinType;
+            req.alias = alias;
+            req.address = address;
+            req.merchantId = DynamicItems.CurrentUser.merchantId;
 
-            byte[] bytes = Serializer<ReqAlterPathAliasFeild>.ToBytes(feild);
+            byte[] bytes = Serializer<ReqAlterPathAliasFeild>.ToBytes(req);
             int requestId = GetRequestId(true);
             byte[] package = Parse.Req((short)TransactionCmd.reqAlterPathAlias, 0, 1, requestId, bytes, "wins");
 
@@ -1830,13 +1830,13 @@ namespace Zallevan.BaseCores.Services
             if (!IsLogin) return false;
             ReqGeneralTransactionFeild req = new ReqGeneralTransactionFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
-            var temp =
+            var lastTransactions =
                 DynamicItems.SqliteDbService.GetLastGeneralTransaction(apiCoinType, DynamicItems.CurrentUser.merchantId);
             // History resumes from the last stored record's timestamp. With nothing stored it
             // starts 30 days back. The end is one day ahead, so clock skew cannot cut off recent
             // records.
-            if (temp.Count > 0)
-                req.startTimestamp = temp[0].updateTimestamp;
+            if (lastTransactions.Count > 0)
+                req.startTimestamp = lastTransactions[0].updateTimestamp;
             else
                 req.startTimestamp = Util.GetTimeStamp(DateTime.UtcNow.AddDays(-30)).ToString();
             req.endTimestamp = Util.GetTimeStamp(DateTime.UtcNow.AddDays(1)).ToString();
@@ -2232,10 +2232,10 @@ namespace Zallevan.BaseCores.Services
         /// <summary>
         /// 修改登入密码
         /// </summary>
-        /// <param name="oloPwd"></param>
+        /// <param name="oldPwd"></param>
         /// <param name="newPwd"></param>
         /// <returns></returns>
-        public bool AlterLoginPassword(long userId, string oloPwd, string newPwd)
+        public bool AlterLoginPassword(long userId, string oldPwd, string newPwd)
         {
             short opCmd = (short)TransactionCmd.resQuit;
             if (!IsLogin) return false;
@@ -2244,7 +2244,7 @@ namespace Zallevan.BaseCores.Services
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.userId = userId;
             // Both passwords are AES-encrypted with AesHelper before they are sent.
-            req.oldpassword = AesHelper.Encrypt(oloPwd);
+            req.oldpassword = AesHelper.Encrypt(oldPwd);
             req.newpassword = AesHelper.Encrypt(newPwd);
             return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.AlterPasswordRequestSucceed, StaticItems.LanguageCmd.AlterPasswordRequestFailed, -1);
         }
