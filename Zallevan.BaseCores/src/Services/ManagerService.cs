@@ -1314,13 +1314,13 @@ namespace Zallevan.BaseCores.Services
                             break;
                         case TransactionCmd.resTsaApplications: //处理提币申请
                                                                // 队列返回
-                            var tsaApResult1 = Serializer<RspTsaApplicationDataFeild>.ToObject(bytes);
-                            if (tsaApResult1 != null && tsaApResult1.resultCode == (int)ApiResCode.Ok)
+                            var tsaApplicationsResult = Serializer<RspTsaApplicationDataFeild>.ToObject(bytes);
+                            if (tsaApplicationsResult != null && tsaApplicationsResult.resultCode == (int)ApiResCode.Ok)
                             {
                                 bool needRefreshLock = false;
                                 // A null notice list is replaced by an empty one, so the insert
                                 // always receives a list.
-                                DynamicItems.SqliteDbService.InsertDataToApplyOperatePosition(tsaApResult1.notice != null ? tsaApResult1.notice : new List<RspTsaApplicationFeild>(), out needRefreshLock);
+                                DynamicItems.SqliteDbService.InsertDataToApplyOperatePosition(tsaApplicationsResult.notice != null ? tsaApplicationsResult.notice : new List<RspTsaApplicationFeild>(), out needRefreshLock);
                                 if (needRefreshLock)
                                     DynamicItems.WalletOperateBase.needInitApply = true;
 
@@ -1329,17 +1329,17 @@ namespace Zallevan.BaseCores.Services
                             break;
                         case TransactionCmd.resTsaApplicationOperate: //处理提币申请审核
                                                                      // 队列返回
-                            var tsaApResult2 = Serializer<RspApplyRejectOperateFeild>.ToObject(bytes);
-                            if (tsaApResult2 != null && tsaApResult2.rspTsaApplicationFeild != null)
+                            var tsaOperateResult = Serializer<RspApplyRejectOperateFeild>.ToObject(bytes);
+                            if (tsaOperateResult != null && tsaOperateResult.rspTsaApplicationFeild != null)
                             {
                                 // The pending-check timestamp set in UpdateApplyData is cleared
                                 // once the audit result arrives.
-                                if (DynamicItems.CheckDictionary.ContainsKey(tsaApResult2.rspTsaApplicationFeild
+                                if (DynamicItems.CheckDictionary.ContainsKey(tsaOperateResult.rspTsaApplicationFeild
                                     .tradeId))
-                                    DynamicItems.CheckDictionary.Remove(tsaApResult2.rspTsaApplicationFeild.tradeId);
+                                    DynamicItems.CheckDictionary.Remove(tsaOperateResult.rspTsaApplicationFeild.tradeId);
                                 DynamicItems.SqliteDbService.updateApplyOperateData(
-                                    tsaApResult2.rspTsaApplicationFeild,
-                                    tsaApResult2.rspTsaApplicationFeild.authStatus);
+                                    tsaOperateResult.rspTsaApplicationFeild,
+                                    tsaOperateResult.rspTsaApplicationFeild.authStatus);
                                 DynamicItems.WalletOperateBase.needInitApply = true;
                             }
 
@@ -1347,26 +1347,26 @@ namespace Zallevan.BaseCores.Services
                             GetApplyData();
                             break;
                         case TransactionCmd.reqForceTsaApplicationOperate: //处理强制更正申请记录审核状态
-                            var tsaApResult3 = Serializer<ForceTsaApplicationFeild>.ToObject(bytes);
-                            if (tsaApResult3 != null && tsaApResult3.resultCode == (int)ApiResCode.Ok)
+                            var tsaForceResult = Serializer<ForceTsaApplicationFeild>.ToObject(bytes);
+                            if (tsaForceResult != null && tsaForceResult.resultCode == (int)ApiResCode.Ok)
                             {
                                 DynamicItems.SqliteDbService.updateApplyOperateData(
-                                    tsaApResult3,
-                                    tsaApResult3.authStatus);
+                                    tsaForceResult,
+                                    tsaForceResult.authStatus);
                                 try
                                 {
                                     // Locks are released only when the server forces the
                                     // application back to Pending. Any other forced status leaves
                                     // the coins locked, because the trade may still be in flight.
-                                    if (tsaApResult3.authStatus == (int)AuthStatus.Pending && DynamicItems.LockedDictionary.ContainsKey(tsaApResult3.mainCoinType))
+                                    if (tsaForceResult.authStatus == (int)AuthStatus.Pending && DynamicItems.LockedDictionary.ContainsKey(tsaForceResult.mainCoinType))
                                     {
                                         List<string> tsaGuids = new List<string>();
                                         // The matching guids are collected first and removed
                                         // afterwards. Removing from a Dictionary while enumerating
                                         // it throws InvalidOperationException.
-                                        foreach (var item in DynamicItems.LockedDictionary[tsaApResult3.mainCoinType])
+                                        foreach (var item in DynamicItems.LockedDictionary[tsaForceResult.mainCoinType])
                                         {
-                                            if (item.Value.tradeId == tsaApResult3.tradeId)
+                                            if (item.Value.tradeId == tsaForceResult.tradeId)
                                             {
                                                 tsaGuids.Add(item.Key);
                                             }
@@ -1378,7 +1378,7 @@ namespace Zallevan.BaseCores.Services
                                             {
                                                 try
                                                 {
-                                                    DynamicItems.LockedDictionary[tsaApResult3.mainCoinType].Remove(ss);
+                                                    DynamicItems.LockedDictionary[tsaForceResult.mainCoinType].Remove(ss);
                                                     // needRefreshLock is set only after a Remove that
                                                     // did not throw. The persisted lock list is touched
                                                     // only if at least one in-memory entry was really
@@ -1392,7 +1392,7 @@ namespace Zallevan.BaseCores.Services
                                             });
                                             if (needRefreshLock)
                                             {
-                                                Methods.RemoveOrNewLocked(tsaGuids, tsaApResult3.mainCoinType, true);
+                                                Methods.RemoveOrNewLocked(tsaGuids, tsaForceResult.mainCoinType, true);
                                             }
                                         }
                                     }
@@ -1427,9 +1427,9 @@ namespace Zallevan.BaseCores.Services
                                     var commonFeild = Serializer<RspCommonFeild>.ToObject(bytes);
                                     if (commonFeild.resultCode == (int)ApiResCode.Ok)
                                     {
-                                        var proxyAddrConfigList =
+                                        var proxyAddrConfig =
                                             JsonConvert.DeserializeObject<ProxyAddrConfig>(commonFeild.resultData);
-                                        if (proxyAddrConfigList != null)
+                                        if (proxyAddrConfig != null)
                                         {
                                             GetAllProxyAddressData();
                                         }
@@ -1448,10 +1448,10 @@ namespace Zallevan.BaseCores.Services
                                         var proxyCoin = JsonConvert.DeserializeObject<ProxyConfig>(baseResult.resultData);
                                         if (proxyCoin != null)
                                         {
-                                            List<ProxyConfig> proxyAddrData = new List<ProxyConfig>();
-                                            proxyAddrData.Add(proxyCoin);
+                                            List<ProxyConfig> proxyCoins = new List<ProxyConfig>();
+                                            proxyCoins.Add(proxyCoin);
                                             bool needAfterActions = false;
-                                            DynamicItems.SqliteDbService.InsertDataToProxyCoin(proxyAddrData, out needAfterActions);
+                                            DynamicItems.SqliteDbService.InsertDataToProxyCoin(proxyCoins, out needAfterActions);
                                             GetProxyCoin();
                                         }
                                     }
@@ -1500,10 +1500,10 @@ namespace Zallevan.BaseCores.Services
                             {
                                 if (opRes.ErrorID == 0)
                                 {
-                                    var resault = Serializer<RspCreateAddressFeild>.ToObject(bytes);
-                                    if (resault != null && resault.addressData != null)
+                                    var addressResult = Serializer<RspCreateAddressFeild>.ToObject(bytes);
+                                    if (addressResult != null && addressResult.addressData != null)
                                     {
-                                        if (resault.resultCode == 571)
+                                        if (addressResult.resultCode == 571)
                                         {
                                             MessageBoxEvent?.Invoke("子私钥(子地址)生成异常，请稍后重试！币种已禁用，请及时充值！");
                                             // A 571 result stops the handling completely. The
@@ -1511,7 +1511,7 @@ namespace Zallevan.BaseCores.Services
                                             // no refresh is triggered.
                                             return;
                                         }
-                                        var addrData = resault.addressData;
+                                        var addrData = addressResult.addressData;
 
                                         if (addrData != null)
                                         {
@@ -1569,8 +1569,8 @@ namespace Zallevan.BaseCores.Services
                             {
                                 if (opRes.ErrorID == 0)
                                 {
-                                    var bass = Serializer<RspCommonFeild>.ToObject(bytes);
-                                    if (bass.resultCode == (int)ApiResCode.Ok)
+                                    var aliasResult = Serializer<RspCommonFeild>.ToObject(bytes);
+                                    if (aliasResult.resultCode == (int)ApiResCode.Ok)
                                     {
                                         DynamicItems.WalletOperateBase.needQueryAddress = true;
                                         GetWalletAddress();
@@ -1592,10 +1592,10 @@ namespace Zallevan.BaseCores.Services
                                     if (rspDatas.resultCode == (int)ApiResCode.Ok)
                                     {
                                         List<CashFinanceBase> cashFinanceBaseData = new List<CashFinanceBase>();
-                                        var cashFinanceRecharges = JsonConvert.DeserializeObject<CashFinanceBase>(rspDatas.resultData);
-                                        if (cashFinanceRecharges != null)
+                                        var cashFinance = JsonConvert.DeserializeObject<CashFinanceBase>(rspDatas.resultData);
+                                        if (cashFinance != null)
                                         {
-                                            cashFinanceBaseData.Add(cashFinanceRecharges);
+                                            cashFinanceBaseData.Add(cashFinance);
                                             DynamicItems.SqliteDbService.InsertDataByTransaction(cashFinanceBaseData);
                                             DynamicItems.WalletOperateBase.needQueryFinance = true;
                                         }
@@ -1643,17 +1643,17 @@ namespace Zallevan.BaseCores.Services
                             {
                                 if (opRes.ErrorID == 0)
                                 {
-                                    var rescont = Serializer<RspForceUpdateAddrAmt>.ToObject(bytes);
-                                    if (rescont != null && rescont.notice != null)
+                                    var forceUpdateResult = Serializer<RspForceUpdateAddrAmt>.ToObject(bytes);
+                                    if (forceUpdateResult != null && forceUpdateResult.notice != null)
                                     {
                                         // The coin key is taken from the first notice only. An
                                         // empty notice list would throw and be caught by the outer
                                         // handler.
                                         if (!DynamicItems.WalletOperateBase.NeedOpCoin.ContainsKey(
-                                            rescont.notice[0].apiCoinType))
-                                            DynamicItems.WalletOperateBase.NeedOpCoin.Add(rescont.notice[0].apiCoinType,
+                                            forceUpdateResult.notice[0].apiCoinType))
+                                            DynamicItems.WalletOperateBase.NeedOpCoin.Add(forceUpdateResult.notice[0].apiCoinType,
                                                 new CoinOperate());
-                                        DynamicItems.WalletOperateBase.NeedOpCoin[rescont.notice[0].apiCoinType]
+                                        DynamicItems.WalletOperateBase.NeedOpCoin[forceUpdateResult.notice[0].apiCoinType]
                                             .needQueryAmount =
                                             true;
                                     }
