@@ -739,7 +739,7 @@ namespace Zallevan.BaseCores.Services
                                     // Addresses are written to SQLite first. AddChildAddress then
                                     // merges them into memory and reports whether any were new.
                                     DynamicItems.SqliteDbService.InsertDataByTransaction(pathDatas.address);
-                                    bool hasNewAddr = false;
+                                    bool hasNewAddr;
                                     Methods.AddChildAddress(pathDatas.address, out hasNewAddr);
                                     if (hasNewAddr)
                                     {
@@ -1317,7 +1317,7 @@ namespace Zallevan.BaseCores.Services
                             var tsaApplicationsResult = Serializer<RspTsaApplicationDataFeild>.ToObject(bytes);
                             if (tsaApplicationsResult != null && tsaApplicationsResult.resultCode == (int)ApiResCode.Ok)
                             {
-                                bool needRefreshLock = false;
+                                bool needRefreshLock;
                                 // A null notice list is replaced by an empty one, so the insert
                                 // always receives a list.
                                 DynamicItems.SqliteDbService.InsertDataToApplyOperatePosition(tsaApplicationsResult.notice != null ? tsaApplicationsResult.notice : new List<RspTsaApplicationFeild>(), out needRefreshLock);
@@ -1450,7 +1450,7 @@ namespace Zallevan.BaseCores.Services
                                         {
                                             List<ProxyConfig> proxyCoins = new List<ProxyConfig>();
                                             proxyCoins.Add(proxyCoin);
-                                            bool needAfterActions = false;
+                                            bool needAfterActions;
                                             DynamicItems.SqliteDbService.InsertDataToProxyCoin(proxyCoins, out needAfterActions);
                                             GetProxyCoin();
                                         }
@@ -2407,7 +2407,7 @@ namespace Zallevan.BaseCores.Services
                     p.isself = 1;
                 });
             SendTag sendTag = new SendTag();
-            string sendBuildStr = "";
+            string sendBuildStr;
             if (coinData.CoinGroup == (short)CoinGroup.BTC)
             {
                 preliminaryUtxos.ForEach(p => { sendTag.sendBuilders.Add(new SendBuilder() { address = p.address, prev_position = p.indexNo, prev_tx_hash = p.txid, mainCoinType = p.mainCoinType, coinType = p.coinType }); });
@@ -2519,7 +2519,6 @@ namespace Zallevan.BaseCores.Services
                 DynamicItems.LockedDictionary.Add(mainCoinType, new Dictionary<string, CoinLockedDetail>());
             if (coinData.CoinGroup == (short)CoinGroup.BTC || coinData.CoinGroup == (short)CoinGroup.XRP)
             {
-                int preliminaryCount = preliminaryUtxos.Count;
                 List<LockedUtxo> newLockedUtxo = new List<LockedUtxo>();
                 preliminaryUtxos.ForEach(p =>
                 {
