@@ -21,7 +21,7 @@ namespace Zallevan.BaseCores.Services
     public class ManagerService : BaseService
     {
         private System.Timers.Timer managerServiceTimer;
-        private int timeCurrency = 0;
+        private int serviceTimerTicks = 0;
         public bool hasGetSupportCoin = false;
         public bool hasGetCurrentUserSupportCoin = false;
         private bool queryBaseUserSucceed = false;//是否已查询用户基础信息
@@ -31,7 +31,7 @@ namespace Zallevan.BaseCores.Services
         public OnExportChildEventHandler OnExportChildEvent;
         private List<CoinDataEx> createChildPathOperation;
 
-        private int threadCount = 0;
+        private int managerTimerTicks = 0;
         private Dictionary<int, int> AddOrAlterTypeDictionary = new Dictionary<int, int>();
         private Dictionary<int, string> AddAlterWalletDictionary = new Dictionary<int, string>();
 
@@ -54,22 +54,22 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public ManagerService()
         {
-            ServiceTimer.Elapsed += ManagerServiceTimer_Elapsed_1;
+            ServiceTimer.Elapsed += ServiceTimer_Elapsed;
             ManagerServiceTimer.Start();
         }
 
-        private void ManagerServiceTimer_Elapsed_1(object sender, System.Timers.ElapsedEventArgs e)
+        private void ServiceTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // Nothing runs until login, and timeCurrency does not advance before then.
+            // Nothing runs until login, and serviceTimerTicks does not advance before then.
             if (!HasLogin) return;
-            // Each tick picks its work by timeCurrency's remainder. Every 20th tick retries the
+            // Each tick picks its work by serviceTimerTicks's remainder. Every 20th tick retries the
             // failed root-key syncs. Other even ticks refresh amounts and the finance settings.
             // Every 5th tick, including the 20th, polls addresses, balances, applications and
             // history.
-            timeCurrency++;
+            serviceTimerTicks++;
             // Because of the else-if, a tick divisible by 20 skips the even-tick work. For
             // example, tick 20 runs the root retry and the mod-5 block, but not InitAddressAmount.
-            if (timeCurrency % 20 == 0)
+            if (serviceTimerTicks % 20 == 0)
             {
                 if (DynamicItems.FailedRootDictionary != null && DynamicItems.FailedRootDictionary.Count > 0)
                 {
@@ -97,7 +97,7 @@ namespace Zallevan.BaseCores.Services
                     });
                 }
             }
-            else if (timeCurrency % 2 == 0)
+            else if (serviceTimerTicks % 2 == 0)
             {
                 if (DynamicItems.WalletOperateBase.needInitAmount)
                 {
@@ -108,7 +108,7 @@ namespace Zallevan.BaseCores.Services
                     GetFinanceRechargeSetting();
                 }
             }
-            if (timeCurrency % 5 == 0)
+            if (serviceTimerTicks % 5 == 0)
             {
                 GetWalletAddress();
                 GetWalletAmount();
@@ -142,7 +142,7 @@ namespace Zallevan.BaseCores.Services
                 {
                     managerServiceTimer = new System.Timers.Timer();
                     // The interval is 30 seconds, and it is independent of ServiceTimer, which
-                    // drives ManagerServiceTimer_Elapsed_1.
+                    // drives ServiceTimer_Elapsed.
                     managerServiceTimer.Interval = 30 * 1000;
                     managerServiceTimer.Elapsed += managerServiceTimer_Elapsed;
                 }
@@ -174,7 +174,7 @@ namespace Zallevan.BaseCores.Services
         public bool CreateChildPath(CoinData coinData, string guid = "", string alias = "")
         {
             if (!IsLogin) return false;
-            ReqCreateChildPathFeild feild = new ReqCreateChildPathFeild
+            ReqCreateChildPathFeild req = new ReqCreateChildPathFeild
             {
                 coinType = coinData.MainCoinType,
                 alias = alias,
@@ -182,12 +182,12 @@ namespace Zallevan.BaseCores.Services
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 coinPubKey = coinData.CoinPubKey,
             };
-            byte[] deg = Serializer<ReqCreateChildPathFeild>.ToBytes(feild);
+            byte[] bytes = Serializer<ReqCreateChildPathFeild>.ToBytes(req);
             int requestId = GetRequestId(true);
             // The pending entry is recorded before sending, so the resCreateChildPath reply can
             // match it by requestId. The entry stays in the list even if Send returns false.
             CreateChildPathOperation.Add(new CoinDataEx() { RequestId = requestId, OpCoinData = coinData, Guid = guid });
-            byte[] package = Parse.Req((short)TransactionCmd.resCreateChildPath, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.resCreateChildPath, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("请求新子路径（地址）信息" + (result ? "发送成功" : "发送失败") +
@@ -207,15 +207,15 @@ namespace Zallevan.BaseCores.Services
         {
             if (!IsLogin) return false;
 
-            ReqAlterPathAliasFeild feild = new ReqAlterPathAliasFeild();
-            feild.coinType = mainCoinType;
-            feild.alias = alias;
-            feild.address = address;
-            feild.merchantId = DynamicItems.CurrentUser.merchantId;
+            ReqAlterPathAliasFeild req = new ReqAlterPathAliasFeild();
+            req.coinType = mainCoinType;
+            req.alias = alias;
+            req.address = address;
+            req.merchantId = DynamicItems.CurrentUser.merchantId;
 
-            byte[] deg = Serializer<ReqAlterPathAliasFeild>.ToBytes(feild);
+            byte[] bytes = Serializer<ReqAlterPathAliasFeild>.ToBytes(req);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.reqAlterPathAlias, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.reqAlterPathAlias, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("修改地址别名" + (result ? "发送成功" : "发送失败") +
@@ -228,9 +228,9 @@ namespace Zallevan.BaseCores.Services
         {
             // The counter advances even before login. Every 4th tick (about 2 minutes at 30 s)
             // refreshes proxy addresses, and that call checks login itself.
-            threadCount++;
+            managerTimerTicks++;
 
-            if (threadCount % 4 == 0)
+            if (managerTimerTicks % 4 == 0)
             {
                 GetAllProxyAddressData();
             }
@@ -739,7 +739,7 @@ namespace Zallevan.BaseCores.Services
                                     // Addresses are written to SQLite first. AddChildAddress then
                                     // merges them into memory and reports whether any were new.
                                     DynamicItems.SqliteDbService.InsertDataByTransaction(pathDatas.address);
-                                    bool hasNewAddr = false;
+                                    bool hasNewAddr;
                                     Methods.AddChildAddress(pathDatas.address, out hasNewAddr);
                                     if (hasNewAddr)
                                     {
@@ -1314,13 +1314,13 @@ namespace Zallevan.BaseCores.Services
                             break;
                         case TransactionCmd.resTsaApplications: //处理提币申请
                                                                // 队列返回
-                            var tsaApResult1 = Serializer<RspTsaApplicationDataFeild>.ToObject(bytes);
-                            if (tsaApResult1 != null && tsaApResult1.resultCode == (int)ApiResCode.Ok)
+                            var tsaApplicationsResult = Serializer<RspTsaApplicationDataFeild>.ToObject(bytes);
+                            if (tsaApplicationsResult != null && tsaApplicationsResult.resultCode == (int)ApiResCode.Ok)
                             {
-                                bool needRefreshLock = false;
+                                bool needRefreshLock;
                                 // A null notice list is replaced by an empty one, so the insert
                                 // always receives a list.
-                                DynamicItems.SqliteDbService.InsertDataToApplyOperatePosition(tsaApResult1.notice != null ? tsaApResult1.notice : new List<RspTsaApplicationFeild>(), out needRefreshLock);
+                                DynamicItems.SqliteDbService.InsertDataToApplyOperatePosition(tsaApplicationsResult.notice != null ? tsaApplicationsResult.notice : new List<RspTsaApplicationFeild>(), out needRefreshLock);
                                 if (needRefreshLock)
                                     DynamicItems.WalletOperateBase.needInitApply = true;
 
@@ -1329,17 +1329,17 @@ namespace Zallevan.BaseCores.Services
                             break;
                         case TransactionCmd.resTsaApplicationOperate: //处理提币申请审核
                                                                      // 队列返回
-                            var tsaApResult2 = Serializer<RspApplyRejectOperateFeild>.ToObject(bytes);
-                            if (tsaApResult2 != null && tsaApResult2.rspTsaApplicationFeild != null)
+                            var tsaOperateResult = Serializer<RspApplyRejectOperateFeild>.ToObject(bytes);
+                            if (tsaOperateResult != null && tsaOperateResult.rspTsaApplicationFeild != null)
                             {
                                 // The pending-check timestamp set in UpdateApplyData is cleared
                                 // once the audit result arrives.
-                                if (DynamicItems.CheckDictionary.ContainsKey(tsaApResult2.rspTsaApplicationFeild
+                                if (DynamicItems.CheckDictionary.ContainsKey(tsaOperateResult.rspTsaApplicationFeild
                                     .tradeId))
-                                    DynamicItems.CheckDictionary.Remove(tsaApResult2.rspTsaApplicationFeild.tradeId);
+                                    DynamicItems.CheckDictionary.Remove(tsaOperateResult.rspTsaApplicationFeild.tradeId);
                                 DynamicItems.SqliteDbService.updateApplyOperateData(
-                                    tsaApResult2.rspTsaApplicationFeild,
-                                    tsaApResult2.rspTsaApplicationFeild.authStatus);
+                                    tsaOperateResult.rspTsaApplicationFeild,
+                                    tsaOperateResult.rspTsaApplicationFeild.authStatus);
                                 DynamicItems.WalletOperateBase.needInitApply = true;
                             }
 
@@ -1347,26 +1347,26 @@ namespace Zallevan.BaseCores.Services
                             GetApplyData();
                             break;
                         case TransactionCmd.reqForceTsaApplicationOperate: //处理强制更正申请记录审核状态
-                            var tsaApResult3 = Serializer<ForceTsaApplicationFeild>.ToObject(bytes);
-                            if (tsaApResult3 != null && tsaApResult3.resultCode == (int)ApiResCode.Ok)
+                            var tsaForceResult = Serializer<ForceTsaApplicationFeild>.ToObject(bytes);
+                            if (tsaForceResult != null && tsaForceResult.resultCode == (int)ApiResCode.Ok)
                             {
                                 DynamicItems.SqliteDbService.updateApplyOperateData(
-                                    tsaApResult3,
-                                    tsaApResult3.authStatus);
+                                    tsaForceResult,
+                                    tsaForceResult.authStatus);
                                 try
                                 {
                                     // Locks are released only when the server forces the
                                     // application back to Pending. Any other forced status leaves
                                     // the coins locked, because the trade may still be in flight.
-                                    if (tsaApResult3.authStatus == (int)AuthStatus.Pending && DynamicItems.LockedDictionary.ContainsKey(tsaApResult3.mainCoinType))
+                                    if (tsaForceResult.authStatus == (int)AuthStatus.Pending && DynamicItems.LockedDictionary.ContainsKey(tsaForceResult.mainCoinType))
                                     {
                                         List<string> tsaGuids = new List<string>();
                                         // The matching guids are collected first and removed
                                         // afterwards. Removing from a Dictionary while enumerating
                                         // it throws InvalidOperationException.
-                                        foreach (var item in DynamicItems.LockedDictionary[tsaApResult3.mainCoinType])
+                                        foreach (var item in DynamicItems.LockedDictionary[tsaForceResult.mainCoinType])
                                         {
-                                            if (item.Value.tradeId == tsaApResult3.tradeId)
+                                            if (item.Value.tradeId == tsaForceResult.tradeId)
                                             {
                                                 tsaGuids.Add(item.Key);
                                             }
@@ -1378,7 +1378,7 @@ namespace Zallevan.BaseCores.Services
                                             {
                                                 try
                                                 {
-                                                    DynamicItems.LockedDictionary[tsaApResult3.mainCoinType].Remove(ss);
+                                                    DynamicItems.LockedDictionary[tsaForceResult.mainCoinType].Remove(ss);
                                                     // needRefreshLock is set only after a Remove that
                                                     // did not throw. The persisted lock list is touched
                                                     // only if at least one in-memory entry was really
@@ -1392,7 +1392,7 @@ namespace Zallevan.BaseCores.Services
                                             });
                                             if (needRefreshLock)
                                             {
-                                                Methods.RemoveOrNewLocked(tsaGuids, tsaApResult3.mainCoinType, true);
+                                                Methods.RemoveOrNewLocked(tsaGuids, tsaForceResult.mainCoinType, true);
                                             }
                                         }
                                     }
@@ -1427,9 +1427,9 @@ namespace Zallevan.BaseCores.Services
                                     var commonFeild = Serializer<RspCommonFeild>.ToObject(bytes);
                                     if (commonFeild.resultCode == (int)ApiResCode.Ok)
                                     {
-                                        var proxyAddrConfigList =
+                                        var proxyAddrConfig =
                                             JsonConvert.DeserializeObject<ProxyAddrConfig>(commonFeild.resultData);
-                                        if (proxyAddrConfigList != null)
+                                        if (proxyAddrConfig != null)
                                         {
                                             GetAllProxyAddressData();
                                         }
@@ -1448,10 +1448,10 @@ namespace Zallevan.BaseCores.Services
                                         var proxyCoin = JsonConvert.DeserializeObject<ProxyConfig>(baseResult.resultData);
                                         if (proxyCoin != null)
                                         {
-                                            List<ProxyConfig> proxyAddrData = new List<ProxyConfig>();
-                                            proxyAddrData.Add(proxyCoin);
-                                            bool needAfterActions = false;
-                                            DynamicItems.SqliteDbService.InsertDataToProxyCoin(proxyAddrData, out needAfterActions);
+                                            List<ProxyConfig> proxyCoins = new List<ProxyConfig>();
+                                            proxyCoins.Add(proxyCoin);
+                                            bool needAfterActions;
+                                            DynamicItems.SqliteDbService.InsertDataToProxyCoin(proxyCoins, out needAfterActions);
                                             GetProxyCoin();
                                         }
                                     }
@@ -1500,10 +1500,10 @@ namespace Zallevan.BaseCores.Services
                             {
                                 if (opRes.ErrorID == 0)
                                 {
-                                    var resault = Serializer<RspCreateAddressFeild>.ToObject(bytes);
-                                    if (resault != null && resault.addressData != null)
+                                    var addressResult = Serializer<RspCreateAddressFeild>.ToObject(bytes);
+                                    if (addressResult != null && addressResult.addressData != null)
                                     {
-                                        if (resault.resultCode == 571)
+                                        if (addressResult.resultCode == 571)
                                         {
                                             MessageBoxEvent?.Invoke("子私钥(子地址)生成异常，请稍后重试！币种已禁用，请及时充值！");
                                             // A 571 result stops the handling completely. The
@@ -1511,7 +1511,7 @@ namespace Zallevan.BaseCores.Services
                                             // no refresh is triggered.
                                             return;
                                         }
-                                        var addrData = resault.addressData;
+                                        var addrData = addressResult.addressData;
 
                                         if (addrData != null)
                                         {
@@ -1569,8 +1569,8 @@ namespace Zallevan.BaseCores.Services
                             {
                                 if (opRes.ErrorID == 0)
                                 {
-                                    var bass = Serializer<RspCommonFeild>.ToObject(bytes);
-                                    if (bass.resultCode == (int)ApiResCode.Ok)
+                                    var aliasResult = Serializer<RspCommonFeild>.ToObject(bytes);
+                                    if (aliasResult.resultCode == (int)ApiResCode.Ok)
                                     {
                                         DynamicItems.WalletOperateBase.needQueryAddress = true;
                                         GetWalletAddress();
@@ -1592,10 +1592,10 @@ namespace Zallevan.BaseCores.Services
                                     if (rspDatas.resultCode == (int)ApiResCode.Ok)
                                     {
                                         List<CashFinanceBase> cashFinanceBaseData = new List<CashFinanceBase>();
-                                        var cashFinanceRecharges = JsonConvert.DeserializeObject<CashFinanceBase>(rspDatas.resultData);
-                                        if (cashFinanceRecharges != null)
+                                        var cashFinance = JsonConvert.DeserializeObject<CashFinanceBase>(rspDatas.resultData);
+                                        if (cashFinance != null)
                                         {
-                                            cashFinanceBaseData.Add(cashFinanceRecharges);
+                                            cashFinanceBaseData.Add(cashFinance);
                                             DynamicItems.SqliteDbService.InsertDataByTransaction(cashFinanceBaseData);
                                             DynamicItems.WalletOperateBase.needQueryFinance = true;
                                         }
@@ -1643,17 +1643,17 @@ namespace Zallevan.BaseCores.Services
                             {
                                 if (opRes.ErrorID == 0)
                                 {
-                                    var rescont = Serializer<RspForceUpdateAddrAmt>.ToObject(bytes);
-                                    if (rescont != null && rescont.notice != null)
+                                    var forceUpdateResult = Serializer<RspForceUpdateAddrAmt>.ToObject(bytes);
+                                    if (forceUpdateResult != null && forceUpdateResult.notice != null)
                                     {
                                         // The coin key is taken from the first notice only. An
                                         // empty notice list would throw and be caught by the outer
                                         // handler.
                                         if (!DynamicItems.WalletOperateBase.NeedOpCoin.ContainsKey(
-                                            rescont.notice[0].apiCoinType))
-                                            DynamicItems.WalletOperateBase.NeedOpCoin.Add(rescont.notice[0].apiCoinType,
+                                            forceUpdateResult.notice[0].apiCoinType))
+                                            DynamicItems.WalletOperateBase.NeedOpCoin.Add(forceUpdateResult.notice[0].apiCoinType,
                                                 new CoinOperate());
-                                        DynamicItems.WalletOperateBase.NeedOpCoin[rescont.notice[0].apiCoinType]
+                                        DynamicItems.WalletOperateBase.NeedOpCoin[forceUpdateResult.notice[0].apiCoinType]
                                             .needQueryAmount =
                                             true;
                                     }
@@ -1683,9 +1683,9 @@ namespace Zallevan.BaseCores.Services
         {
             if (!IsLogin) return false;
 
-            byte[] deg = Serializer<ProxyAddrConfig>.ToBytes(reqSetProxyAddrConfig);
+            byte[] bytes = Serializer<ProxyAddrConfig>.ToBytes(reqSetProxyAddrConfig);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.reqSetProxyAddress, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.reqSetProxyAddress, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("向服务器发起代付地址配置" + (result ? "发送成功" : "发送失败") +
@@ -1730,9 +1730,9 @@ namespace Zallevan.BaseCores.Services
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 proxyPrivKeys = proxyKeys
             };
-            byte[] deg = Serializer<ReqUpdateProxyPrivKey>.ToBytes(req);
+            byte[] bytes = Serializer<ReqUpdateProxyPrivKey>.ToBytes(req);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.resSetProxyPrivKeys, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.resSetProxyPrivKeys, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("向服务器发起代付信息同步" + (result ? "发送成功" : "发送失败") +
@@ -1811,9 +1811,9 @@ namespace Zallevan.BaseCores.Services
             {
                 merchantId = DynamicItems.CurrentUser.merchantId
             };
-            byte[] deg = Serializer<ReqProxyQuery>.ToBytes(reqProxyQuery);
+            byte[] bytes = Serializer<ReqProxyQuery>.ToBytes(reqProxyQuery);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.resGetProxyCoin, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.resGetProxyCoin, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("获取代付币种阈值" + (result ? "发送成功" : "发送失败") +
@@ -1830,13 +1830,13 @@ namespace Zallevan.BaseCores.Services
             if (!IsLogin) return false;
             ReqGeneralTransactionFeild req = new ReqGeneralTransactionFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
-            var temp =
+            var lastTransactions =
                 DynamicItems.SqliteDbService.GetLastGeneralTransaction(apiCoinType, DynamicItems.CurrentUser.merchantId);
             // History resumes from the last stored record's timestamp. With nothing stored it
             // starts 30 days back. The end is one day ahead, so clock skew cannot cut off recent
             // records.
-            if (temp.Count > 0)
-                req.startTimestamp = temp[0].updateTimestamp;
+            if (lastTransactions.Count > 0)
+                req.startTimestamp = lastTransactions[0].updateTimestamp;
             else
                 req.startTimestamp = Util.GetTimeStamp(DateTime.UtcNow.AddDays(-30)).ToString();
             req.endTimestamp = Util.GetTimeStamp(DateTime.UtcNow.AddDays(1)).ToString();
@@ -1930,12 +1930,12 @@ namespace Zallevan.BaseCores.Services
             // The flag is reset before sending, so the 30-second timer keeps retrying until an OK
             // reply arrives.
             queryBaseWalletSucceed = false;
-            int result = (ushort)TransactionCmd.resQueryWallet;
+            short opCmd = (short)TransactionCmd.resQueryWallet;
             if (!IsLogin) return false;
 
             ReqCommonMerchantIdFeild req = new ReqCommonMerchantIdFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryWalletInfoRequestSucceed, StaticItems.LanguageCmd.QueryWalletInfoRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryWalletInfoRequestSucceed, StaticItems.LanguageCmd.QueryWalletInfoRequestFailed, -1);
         }
 
         /// <summary>
@@ -1944,13 +1944,13 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool QueryWalletDetails(string deviceGuid)
         {
-            int result = (ushort)TransactionCmd.reqQueryWalletDetails;
+            short opCmd = (short)TransactionCmd.reqQueryWalletDetails;
             if (!IsLogin) return false;
 
             ReqQueryWalletDetailsFeild req = new ReqQueryWalletDetailsFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.deviceGuid = deviceGuid;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryWalletDetailsRequestSucceed, StaticItems.LanguageCmd.QueryWalletDetailsRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryWalletDetailsRequestSucceed, StaticItems.LanguageCmd.QueryWalletDetailsRequestFailed, -1);
         }
 
         /// <summary>
@@ -1960,13 +1960,13 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool QueryWalletBalance(string walletPubKey)
         {
-            int result = (ushort)TransactionCmd.resQueryWalletBalanceFeild;
+            short opCmd = (short)TransactionCmd.resQueryWalletBalanceFeild;
             if (!IsLogin) return false;
 
             ReqQueryWalletBalanceFeild req = new ReqQueryWalletBalanceFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.walletPubKey = walletPubKey;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryWalletBalanceRequestSucceed, StaticItems.LanguageCmd.QueryWalletBalanceRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryWalletBalanceRequestSucceed, StaticItems.LanguageCmd.QueryWalletBalanceRequestFailed, -1);
         }
         /// <summary>
         /// 查询代付地址配置信息
@@ -1989,9 +1989,9 @@ namespace Zallevan.BaseCores.Services
                 subCoinType = subCoinType
             };
 
-            byte[] deg = Serializer<ReqProxyAddressQuery>.ToBytes(reqProxyAddress);
+            byte[] bytes = Serializer<ReqProxyAddressQuery>.ToBytes(reqProxyAddress);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.resGetProxyAddress, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.resGetProxyAddress, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("获取代付地址配置" + (result ? "发送成功" : "发送失败") +
@@ -2022,13 +2022,13 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool AddOrAlterUserInfo(ReqSetUserInfoFeild userInfo, int operateType)
         {
-            int result = (ushort)TransactionCmd.resCreateUserInfo;
+            short opCmd = (short)TransactionCmd.resCreateUserInfo;
             if (!IsLogin) return false;
             int requestId = GetRequestId(true);
             // The operation type is keyed by requestId, so the reply handler can tell an add from
             // an alter.
             AddOrAlterTypeDictionary.Add(requestId, operateType);
-            return Methods.SendDataToService(userInfo, (short)result, this, StaticItems.LanguageCmd.AddOrAlterUserInfoRequestSucceed, StaticItems.LanguageCmd.AddOrAlterUserInfoRequestFailed, requestId);
+            return Methods.SendDataToService(userInfo, opCmd, this, StaticItems.LanguageCmd.AddOrAlterUserInfoRequestSucceed, StaticItems.LanguageCmd.AddOrAlterUserInfoRequestFailed, requestId);
         }
 
         /// <summary>
@@ -2038,12 +2038,12 @@ namespace Zallevan.BaseCores.Services
         public bool QueryUserInfo()
         {
             queryBaseUserSucceed = false;
-            int result = (ushort)TransactionCmd.resQueryUserInfo;
+            short opCmd = (short)TransactionCmd.resQueryUserInfo;
             if (!IsLogin) return false;
 
             ReqCommonMerchantIdFeild req = new ReqCommonMerchantIdFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryUserInfoRequestSucceed, StaticItems.LanguageCmd.QueryUserInfoRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryUserInfoRequestSucceed, StaticItems.LanguageCmd.QueryUserInfoRequestFailed, -1);
         }
 
         /// <summary>
@@ -2053,7 +2053,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool UpdateApplyData(RspTsaApplicationFeild rspTsaApplicationFeild)
         {
-            int result = (ushort)TransactionCmd.resTsaApplicationOperate;
+            short opCmd = (short)TransactionCmd.resTsaApplicationOperate;
             if (!IsLogin) return false;
 
             if (rspTsaApplicationFeild != null)
@@ -2073,7 +2073,7 @@ namespace Zallevan.BaseCores.Services
             req.userId = DynamicItems.CurrentUser.userId;
             req.userType = DynamicItems.CurrentUser.userType;
             req.tradeId = rspTsaApplicationFeild.tradeId;
-            bool sendResult = Methods.SendDataToService(req, (short)result, this, "提币申请记录审核/驳回操作", "", -1);
+            bool sendResult = Methods.SendDataToService(req, opCmd, this, "提币申请记录审核/驳回操作", "", -1);
             if (!sendResult)
             {
                 if (rspTsaApplicationFeild != null)
@@ -2115,7 +2115,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool UpdateCoinPubKeyToService(string walletPubKey, string coinPubKey,string apiCoinType)
         {
-            int result = (ushort)TransactionCmd.resCreateRootPath;
+            short opCmd = (short)TransactionCmd.resCreateRootPath;
             if (!IsLogin) return false;
             string mainCoinType;
             string[] strArr = apiCoinType.Split('@');
@@ -2130,7 +2130,7 @@ namespace Zallevan.BaseCores.Services
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.coinPubkey = coinPubKey;
             req.walletPubkey = walletPubKey;
-            return Methods.SendDataToService(req, (short)result, this, "同步币种公钥", "", -1);
+            return Methods.SendDataToService(req, opCmd, this, "同步币种公钥", "", -1);
         }
 
         /// <summary>
@@ -2140,7 +2140,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool QueryUserDatails(long userId, string keyStore = "")
         {
-            int result = (ushort)TransactionCmd.resQueryUserDetails;
+            short opCmd = (short)TransactionCmd.resQueryUserDetails;
             if (!IsLogin) return false;
 
             ReqCommonMerchantIdUserIdFeild req = new ReqCommonMerchantIdUserIdFeild();
@@ -2150,7 +2150,7 @@ namespace Zallevan.BaseCores.Services
             // The keyStore is kept per request, so the detail reply can trigger the wallet
             // binding.
             if (keyStore != "") AddAlterWalletDictionary.Add(requestId, keyStore);
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryUserDetailsRequestSucceed, StaticItems.LanguageCmd.QueryUserDetailsRequestFailed, requestId);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryUserDetailsRequestSucceed, StaticItems.LanguageCmd.QueryUserDetailsRequestFailed, requestId);
         }
 
         /// <summary>
@@ -2160,13 +2160,13 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool QueryPermissionInfo(long userId)
         {
-            int result = (ushort)TransactionCmd.resQueryPermission;
+            short opCmd = (short)TransactionCmd.resQueryPermission;
             if (!IsLogin) return false;
 
             ReqCommonMerchantIdUserIdFeild req = new ReqCommonMerchantIdUserIdFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.userId = userId;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.QueryPermissionInfoRequestSucceed, StaticItems.LanguageCmd.QueryPermissionInfoRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.QueryPermissionInfoRequestSucceed, StaticItems.LanguageCmd.QueryPermissionInfoRequestFailed, -1);
         }
 
         /// <summary>
@@ -2177,14 +2177,14 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool AlterUserStatus(long userId, int status)
         {
-            int result = (ushort)TransactionCmd.reqAlterUserStatus;
+            short opCmd = (short)TransactionCmd.reqAlterUserStatus;
             if (!IsLogin) return false;
 
             ReqAlterUserStatusFeild req = new ReqAlterUserStatusFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.userId = userId;
             req.status = status;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.AlterUserStatusRequestSucceed, StaticItems.LanguageCmd.AlterUserStatusRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.AlterUserStatusRequestSucceed, StaticItems.LanguageCmd.AlterUserStatusRequestFailed, -1);
         }
 
         /// <summary>
@@ -2196,7 +2196,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool OperateWalletInfo(ReqSetWalletInfoFeild walletInfo, int operateType, string walletMasterKey)
         {
-            int result = (ushort)TransactionCmd.resCreateWallet;
+            short opCmd = (short)TransactionCmd.resCreateWallet;
             if (!IsLogin) return false;
             int requestId = GetRequestId(true);
             AddOrAlterTypeDictionary.Add(requestId, operateType);
@@ -2204,7 +2204,7 @@ namespace Zallevan.BaseCores.Services
             // master key was given.
             if (!string.IsNullOrEmpty(walletMasterKey) && walletInfo.userId == DynamicItems.CurrentUser.userId)
                 AddAlterWalletDictionary.Add(requestId, walletMasterKey + "@" + walletInfo.walletPubKey);
-            return Methods.SendDataToService(walletInfo, (short)result, this, StaticItems.LanguageCmd.OperateWalletRequestSucceed, StaticItems.LanguageCmd.OperateWalletRequestFailed, requestId);
+            return Methods.SendDataToService(walletInfo, opCmd, this, StaticItems.LanguageCmd.OperateWalletRequestSucceed, StaticItems.LanguageCmd.OperateWalletRequestFailed, requestId);
         }
 
         /// <summary>
@@ -2217,7 +2217,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool UntyingWalletInfo(long userId, string walletPubKey, string deviceGuid, int status)
         {
-            int result = (ushort)TransactionCmd.reqUntyingWalletInfo;
+            short opCmd = (short)TransactionCmd.reqUntyingWalletInfo;
             if (!IsLogin) return false;
 
             ReqUntyingWalletBind req = new ReqUntyingWalletBind();
@@ -2226,27 +2226,27 @@ namespace Zallevan.BaseCores.Services
             req.status = status;
             req.deviceGuid = deviceGuid;
             req.walletPubKey = walletPubKey;
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.WalletBindRequestSucceed, StaticItems.LanguageCmd.WalletBindRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.WalletBindRequestSucceed, StaticItems.LanguageCmd.WalletBindRequestFailed, -1);
         }
 
         /// <summary>
         /// 修改登入密码
         /// </summary>
-        /// <param name="oloPwd"></param>
+        /// <param name="oldPwd"></param>
         /// <param name="newPwd"></param>
         /// <returns></returns>
-        public bool AlterLoginPassword(long userId, string oloPwd, string newPwd)
+        public bool AlterLoginPassword(long userId, string oldPwd, string newPwd)
         {
-            int result = (ushort)TransactionCmd.resQuit;
+            short opCmd = (short)TransactionCmd.resQuit;
             if (!IsLogin) return false;
 
             ReqAlterPasswordFeild req = new ReqAlterPasswordFeild();
             req.merchantId = DynamicItems.CurrentUser.merchantId;
             req.userId = userId;
             // Both passwords are AES-encrypted with AesHelper before they are sent.
-            req.oldpassword = AesHelper.Encrypt(oloPwd);
+            req.oldpassword = AesHelper.Encrypt(oldPwd);
             req.newpassword = AesHelper.Encrypt(newPwd);
-            return Methods.SendDataToService(req, (short)result, this, StaticItems.LanguageCmd.AlterPasswordRequestSucceed, StaticItems.LanguageCmd.AlterPasswordRequestFailed, -1);
+            return Methods.SendDataToService(req, opCmd, this, StaticItems.LanguageCmd.AlterPasswordRequestSucceed, StaticItems.LanguageCmd.AlterPasswordRequestFailed, -1);
         }
 
         /// <summary>
@@ -2296,7 +2296,7 @@ namespace Zallevan.BaseCores.Services
                 apiCoinType = apiCoinType
             };
 
-            byte[] deg = Serializer<ReqRefBlock>.ToBytes(refBlock);
+            Serializer<ReqRefBlock>.ToBytes(refBlock);
             int requestId = GetRequestId(true);
             return Methods.SendDataToService(refBlock, opCmd, this, "获取引用区块信息", "", requestId);
         }
@@ -2309,9 +2309,9 @@ namespace Zallevan.BaseCores.Services
         {
             if (!IsLogin) return false;
 
-            byte[] deg = Serializer<ProxyConfig>.ToBytes(reqSetProxyConfig);
+            byte[] bytes = Serializer<ProxyConfig>.ToBytes(reqSetProxyConfig);
             int requestId = GetRequestId(true);
-            byte[] package = Parse.Req((short)TransactionCmd.resSetProxyCoin, 0, 1, requestId, deg, "wins");
+            byte[] package = Parse.Req((short)TransactionCmd.resSetProxyCoin, 0, 1, requestId, bytes, "wins");
 
             bool result = Send(package);
             logger.Info("向服务器发起代付地址配置" + (result ? "发送成功" : "发送失败") + "，商户号：" + DynamicItems.CurrentUser.merchantId
@@ -2407,7 +2407,7 @@ namespace Zallevan.BaseCores.Services
                     p.isself = 1;
                 });
             SendTag sendTag = new SendTag();
-            string sendBuildStr = "";
+            string sendBuildStr;
             if (coinData.CoinGroup == (short)CoinGroup.BTC)
             {
                 preliminaryUtxos.ForEach(p => { sendTag.sendBuilders.Add(new SendBuilder() { address = p.address, prev_position = p.indexNo, prev_tx_hash = p.txid, mainCoinType = p.mainCoinType, coinType = p.coinType }); });
@@ -2510,7 +2510,7 @@ namespace Zallevan.BaseCores.Services
             request.addresses = addresses;
             string mainCoinType = coinData.MainCoinType;
             RspGeneralTransactionDictionary.Add(requestId, GeneralTransactions);
-            byte[] deg = Serializer<ReqTransactionFeild>.ToBytes(request);
+            Serializer<ReqTransactionFeild>.ToBytes(request);
             long createTimeStamp = Util.GetTimeStamp();
             CoinLockedDetail coinLockedDetail = new CoinLockedDetail();
             // The per-coin lock bucket is created on first use, so the indexers below never see a
@@ -2519,7 +2519,6 @@ namespace Zallevan.BaseCores.Services
                 DynamicItems.LockedDictionary.Add(mainCoinType, new Dictionary<string, CoinLockedDetail>());
             if (coinData.CoinGroup == (short)CoinGroup.BTC || coinData.CoinGroup == (short)CoinGroup.XRP)
             {
-                int preliminaryCount = preliminaryUtxos.Count;
                 List<LockedUtxo> newLockedUtxo = new List<LockedUtxo>();
                 preliminaryUtxos.ForEach(p =>
                 {
