@@ -17,7 +17,7 @@ namespace Zallevan.Finance.BaseCores.Services
 {
     public class AutoFinanceManagerService : AutoFinanceBaseService
     {
-        int tickCount = 0;//提币记录刷置表次数
+        int serviceTimerTicks = 0;//提币记录刷置表次数
         Dictionary<int, int> financePreparePairs = new Dictionary<int, int>();
 
         Dictionary<string, DateTime> FinanceMonitorTime = new Dictionary<string, DateTime>();
@@ -31,7 +31,7 @@ namespace Zallevan.Finance.BaseCores.Services
 
         public AutoFinanceManagerService()
         {
-            this.ServiceTimer.Elapsed += ManagerServiceTimer_Elapsed;
+            this.ServiceTimer.Elapsed += ServiceTimer_Elapsed;
         }
 
         protected override void SetCallBack()
@@ -44,19 +44,19 @@ namespace Zallevan.Finance.BaseCores.Services
         /// blocks and sweeps stale monitors. NeedRefreshRefBlock forces a block refresh on the very
         /// next tick.
         /// </summary>
-        private void ManagerServiceTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        private void ServiceTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             if (!HasLogin) return;
-            tickCount++;
+            serviceTimerTicks++;
             // Passing true refreshes the cached today and yesterday timestamps on every tick.
             Util.GetTodayTimeStamp(true);
             Util.GetYesterdayTimeStamp(true);
-            if (tickCount % 240 == 0 || NeedRefreshRefBlock)
+            if (serviceTimerTicks % 240 == 0 || NeedRefreshRefBlock)
             {
                 //定时刷新提币Block等参数
                 GetRefBlockInfo();
             }
-            if (tickCount % 240 == 0)
+            if (serviceTimerTicks % 240 == 0)
             {
                 //定时清除超时无Txid的监控记录
                 RemoveOutOfTimeMonitor();
