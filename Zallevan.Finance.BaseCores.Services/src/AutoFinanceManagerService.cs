@@ -657,7 +657,6 @@ namespace Zallevan.Finance.BaseCores.Services
                 merchantId = DynamicItems.CurrentUser.merchantId,
                 apiCoinType = mainCoinType + "@" + mainCoinType
             };
-            refBlockReq.ToBytes();
             var requestId = GetRequestId(true);
             return SendDataToService(refBlockReq, (short)cmd, this, "QueryRefInfo", requestId);
         }
@@ -670,7 +669,6 @@ namespace Zallevan.Finance.BaseCores.Services
         {
             RequestCommand cmd = RequestCommand.pullFinance;
             var requestId = GetRequestId(true);
-            Methods.GetMainCoinCharge(coinData.MainCoinType);
             string planId = mainPlanGuid;
 
             if (!IsLogin)
@@ -739,11 +737,8 @@ namespace Zallevan.Finance.BaseCores.Services
                 addresses += (addresses == "" ? p : "@" + p);
             });
             request.addresses = addresses;
-            request.ToBytes();
-            Util.GetTimeStamp();
-            // The uid is assigned after the ToBytes call above. SendDataToService serializes the
-            // request again, so the uid is still sent. It must stay set before that call, because
-            // the receipt is matched on it.
+            // The uid must stay set before SendDataToService serializes the request, because the
+            // receipt is matched on it.
             request.uid = Guid.NewGuid().ToString();
             // Only types 1 and 2 are tracked. A type 0 receipt finds no FinanceOperate entry, so
             // it produces no log and no monitor. The three maps share the same uid key, and

@@ -2296,7 +2296,6 @@ namespace Zallevan.BaseCores.Services
                 apiCoinType = apiCoinType
             };
 
-            Serializer<ReqRefBlock>.ToBytes(refBlock);
             int requestId = GetRequestId(true);
             return Methods.SendDataToService(refBlock, opCmd, this, "获取引用区块信息", "", requestId);
         }
@@ -2510,7 +2509,6 @@ namespace Zallevan.BaseCores.Services
             request.addresses = addresses;
             string mainCoinType = coinData.MainCoinType;
             RspGeneralTransactionDictionary.Add(requestId, GeneralTransactions);
-            Serializer<ReqTransactionFeild>.ToBytes(request);
             long createTimeStamp = Util.GetTimeStamp();
             CoinLockedDetail coinLockedDetail = new CoinLockedDetail();
             // The per-coin lock bucket is created on first use, so the indexers below never see a
