@@ -35,7 +35,7 @@ namespace Zallevan.BaseCores.Services
 			tcp.OnPrepareConnect += new TcpClientEvent.OnPrepareConnectEventHandler(OnPrepareConnectEvent);
 			tcp.OnConnect += new TcpClientEvent.OnConnectEventHandler(OnConnectEvent);
 			tcp.OnSend += new TcpClientEvent.OnSendEventHandler(OnSendEvent);
-			tcp.OnReceive += new TcpPullClientEvent.OnReceiveEventHandler(OnReceivetEvent);
+			tcp.OnReceive += new TcpPullClientEvent.OnReceiveEventHandler(OnReceiveEvent);
 			tcp.OnClose += OnCloseEvent;
 			config = new ClientConfig();
 			
@@ -402,8 +402,8 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool HeartBeat(int RequestId)
         {
-            byte[] bytestreanm = Parse.Req(11004, 0, 1, RequestId, null, "wins");
-            bool result = Send(bytestreanm);
+            byte[] body = Parse.Req(11004, 0, 1, RequestId, null, "wins");
+            bool result = Send(body);
             logger.Info("心跳请求" + (result ? "发送成功" : "发送失败") + "，商户号：" + DynamicItems.CurrentUser.merchantId);
             return result;
         }
@@ -468,33 +468,33 @@ namespace Zallevan.BaseCores.Services
 
         public bool HasLogin = false;
 
-        private HandleResult OnReceivetEvent(TcpPullClient sender, int Length)
+        private HandleResult OnReceiveEvent(TcpPullClient sender, int Length)
         {
-            int llength = pkgInfo.Length;
+            int needLen = pkgInfo.Length;
             int length = Length;
 
             // Reads every complete piece the socket holds: a fixed-size header first, then a body
             // whose size the header gives, switching between the two after each fetch. Bytes short
             // of the next piece stay in the socket until a later receive.
-            while (length >= llength)
+            while (length >= needLen)
             {
                 IntPtr pData = IntPtr.Zero;
                 try
                 {
-                    length -= llength;
-                    pData = Marshal.AllocHGlobal(llength);
-                    if (sender.Fetch(pData, llength) == FetchResult.Ok)
+                    length -= needLen;
+                    pData = Marshal.AllocHGlobal(needLen);
+                    if (sender.Fetch(pData, needLen) == FetchResult.Ok)
                     {
                         if (pkgInfo.IsHeader)
                         {//head data receive
-                            byte[] bytes = new byte[llength];
-                            Marshal.Copy(pData, bytes, 0, llength);
+                            byte[] bytes = new byte[needLen];
+                            Marshal.Copy(pData, bytes, 0, needLen);
                             rsp = Parse.Rsp(bytes);
                             // The body length is the packet's total length minus the header. A
                             // negative result means the header cannot be trusted, so the header
                             // state is reset and the connection is told to fail.
-                            llength = rsp.pack.Length - ResponsePacket.HEADER_LENGTH;
-                            if (llength < 0)
+                            needLen = rsp.pack.Length - ResponsePacket.HEADER_LENGTH;
+                            if (needLen < 0)
                             {
                                 logger.ErrorFormat("接收数据包长度无效;长度:{0}", rsp.pack.Length);
                                 rsp = null;
@@ -505,16 +505,16 @@ namespace Zallevan.BaseCores.Services
                         }
                         else
                         {//connected data receive
-                            byte[] bytes = new byte[llength];
-                            Marshal.Copy(pData, bytes, 0, llength);
+                            byte[] bytes = new byte[needLen];
+                            Marshal.Copy(pData, bytes, 0, needLen);
                             BaseParseCall(bytes, rsp);
-                            llength = ResponsePacket.HEADER_LENGTH;
+                            needLen = ResponsePacket.HEADER_LENGTH;
                             rsp = null;
                         }
                         // Flips between header and body after each successful fetch, so the stored
                         // length always matches what the next fetch expects, even across calls.
                         pkgInfo.IsHeader = !pkgInfo.IsHeader;
-                        pkgInfo.Length = llength;
+                        pkgInfo.Length = needLen;
                     }
                 }catch(Exception ex)
                 {
@@ -767,9 +767,9 @@ namespace Zallevan.BaseCores.Services
                     }
                 }
             }
-            catch (Exception eex)
+            catch (Exception ex)
             {
-                logger.ErrorFormat("指令:{0},状态:{1},应用:{2},错误信息:{3}", response.pack.Cmd, response.pack.Code, eex.Source, eex.Message);
+                logger.ErrorFormat("指令:{0},状态:{1},应用:{2},错误信息:{3}", response.pack.Cmd, response.pack.Code, ex.Source, ex.Message);
             }
         }
         
@@ -827,7 +827,7 @@ namespace Zallevan.BaseCores.Services
             tcp.OnPrepareConnect += new TcpClientEvent.OnPrepareConnectEventHandler(OnPrepareConnectEvent);
             tcp.OnConnect += new TcpClientEvent.OnConnectEventHandler(OnConnectEvent);
             tcp.OnSend += new TcpClientEvent.OnSendEventHandler(OnSendEvent);
-            tcp.OnReceive += new TcpPullClientEvent.OnReceiveEventHandler(OnReceivetEvent);
+            tcp.OnReceive += new TcpPullClientEvent.OnReceiveEventHandler(OnReceiveEvent);
             tcp.OnClose += new TcpClientEvent.OnCloseEventHandler(OnCloseEvent);
         }
 
