@@ -355,7 +355,7 @@ namespace Zallevan.BaseCores.Services
 
             var bytes = Serializer<LoginUser>.ToBytes(entity);
             // Command 30002 is also the case in BaseParseCall that handles the login reply.
-            byte[] body = Parse.Req(30002, 0, 1, GetRequestId(), bytes, "wins");
+            byte[] body = Parse.Req(NettyCommands.MANAGER_LOGIN, 0, 1, GetRequestId(), bytes, "wins");
             bool result = Send(body);
             if (result) BaseServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.LoginRequestSucceed));
             else BaseServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.LoginRequestFailed));
@@ -379,7 +379,7 @@ namespace Zallevan.BaseCores.Services
             entity.Passwd = DynamicItems.CurrentUser.password;
 
             var bytes = Serializer<PushRequestFeild>.ToBytes(entity);
-            byte[] body = Parse.Req(11002, 0, 1, GetRequestId(), bytes, "wins");
+            byte[] body = Parse.Req(NettyCommands.PUSH_REQUEST, 0, 1, GetRequestId(), bytes, "wins");
             bool result = Send(body);
             if (result) BaseServiceStateStrChanged?.Invoke("通道建立请求发送成功");
             else BaseServiceStateStrChanged?.Invoke("通道建立请求发送失败");
@@ -402,7 +402,7 @@ namespace Zallevan.BaseCores.Services
         /// <returns></returns>
         public bool HeartBeat(int RequestId)
         {
-            byte[] body = Parse.Req(11004, 0, 1, RequestId, null, "wins");
+            byte[] body = Parse.Req(NettyCommands.HEART_BEAT, 0, 1, RequestId, null, "wins");
             bool result = Send(body);
             logger.Info("心跳请求" + (result ? "发送成功" : "发送失败") + "，商户号：" + DynamicItems.CurrentUser.merchantId);
             return result;
@@ -554,7 +554,7 @@ namespace Zallevan.BaseCores.Services
 
                     switch (response.pack.Cmd)
                     {
-                        case 21003:
+                        case NettyCommands.VERIFY_MAC_UID:
                             // A device-binding failure forces the app to quit outside test builds.
                             if (!StaticItems.ProgramInfo.IsTest)
                                 DynamicItems.ForceQuit = true;
@@ -584,86 +584,86 @@ namespace Zallevan.BaseCores.Services
 
                     switch (response.pack.Cmd)
                     {
-                        case 21003:
+                        case NettyCommands.VERIFY_MAC_UID:
                             WorryCountDictionary[response.pack.Cmd].message = "验证设备绑定关系异常！";
                             break;
-                        case 21010:
+                        case NettyCommands.TRADE_GETFULL_PATH:
                             WorryCountDictionary[response.pack.Cmd].message = "获取路径地址信息异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 5;
                             break;
-                        case 21008:
+                        case NettyCommands.TRADE_CREATE_ROOT_PATH:
                             WorryCountDictionary[response.pack.Cmd].message = "同步公钥地址信息异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 5;
                             break;
-                        case 21009:
+                        case NettyCommands.TRADE_CREATE_CHILD_PATH:
                             WorryCountDictionary[response.pack.Cmd].message = "请求新路径地址信息异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 5;
                             break;
-                        case 21011:
+                        case NettyCommands.TRADE_SEND_TRADE:
                             WorryCountDictionary[response.pack.Cmd].message = "交易发送请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 2;
                             break;
-                        case 21014:
+                        case NettyCommands.TRADE_TRANSFER_ACCOUNT_SUPPLY:
                             WorryCountDictionary[response.pack.Cmd].message = "提币申请推送异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 10;
                             break;
-                        case 21013:
+                        case NettyCommands.TRADE_CENTER_NOTICE:
                             WorryCountDictionary[response.pack.Cmd].message = "交易通知推送异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 10;
                             break;
-                        case 21017:
+                        case NettyCommands.TRADE_REQTRANSFER_ACCOUNT_SUPPLY:
                             WorryCountDictionary[response.pack.Cmd].message = "提币申请查询请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 5;
                             break;
-                        case 21015:
+                        case NettyCommands.TRADE_WITHDRAW_CLIENT_CALL:
                             WorryCountDictionary[response.pack.Cmd].message = "提币审核请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 5;
                             break;
-                        case 21022:
+                        case NettyCommands.TRADE_QUERY_TRANSLOG:
                             WorryCountDictionary[response.pack.Cmd].message = "获取交易记录请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 10;
                             break;
-                        case 21023:
+                        case NettyCommands.TRADE_CLIENT_SUPPORT_TOKEN:
                             WorryCountDictionary[response.pack.Cmd].message = "获取支持币种请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 5;
                             break;
-                        case 21025:
+                        case NettyCommands.TRADE_AMOUNT_QUERY:
                             WorryCountDictionary[response.pack.Cmd].message = "资金查询请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 5;
                             break;
-                        case 21026:
+                        case NettyCommands.TRADE_AMOUNT_PUSH:
                             WorryCountDictionary[response.pack.Cmd].message = "资金推送请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 5;
                             break;
-                        case 21031:
+                        case NettyCommands.SET_PROXY_ADDRESS:
                             WorryCountDictionary[response.pack.Cmd].message = "设置代付地址请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 10;
                             break;
-                        case 21030:
+                        case NettyCommands.SET_PROXY_COIN:
                             WorryCountDictionary[response.pack.Cmd].message = "设置代付币种阈值请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 10;
                             break;
-                        case 21033:
+                        case NettyCommands.QUERY_PROXY_ADDRESS:
                             WorryCountDictionary[response.pack.Cmd].message = "查询代付地址请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 10;
                             break;
-                        case 21032:
+                        case NettyCommands.QUERY_PROXY_COIN:
                             WorryCountDictionary[response.pack.Cmd].message = "查询代付币种阈值请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 10;
                             break;
-                        case 21034:
+                        case NettyCommands.TRADE_FLUSH_ADDRESS_BALANCE:
                             WorryCountDictionary[response.pack.Cmd].message = "更正地址资金请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 10;
                             break;
-                        case 21037:
+                        case NettyCommands.VERIFY_ACCOUNT_NAME:
                             WorryCountDictionary[response.pack.Cmd].message = "验证EOS系列币账户信息请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 0;
                             break;
-                        case 21036:
+                        case NettyCommands.QUERY_REF_BLOCK:
                             WorryCountDictionary[response.pack.Cmd].message = "查询引用区块信息请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 5;
                             break;
-                        case 21038:
+                        case NettyCommands.ACTIVE_ACCOUNT_NAME:
                             WorryCountDictionary[response.pack.Cmd].message = "注册EOS系列币账户请求异常！";
                             WorryCountDictionary[response.pack.Cmd].warningCount = 0;
                             break;
@@ -691,19 +691,19 @@ namespace Zallevan.BaseCores.Services
                     switch (response.pack.Cmd)
                     {
                         //心跳回执
-                        case 11004:
+                        case NettyCommands.HEART_BEAT:
                             logger.Info("请求定时心跳回执！");
                             OnHeartBeatWarning?.Invoke();
                             break;
                         //发送请求推送通道回执
-                        case 11002:
+                        case NettyCommands.PUSH_REQUEST:
                             // Is only reached on a non-error code, so ErrorID here is always 0.
                             OnPushRequest?.Invoke(new CommonInfoFeild { ErrorID = commonInfo.ErrorID });//此处无需判断错误，统一交付接收方判断
                             this.IsPush = commonInfo.ErrorID == 0;
                             logger.Info(commonInfo.ErrorID == 0 ? "推送通道建立成功！" : "推送通道建立失败！");
                             break;
                         //发送请求登陆回执
-                        case 30002:
+                        case NettyCommands.MANAGER_LOGIN:
                             var rspUser = Serializer<RspLoginUser>.ToObject(bytes);
                             if (rspUser.resultCode == 200)
                             {
