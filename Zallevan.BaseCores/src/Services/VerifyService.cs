@@ -73,15 +73,15 @@ namespace Zallevan.BaseCores.Services
                 // separators; without either, the default port is used.
                 if (ip.Contains(":"))
                 {
-                    string[] tempArr = ip.Split(':');
-                    config.IP = tempArr[0];
-                    config.Port = Convert.ToInt32(tempArr[1]);
+                    string[] parts = ip.Split(':');
+                    config.IP = parts[0];
+                    config.Port = Convert.ToInt32(parts[1]);
                 }
                 else if (ip.Contains("："))
                 {
-                    string[] tempArr = ip.Split('：');
-                    config.IP = tempArr[0];
-                    config.Port = Convert.ToInt32(tempArr[1]);
+                    string[] parts = ip.Split('：');
+                    config.IP = parts[0];
+                    config.Port = Convert.ToInt32(parts[1]);
                 }
                 else
                 {
@@ -216,17 +216,17 @@ namespace Zallevan.BaseCores.Services
             // comes from that header; pkgInfo keeps which part is expected next and its length
             // across callbacks, so a partial frame waits for the next OnReceive.
             int needLen = pkgInfo.Length;
-            int temp = length;
+            int remainLen = length;
             // Only whole pieces are fetched; when fewer than needLen bytes remain, they stay in
             // the pull buffer until more data arrives.
-            while (temp >= needLen)
+            while (remainLen >= needLen)
             {
                 IntPtr buffer = IntPtr.Zero;
                 try
                 {
                     // The count is reduced before fetching, so it tracks what is left unread even
                     // if the fetch below does not return Ok.
-                    temp -= needLen;
+                    remainLen -= needLen;
                     // Unmanaged memory is allocated for each piece and released in the finally
                     // block, including on the early Error returns.
                     buffer = Marshal.AllocHGlobal(needLen);
@@ -234,9 +234,9 @@ namespace Zallevan.BaseCores.Services
                     {
                         if (pkgInfo.IsHeader)
                         {
-                            byte[] bbody = new byte[needLen];
-                            Marshal.Copy(buffer, bbody, 0, needLen);
-                            rsp = Parse.Rsp(bbody);
+                            byte[] bytes = new byte[needLen];
+                            Marshal.Copy(buffer, bytes, 0, needLen);
+                            rsp = Parse.Rsp(bytes);
                             // A header must carry a total length of at least HEADER_LENGTH,
                             // otherwise the body length below would be negative; returning Error
                             // makes the socket layer drop the connection.
@@ -253,11 +253,11 @@ namespace Zallevan.BaseCores.Services
                         }
                         else
                         {
-                            byte[] bbody = new byte[needLen];
-                            Marshal.Copy(buffer, bbody, 0, needLen);
+                            byte[] bytes = new byte[needLen];
+                            Marshal.Copy(buffer, bytes, 0, needLen);
                             // The body is parsed with the header saved by the previous step; rsp
                             // is cleared afterwards so the next header starts from a fresh state.
-                            BaseParseCall(bbody, rsp);
+                            BaseParseCall(bytes, rsp);
                             needLen = ResponsePacket.HEADER_LENGTH;
                             rsp = null;
                         }
@@ -313,18 +313,18 @@ namespace Zallevan.BaseCores.Services
                 switch (response.pack.Cmd)
                 {
                     case 30000: //返回验证服务信息
-                        var rspInitMerchanInfo = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
-                        if (rspInitMerchanInfo.resultCode == 200)
+                        var rspVerifyMerchantInfo = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
+                        if (rspVerifyMerchantInfo.resultCode == 200)
                         {
                             // A success code alone is not enough: the merchant id, tokens and
                             // password echoed back must match the last request, or no success is
                             // raised. A reply that was not matched raises nothing.
-                            if (_verifyOperate != null && rspInitMerchanInfo.resultData.merchantId == _verifyOperate.merchanId &&
-                                rspInitMerchanInfo.resultData.ctoken == _verifyOperate.ctoken &&
-                                rspInitMerchanInfo.resultData.stoken == _verifyOperate.stoken &&
-                                rspInitMerchanInfo.resultData.firstInitPwd == _verifyOperate.mainpassword)
+                            if (_verifyOperate != null && rspVerifyMerchantInfo.resultData.merchantId == _verifyOperate.merchanId &&
+                                rspVerifyMerchantInfo.resultData.ctoken == _verifyOperate.ctoken &&
+                                rspVerifyMerchantInfo.resultData.stoken == _verifyOperate.stoken &&
+                                rspVerifyMerchantInfo.resultData.firstInitPwd == _verifyOperate.mainpassword)
                             {
-                                _verifyOperate.permissionPubKey = rspInitMerchanInfo.resultData.permissionPubkey;
+                                _verifyOperate.permissionPubKey = rspVerifyMerchantInfo.resultData.permissionPubkey;
                                 _verifyOperate.verifySucceed = true;
                                 VerifyServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(LanguageCmd.VerifyMerchantSucceed));
                                 onVerifyBussinessToken?.Invoke(_verifyOperate, false);
@@ -334,22 +334,22 @@ namespace Zallevan.BaseCores.Services
                         {
                             //验证商户失败
                             VerifyServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(LanguageCmd.VerifyMerchantFailed));
-                            MessageBoxEvent?.Invoke(Methods.GetBaseMessageStr(LanguageCmd.VerifyMerchantFailed) + "：" + rspInitMerchanInfo.resultCode + '-' + rspInitMerchanInfo.resultMsg);
+                            MessageBoxEvent?.Invoke(Methods.GetBaseMessageStr(LanguageCmd.VerifyMerchantFailed) + "：" + rspVerifyMerchantInfo.resultCode + '-' + rspVerifyMerchantInfo.resultMsg);
                         }
                         break;
                     case 30001: //初始化服务成功，返回验证服务信息
-                        var rspInitMerchanInfo1 = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
-                        if (rspInitMerchanInfo1.resultCode == 200)
+                        var rspInitMerchantInfo = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
+                        if (rspInitMerchantInfo.resultCode == 200)
                         {
                             // For initialisation, the request sent the password encrypted, so the
                             // echo is compared with the encrypted form of the stored plain
                             // password.
-                            if (_verifyOperate != null && rspInitMerchanInfo1.resultData.merchantId == _verifyOperate.merchanId &&
-                                rspInitMerchanInfo1.resultData.ctoken == _verifyOperate.ctoken &&
-                                rspInitMerchanInfo1.resultData.stoken == _verifyOperate.stoken &&
-                                rspInitMerchanInfo1.resultData.firstInitPwd == AesHelper.Encrypt(_verifyOperate.mainpassword))
+                            if (_verifyOperate != null && rspInitMerchantInfo.resultData.merchantId == _verifyOperate.merchanId &&
+                                rspInitMerchantInfo.resultData.ctoken == _verifyOperate.ctoken &&
+                                rspInitMerchantInfo.resultData.stoken == _verifyOperate.stoken &&
+                                rspInitMerchantInfo.resultData.firstInitPwd == AesHelper.Encrypt(_verifyOperate.mainpassword))
                             {
-                                _verifyOperate.permissionPubKey = rspInitMerchanInfo1.resultData.permissionPubkey;
+                                _verifyOperate.permissionPubKey = rspInitMerchantInfo.resultData.permissionPubkey;
                                 _verifyOperate.initSucceed = true;
                                 VerifyServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(LanguageCmd.VerifyMerchantSucceed));
                                 // The second argument tells the handler whether this was an
@@ -361,7 +361,7 @@ namespace Zallevan.BaseCores.Services
                         {
                             //验证商户失败
                             VerifyServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(LanguageCmd.VerifyMerchantFailed));
-                            MessageBoxEvent?.Invoke(Methods.GetBaseMessageStr(LanguageCmd.VerifyMerchantFailed) + "：" + rspInitMerchanInfo1.resultCode + '-' + rspInitMerchanInfo1.resultMsg);
+                            MessageBoxEvent?.Invoke(Methods.GetBaseMessageStr(LanguageCmd.VerifyMerchantFailed) + "：" + rspInitMerchantInfo.resultCode + '-' + rspInitMerchantInfo.resultMsg);
                         }
                         break;
                 }
