@@ -312,7 +312,7 @@ namespace Zallevan.BaseCores.Services
 
                 switch (response.pack.Cmd)
                 {
-                    case 30000: //返回验证服务信息
+                    case NettyCommands.MANAGER_VERIFY_MERCHANT: //返回验证服务信息
                         var rspVerifyMerchantInfo = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
                         if (rspVerifyMerchantInfo.resultCode == 200)
                         {
@@ -337,7 +337,7 @@ namespace Zallevan.BaseCores.Services
                             MessageBoxEvent?.Invoke(Methods.GetBaseMessageStr(LanguageCmd.VerifyMerchantFailed) + "：" + rspVerifyMerchantInfo.resultCode + '-' + rspVerifyMerchantInfo.resultMsg);
                         }
                         break;
-                    case 30001: //初始化服务成功，返回验证服务信息
+                    case NettyCommands.MANAGER_INIT_MERCHANT: //初始化服务成功，返回验证服务信息
                         var rspInitMerchantInfo = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
                         if (rspInitMerchantInfo.resultCode == 200)
                         {
@@ -434,7 +434,7 @@ namespace Zallevan.BaseCores.Services
                 byte[] bBizContent = Serializer<ReqInitMerchanInfoFeild>.ToBytes(request);
                 // Command 30000 carries the password as entered, while InitMerchantInfo sends
                 // command 30001 with it encrypted.
-                byte[] bytes = Parse.Req(30000, 0, 1,
+                byte[] bytes = Parse.Req(NettyCommands.MANAGER_VERIFY_MERCHANT, 0, 1,
                     verifyOperate.request_id, bBizContent, "wins");
 
                 bool requestSucceed = Send(bytes);
@@ -478,7 +478,7 @@ namespace Zallevan.BaseCores.Services
                 request.apiKey = config.ApiKey;
 
                 byte[] bBizContent = Serializer<ReqInitMerchanInfoFeild>.ToBytes(request);
-                byte[] bytes = Parse.Req(30001, 0, 1,
+                byte[] bytes = Parse.Req(NettyCommands.MANAGER_INIT_MERCHANT, 0, 1,
                     verifyOperate.request_id, bBizContent, "wins");
 
                 bool requestSucceed = Send(bytes);
