@@ -73,15 +73,15 @@ namespace Zallevan.BaseCores.Services
             {
                 if (ip.Contains(":"))
                 {
-                    var str = ip.Split(':');
-                    config.IP = str[0];
-                    config.Port = Convert.ToInt32(str[1]);
+                    var parts = ip.Split(':');
+                    config.IP = parts[0];
+                    config.Port = Convert.ToInt32(parts[1]);
                 }
                 else if (ip.Contains("："))
                 {
-                    var str = ip.Split('：');
-                    config.IP = str[0];
-                    config.Port = Convert.ToInt32(str[1]);
+                    var parts = ip.Split('：');
+                    config.IP = parts[0];
+                    config.Port = Convert.ToInt32(parts[1]);
                 }
                 else
                 {
@@ -205,20 +205,20 @@ namespace Zallevan.BaseCores.Services
         /// <returns>忽略返回值</returns>
         private HandleResult SDK_OnReceive(TcpPullClient sender, int length)
         {
-            var _pkgInfoLen = this.pkgInfo.Length;
-            var optionLen = length;
+            var needLen = this.pkgInfo.Length;
+            var remainLen = length;
 
-            while (optionLen >= _pkgInfoLen)
+            while (remainLen >= needLen)
             {
                 IntPtr data = IntPtr.Zero;
                 try
                 {
                     // 计算剩余未解包的数据长度
-                    optionLen = optionLen - _pkgInfoLen;
-                    // 分配可容纳【_pkgInfoLen】个字节的内存
-                    data = Marshal.AllocHGlobal(_pkgInfoLen);
-                    // 获取【_pkgInfoLen】个字节的数据到 data 指针所指向的内存
-                    FetchResult result = sender.Fetch(data, _pkgInfoLen);
+                    remainLen = remainLen - needLen;
+                    // 分配可容纳【needLen】个字节的内存
+                    data = Marshal.AllocHGlobal(needLen);
+                    // 获取【needLen】个字节的数据到 data 指针所指向的内存
+                    FetchResult result = sender.Fetch(data, needLen);
                     // 操作成功，继续执行
                     if (result == FetchResult.Ok)
                     {
@@ -226,8 +226,8 @@ namespace Zallevan.BaseCores.Services
                         if (this.pkgInfo.IsHeader)// 包头
                         {
                             // 将地址指针中的数据拷贝到字节数组
-                            Byte[] content = new Byte[_pkgInfoLen];
-                            Marshal.Copy(data, content, 0, _pkgInfoLen);
+                            Byte[] content = new Byte[needLen];
+                            Marshal.Copy(data, content, 0, needLen);
 
                             rsp = Parse.Rsp(content);
                             // The packet length includes the header, so the body is the total
@@ -242,26 +242,26 @@ namespace Zallevan.BaseCores.Services
                                 return HandleResult.Error;
                             }
                             // The next fetch then waits for exactly the body bytes.
-                            _pkgInfoLen = (int)bodyLen;
+                            needLen = (int)bodyLen;
                         }
                         else// 包体
                         {
-                            Byte[] data2 = new Byte[_pkgInfoLen];
-                            Marshal.Copy(data, data2, 0, _pkgInfoLen);
+                            Byte[] body = new Byte[needLen];
+                            Marshal.Copy(data, body, 0, needLen);
 
                             // 解析请求
-                            BaseParseCall(data2, rsp);
+                            BaseParseCall(body, rsp);
                             
                             rsp = null;
                             
                             // After a body the parser expects a fixed-size header again.
-                            _pkgInfoLen = ResponsePacket.HEADER_LENGTH;
+                            needLen = ResponsePacket.HEADER_LENGTH;
                         }
                         // 切换解析状态：【包头 => true】【包体 => false】
                         this.pkgInfo.IsHeader = !this.pkgInfo.IsHeader;
                         // Saved on the shared field so a unit split across calls resumes with the
                         // right size.
-                        this.pkgInfo.Length = _pkgInfoLen;
+                        this.pkgInfo.Length = needLen;
                     }
                 }
                 catch(Exception ex)
@@ -296,7 +296,7 @@ namespace Zallevan.BaseCores.Services
             try
             {
                 CommonResult res;
-                CommonInfoFeild ext = new CommonInfoFeild { ErrorID = 0 };
+                CommonInfoFeild commonInfo = new CommonInfoFeild { ErrorID = 0 };
                 logger.DebugFormat("指令:{0}=>{1}", response.pack.Cmd, response.pack.Code);
                 //1.响应错误
                 if (response.pack.Code == ResponseCode.REQUEST_ERROR.responseCode)
@@ -305,9 +305,9 @@ namespace Zallevan.BaseCores.Services
 
                     logger.ErrorFormat("指令:{0},错误代码:{1},错误信息:{2}", response.pack.Cmd, res.resultCode, res.resultMsg);
 
-                    ext.ErrorID = res.resultCode;
-                    ext.ErrorMsg = res.resultMsg;
-                    OnRspError?.Invoke(ext, response.pack.RequestId, true);
+                    commonInfo.ErrorID = res.resultCode;
+                    commonInfo.ErrorMsg = res.resultMsg;
+                    OnRspError?.Invoke(commonInfo, response.pack.RequestId, true);
                     return;
                 }
                 //2.响应成功
@@ -315,13 +315,13 @@ namespace Zallevan.BaseCores.Services
                 {
 
                     case 21016://验证商户ctoken,stoken
-                        RspInitMerchanInfoFeild resInitMerchant = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
-                        if (resInitMerchant.resultCode == 200)
+                        RspInitMerchanInfoFeild resVerifyMerchant = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
+                        if (resVerifyMerchant.resultCode == 200)
                         {
                             // The reply counts only if it echoes the merchant, tokens and first
                             // password of the latest request; a stale or mismatched reply is
                             // ignored with no message.
-                            if (_verifyOperate != null && resInitMerchant.resultData.merchantId == _verifyOperate.merchanId && resInitMerchant.resultData.ctoken == _verifyOperate.ctoken && resInitMerchant.resultData.stoken == _verifyOperate.stoken && resInitMerchant.resultData.firstInitPwd == _verifyOperate.mainpassword)
+                            if (_verifyOperate != null && resVerifyMerchant.resultData.merchantId == _verifyOperate.merchanId && resVerifyMerchant.resultData.ctoken == _verifyOperate.ctoken && resVerifyMerchant.resultData.stoken == _verifyOperate.stoken && resVerifyMerchant.resultData.firstInitPwd == _verifyOperate.mainpassword)
                             {
                                 _verifyOperate.verifySucceed = true;
                                 ManagerServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.VerifyMerchantSucceed));
@@ -333,19 +333,19 @@ namespace Zallevan.BaseCores.Services
                         else
                         {
                             ManagerServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.VerifyMerchantFailed));
-                            MessageBoxEvent?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.VerifyMerchantFailed) + "：" + resInitMerchant.resultCode + "-" + resInitMerchant.resultMsg);
+                            MessageBoxEvent?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.VerifyMerchantFailed) + "：" + resVerifyMerchant.resultCode + "-" + resVerifyMerchant.resultMsg);
                         }
                         break;
 
                     case 30001://初始化商户ctoken,stoken
-                        RspInitMerchanInfoFeild resInitMerchantInit = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
-                        if (resInitMerchantInit.resultCode == 200)
+                        RspInitMerchanInfoFeild resInitMerchant = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
+                        if (resInitMerchant.resultCode == 200)
                         {
-                            if (_verifyOperate != null && resInitMerchantInit.resultData.merchantId == _verifyOperate.merchanId && resInitMerchantInit.resultData.ctoken == _verifyOperate.ctoken && resInitMerchantInit.resultData.stoken == _verifyOperate.stoken && resInitMerchantInit.resultData.firstInitPwd == _verifyOperate.mainpassword)
+                            if (_verifyOperate != null && resInitMerchant.resultData.merchantId == _verifyOperate.merchanId && resInitMerchant.resultData.ctoken == _verifyOperate.ctoken && resInitMerchant.resultData.stoken == _verifyOperate.stoken && resInitMerchant.resultData.firstInitPwd == _verifyOperate.mainpassword)
                             {
                                 // Only init replies carry the permission public key, which is kept
                                 // for the listener.
-                                _verifyOperate.permissionPubKey = resInitMerchantInit.resultData.permissionPubkey;
+                                _verifyOperate.permissionPubKey = resInitMerchant.resultData.permissionPubkey;
                                 
                                 _verifyOperate.initSucceed = true;
                                 
@@ -357,7 +357,7 @@ namespace Zallevan.BaseCores.Services
                         else
                         {
                             ManagerServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.VerifyMerchantFailed));
-                            MessageBoxEvent?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.VerifyMerchantFailed) + "：" + resInitMerchantInit.resultCode + "-" + resInitMerchantInit.resultMsg);
+                            MessageBoxEvent?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.VerifyMerchantFailed) + "：" + resInitMerchant.resultCode + "-" + resInitMerchant.resultMsg);
                         }
                         break;
                 }
