@@ -314,7 +314,7 @@ namespace Zallevan.BaseCores.Services
                 switch (response.pack.Cmd)
                 {
 
-                    case 21016://验证商户ctoken,stoken
+                    case NettyCommands.TRADE_CHECKBIND_TOKEN://验证商户ctoken,stoken
                         RspInitMerchanInfoFeild resVerifyMerchant = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
                         if (resVerifyMerchant.resultCode == 200)
                         {
@@ -337,7 +337,7 @@ namespace Zallevan.BaseCores.Services
                         }
                         break;
 
-                    case 30001://初始化商户ctoken,stoken
+                    case NettyCommands.MANAGER_INIT_MERCHANT://初始化商户ctoken,stoken
                         RspInitMerchanInfoFeild resInitMerchant = Serializer<RspInitMerchanInfoFeild>.ToObject(bytes);
                         if (resInitMerchant.resultCode == 200)
                         {
@@ -423,7 +423,7 @@ namespace Zallevan.BaseCores.Services
             reqInitMerchantInfoFeild.apiKey = config.ApiKey;
             
             var bytes = Serializer<ReqInitMerchanInfoFeild>.ToBytes(reqInitMerchantInfoFeild);
-            var requestBytes = Parse.Req(21016, 0, 1, vOperate.request_id, bytes, "wins");
+            var requestBytes = Parse.Req(NettyCommands.TRADE_CHECKBIND_TOKEN, 0, 1, vOperate.request_id, bytes, "wins");
             bool res = Send(requestBytes);
             if (!res)
                 ManagerServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.VerifyMerchantRequestFailed));
@@ -462,7 +462,7 @@ namespace Zallevan.BaseCores.Services
             reqInitMerchantInfoFeild.apiKey = config.ApiKey;
 
             var bytes = Serializer<ReqInitMerchanInfoFeild>.ToBytes(reqInitMerchantInfoFeild);
-            var requestBytes = Parse.Req(30001, 0, 1, vOperate.request_id, bytes, "wins");
+            var requestBytes = Parse.Req(NettyCommands.MANAGER_INIT_MERCHANT, 0, 1, vOperate.request_id, bytes, "wins");
             bool res = Send(requestBytes);
             if (!res)
                 ManagerServiceStateStrChanged?.Invoke(Methods.GetBaseMessageStr(StaticItems.LanguageCmd.InitMerchantRequestFailed));
