@@ -138,16 +138,16 @@ namespace Zallevan.BaseCores.Services
             if (verifyService != null)
             {
                 verifyService.Stop();
-                verifyService.OnConnect -= new ClientEvent.OnFrontConnectedEventHandler(base_Onconect);
-                verifyService.onVerifyBussinessToken -= new Commons.ClientEvent.OnVerifyBussinessToken(base_onVerifyBussinessToken);
-                verifyService.MessageBoxEvent -= new VerifyService.MessageEvent(base_MessageBoxEvent);
+                verifyService.OnConnect -= new ClientEvent.OnFrontConnectedEventHandler(verifyService_OnConnect);
+                verifyService.onVerifyBussinessToken -= new Commons.ClientEvent.OnVerifyBussinessToken(verifyService_onVerifyBussinessToken);
+                verifyService.MessageBoxEvent -= new VerifyService.MessageEvent(verifyService_MessageBoxEvent);
             }
             // The handlers are attached before Init and Connect, so no callback from the new
             // connection is missed.
             verifyService = new VerifyService();
-            verifyService.OnConnect += new ClientEvent.OnFrontConnectedEventHandler(base_Onconect);
-            verifyService.onVerifyBussinessToken += new Commons.ClientEvent.OnVerifyBussinessToken(base_onVerifyBussinessToken);
-            verifyService.MessageBoxEvent += new VerifyService.MessageEvent(base_MessageBoxEvent);
+            verifyService.OnConnect += new ClientEvent.OnFrontConnectedEventHandler(verifyService_OnConnect);
+            verifyService.onVerifyBussinessToken += new Commons.ClientEvent.OnVerifyBussinessToken(verifyService_onVerifyBussinessToken);
+            verifyService.MessageBoxEvent += new VerifyService.MessageEvent(verifyService_MessageBoxEvent);
             verifyService.Init(managerMerchantInfo.ip + ":" + managerMerchantInfo.port, managerMerchantInfo.merchanId, managerMerchantInfo.stoken, managerMerchantInfo.ctoken, managerMerchantInfo.mainpassword, managerMerchantInfo.apikey);
             verifyService.Connect();
             // Step 4 is set after Connect. If OnConnect fires at once, the step can go back from 5
@@ -155,7 +155,7 @@ namespace Zallevan.BaseCores.Services
             step = 4;
         }
 
-        private EventHandler base_MessageBoxEvent(string message)
+        private EventHandler verifyService_MessageBoxEvent(string message)
         {
             MessageBoxEvent?.Invoke(message);
             return null;
@@ -165,7 +165,7 @@ namespace Zallevan.BaseCores.Services
         /// Called twice: first with init false for the token check, which on success starts
         /// InitMerchantInfo, then with init true for the result of that init.
         /// </summary>
-        private void base_onVerifyBussinessToken(VerifyOperate verifyOperate, bool init)
+        private void verifyService_onVerifyBussinessToken(VerifyOperate verifyOperate, bool init)
         {
             _verifyOperate = verifyOperate;
             if (init)
@@ -220,7 +220,7 @@ namespace Zallevan.BaseCores.Services
             }
         }
 
-        private void base_Onconect()
+        private void verifyService_OnConnect()
         {
             step = 5;
         }
