@@ -45,8 +45,6 @@ namespace Zallevan.BaseCores.Services
         {
             get
             {
-                int step = 0;
-                step = this.step;
                 switch (step)
                 {
                     case 0:
@@ -97,7 +95,7 @@ namespace Zallevan.BaseCores.Services
         {
             step = 1;
             HttpService httpService = new HttpService();
-            string message = "";
+            string message;
             // The password is sent AES-encrypted, but the plain password is kept in
             // managerMerchantInfo for VerifyService.Init.
             MerchantBase merchantBase = httpService.GetBaseInfomation(merchantId, userName, AesHelper.Encrypt(password), out message);
