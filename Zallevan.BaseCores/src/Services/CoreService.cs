@@ -30,9 +30,9 @@ namespace Zallevan.BaseCores.Services
         System.Timers.Timer serviceTimer;
         public OnRspExchangeDataHandler onRspExchangeDataHandler;
         Thread GetRealTimeMarketThread;//实时行情线程
-        int threadCount = 0;
+        int tickCount = 0;
         Dictionary<string, Thread> GetServiceChargeThread = new Dictionary<string, Thread>();//开辟线程获取币种矿工费线程
-        Dictionary<string, Thread> ExDataDataThreadList = new Dictionary<string, Thread>();//开辟线程获取交易数据线程
+        Dictionary<string, Thread> ExDataThreadList = new Dictionary<string, Thread>();//开辟线程获取交易数据线程
 
         public CoreService()
         {
@@ -65,13 +65,13 @@ namespace Zallevan.BaseCores.Services
         private void serviceTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             /*矿工费和实时行情这两个服务不清楚Elapsed事件是否会重叠 ，因此暂时使用线程方式执行，不影响其他UI操作*/
-            threadCount++;
+            tickCount++;
             // The counter cycles 1, 2, 0. With ticks about 30 s apart, fees refresh on every third
             // tick, market prices on the tick after that, and nothing runs on the third. So each
             // runs about every 90 s.
-            if (threadCount % 3 == 1)
+            if (tickCount % 3 == 1)
                 DelegateGetServiceCharge();
-            else if (threadCount % 3 == 2)
+            else if (tickCount % 3 == 2)
                 DelegateGetRealTimeMarket();
         }
 
@@ -196,17 +196,17 @@ namespace Zallevan.BaseCores.Services
         //移除未支付前所有线程
         public void KillAllExDataThread()
         {
-            foreach (KeyValuePair<string, Thread> p in ExDataDataThreadList)
+            foreach (KeyValuePair<string, Thread> p in ExDataThreadList)
             {
                 try
                 {
-                    ExDataDataThreadList[p.Key].Abort();
+                    ExDataThreadList[p.Key].Abort();
                 }
                 catch { }
             }
             // Aborted threads are dropped by replacing the dictionary, not by removing each key
             // while the foreach runs, which would throw.
-            ExDataDataThreadList = new Dictionary<string, Thread>();
+            ExDataThreadList = new Dictionary<string, Thread>();
         }
 
         /// <param name="coinName">币种英文名称</param>
@@ -221,7 +221,7 @@ namespace Zallevan.BaseCores.Services
                 GetExchangeData(coinName, mainCoinType, coinType, coinGroup, txid, guid);
             });
             thread.IsBackground = true;
-            ExDataDataThreadList[guid] = thread;
+            ExDataThreadList[guid] = thread;
             thread.Start();
         }
         /// <summary>
