@@ -232,7 +232,7 @@ namespace Zallevan.BaseCores.Services
         /// <param name="txid"></param>
         public void GetExchangeData(string coinName, string mainCoinType, string coinType, int coinGroup, string txid, string guid)
         {
-            NormalTransaction tran = new NormalTransaction();
+            NormalTransaction tran;
             string url = StaticItems.CoreServiceHostUrl + coinName.ToLower() + "/transaction/" + txid;
             // Order matters: the main-coin "5" rule wins over the token groups. A token in group
             // 10001 (main coin differs from the coin type) goes to eth, and any coin in group
