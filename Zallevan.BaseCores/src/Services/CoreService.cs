@@ -2,6 +2,7 @@ using Zallevan.BaseCores.Commons;
 using Zallevan.BaseCores.Entitys.Response;
 using Zallevan.BaseCores.Https;
 using Zallevan.BaseCores.Globals;
+using Zallevan.BaseCores.Enums;
 
 using Newtonsoft.Json;
 using System;
@@ -239,7 +240,7 @@ namespace Zallevan.BaseCores.Services
             // 10002 goes to btc. Anything else uses its own lowercased name.
             if (mainCoinType == "5")//主币类型 是dash/xmr 走dash/xmr 服务 erc20合约走eth服务 普通币走自己币种服务
                 url = StaticItems.CoreServiceHostUrl + "dash/transaction/" + txid;
-            else if (mainCoinType != coinType && coinGroup == 10001)
+            else if (mainCoinType != coinType && coinGroup == (int)MainCoinGroup.ERC_TOKEN_20)
                 url = StaticItems.CoreServiceHostUrl + "eth/transaction/" + txid;
             else if (coinGroup == 10002)//ERC-BTC 交易统一走BTC
                 url = StaticItems.CoreServiceHostUrl + "btc/transaction/" + txid;
