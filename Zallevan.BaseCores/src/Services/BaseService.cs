@@ -243,15 +243,15 @@ namespace Zallevan.BaseCores.Services
                 // failure.
                 if (ip.Contains(":"))
                 {
-                    var strArr = ip.Split(':');
-                    config.IP = strArr[0];
-                    config.Port = Convert.ToInt32(strArr[1]);
+                    var parts = ip.Split(':');
+                    config.IP = parts[0];
+                    config.Port = Convert.ToInt32(parts[1]);
                 }
                 else if (ip.Contains("："))
                 {
-                    var strArr = ip.Split('：');
-                    config.IP = strArr[0];
-                    config.Port = Convert.ToInt32(strArr[1]);
+                    var parts = ip.Split('：');
+                    config.IP = parts[0];
+                    config.Port = Convert.ToInt32(parts[1]);
                 }
                 else
                 {

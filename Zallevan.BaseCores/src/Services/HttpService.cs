@@ -132,15 +132,15 @@ namespace Zallevan.BaseCores.Services
                     MerchantBase merchantBase = new MerchantBase();
                     if (hostUrl.Contains(":"))
                     {
-                        var str = hostUrl.Split(':');
-                        merchantBase.ip = str[0];
-                        merchantBase.port = str[1];
+                        var parts = hostUrl.Split(':');
+                        merchantBase.ip = parts[0];
+                        merchantBase.port = parts[1];
                     }
                     else if (hostUrl.Contains("："))
                     {
-                        var str = hostUrl.Split('：');
-                        merchantBase.ip = str[0];
-                        merchantBase.port = str[1];
+                        var parts = hostUrl.Split('：');
+                        merchantBase.ip = parts[0];
+                        merchantBase.port = parts[1];
                     }
                     else
                     {
