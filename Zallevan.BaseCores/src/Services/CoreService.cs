@@ -2,7 +2,6 @@ using Zallevan.BaseCores.Commons;
 using Zallevan.BaseCores.Entitys.Response;
 using Zallevan.BaseCores.Https;
 using Zallevan.BaseCores.Globals;
-using Zallevan.BaseCores.Enums;
 
 using Newtonsoft.Json;
 using System;
@@ -240,9 +239,9 @@ namespace Zallevan.BaseCores.Services
             // 10002 goes to btc. Anything else uses its own lowercased name.
             if (mainCoinType == "5")//主币类型 是dash/xmr 走dash/xmr 服务 erc20合约走eth服务 普通币走自己币种服务
                 url = StaticItems.CoreServiceHostUrl + "dash/transaction/" + txid;
-            else if (mainCoinType != coinType && coinGroup == (int)MainCoinGroup.ERC_TOKEN_20)
+            else if (mainCoinType != coinType && coinGroup == CoinGroupBase.ETH)
                 url = StaticItems.CoreServiceHostUrl + "eth/transaction/" + txid;
-            else if (coinGroup == 10002)//ERC-BTC 交易统一走BTC
+            else if (coinGroup == CoinGroupBase.USDT)//ERC-BTC 交易统一走BTC
                 url = StaticItems.CoreServiceHostUrl + "btc/transaction/" + txid;
             Dictionary<string, string> header = new Dictionary<string, string>();//请求头参数 
             Dictionary<string, string> body = new Dictionary<string, string>();//请求体参数
