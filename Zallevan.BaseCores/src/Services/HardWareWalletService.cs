@@ -69,7 +69,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public bool SetHardWareGateWayUserInfo(long merchantId, string ip, long port, string sign_pubkey, long userId)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             SetGateWayInfoRequest setGateWayInfoRequest = new SetGateWayInfoRequest();
             setGateWayInfoRequest.merchanId = merchantId;
             setGateWayInfoRequest.ip = ip;
@@ -87,7 +87,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public SetGateWayInfoRequest GetHardWareGateWayUserInfo()
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             
             GetGateWayInfoRequest getGateWayInfoRequest = new GetGateWayInfoRequest();
             HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(getGateWayInfoRequest, false);
@@ -101,7 +101,7 @@ namespace Zallevan.BaseCores.Services
 
         public bool SetCoinLimitInfo(CoinLimit coinLimit)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             SetApplyLimitRequest setApplyLimitRequest = new SetApplyLimitRequest();
             // A disabled limit (status other than 1) is sent as "0" for both the single and the
             // daily limit.
@@ -119,7 +119,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public string SignatureTransaction(string tx, string password, List<long> addressIndexs, string apiCoinType,string reserved="",int transtype = 0,string signapply = "")
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             int cointype = CoinBase.GetRealApiCoinType(apiCoinType);
             SignTransactionRequest signTransactionRequest = new SignTransactionRequest()
             {
@@ -140,7 +140,7 @@ namespace Zallevan.BaseCores.Services
         }
         public string GetCoinPubKey(string apiCoinType)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             int cointype = CoinBase.GetRealApiCoinType(apiCoinType);
             GetCoinPubKeyRequest getCoinPubKeyRequest = new GetCoinPubKeyRequest()
             {
@@ -155,7 +155,7 @@ namespace Zallevan.BaseCores.Services
         public List<string> GetSupportCoins()
         {
             List<string> allCoin = new List<string>();
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             GetSupportCoinRequest getSupportCoinRequest = new GetSupportCoinRequest()
             {
                 request_id = GetRequestId()
@@ -163,7 +163,7 @@ namespace Zallevan.BaseCores.Services
             HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(getSupportCoinRequest, false);
             // A successful reply with empty content gives an empty list, not null.
             if(hardWareBaseResponse.status == 0 && !string.IsNullOrEmpty(hardWareBaseResponse.content))
-                return allCoin = JsonConvert.DeserializeObject<List<string>>(hardWareBaseResponse.content);
+                return JsonConvert.DeserializeObject<List<string>>(hardWareBaseResponse.content);
             return allCoin;
         }
         /// <summary>
@@ -317,7 +317,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public bool ResetPassWord(string oldPwd, string newPwd, bool updatePwd)
         {
-            string masetPub = GetMasterPubKey();
+            GetMasterPubKey();
             ReSetPassWordRequest reSetPassWordRequest = new ReSetPassWordRequest()
             {
                 request_id = GetRequestId()
@@ -331,7 +331,7 @@ namespace Zallevan.BaseCores.Services
         }
         public bool VerifyPassWord(string passWord, bool updatePwd)
         {
-            string masetPub = GetMasterPubKey();
+            GetMasterPubKey();
             VerfiyPassWordRequest verfiyPassWordRequest = new VerfiyPassWordRequest()
             {
                 request_id = GetRequestId()
@@ -364,7 +364,7 @@ namespace Zallevan.BaseCores.Services
         }
         public bool UpdateWallet(string password, bool updatePwd)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             UpdateWalletRequest updateWalletRequest = new UpdateWalletRequest()
             {
                 request_id = GetRequestId()
@@ -382,7 +382,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public bool VerifyHasKey()
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             GetMasterPubKeyRequest getMasterPubKeyRequest = new GetMasterPubKeyRequest()
             {
                 request_id = GetRequestId()
@@ -397,7 +397,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public string GetCoinPrivk(string apiCoinType, long addressIndex, string password)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             int cointype = CoinBase.GetRealApiCoinType(apiCoinType);
             GetAddressPrivKey getAddressPrivKey = new GetAddressPrivKey()
             {
