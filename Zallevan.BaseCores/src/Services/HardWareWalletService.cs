@@ -26,11 +26,11 @@ namespace Zallevan.BaseCores.Services
         {
             try
             {
-                DeblockRequest getWalletInfoRequest = new DeblockRequest()
+                DeblockRequest deblockRequest = new DeblockRequest()
                 {
                     request_id = GetRequestId()
                 };
-                HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(getWalletInfoRequest, false);
+                HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(deblockRequest, false);
                 if (hardWareBaseResponse != null)
                     return true;
                 return false;
@@ -48,11 +48,11 @@ namespace Zallevan.BaseCores.Services
         {
             try
             {
-                LockRequest getWalletInfoRequest = new LockRequest()
+                LockRequest lockRequest = new LockRequest()
                 {
                     request_id = GetRequestId()
                 };
-                HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(getWalletInfoRequest, false);
+                HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(lockRequest, false);
                 if (hardWareBaseResponse != null)
                     return true;
                 return false;
@@ -93,8 +93,8 @@ namespace Zallevan.BaseCores.Services
             HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(getGateWayInfoRequest, false);
             if (hardWareBaseResponse.status == 0)
             {
-                SetGateWayInfoRequest merchantInfoRequest = JsonConvert.DeserializeObject<SetGateWayInfoRequest>(hardWareBaseResponse.content);
-                return merchantInfoRequest;
+                SetGateWayInfoRequest gateWayInfoRequest = JsonConvert.DeserializeObject<SetGateWayInfoRequest>(hardWareBaseResponse.content);
+                return gateWayInfoRequest;
             }
             return null;
         }
@@ -300,14 +300,14 @@ namespace Zallevan.BaseCores.Services
                     }
                 }
             }
-            SetMasterKeyRequest setMemoricRequestNew = new SetMasterKeyRequest()
+            SetMasterKeyRequest setMasterKeyRequestNew = new SetMasterKeyRequest()
             {
                 request_id = GetRequestId()
             };
-            setMemoricRequestNew.password = password;
-            setMemoricRequestNew.privkey = masterKey;
-            setMemoricRequestNew.updatepassword = StaticItems.UpdateSolt;
-            HardWareBaseResponse response = this.SendAndResponse(setMemoricRequestNew, false);
+            setMasterKeyRequestNew.password = password;
+            setMasterKeyRequestNew.privkey = masterKey;
+            setMasterKeyRequestNew.updatepassword = StaticItems.UpdateSolt;
+            HardWareBaseResponse response = this.SendAndResponse(setMasterKeyRequestNew, false);
             if (response.status == 0)
                 return true;
             throw new Exception("硬件钱包导入失败！");
@@ -350,11 +350,11 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public string GetMasterPubKey()
         {
-            GetMasterPubKeyRequest verfiyPassWordRequest = new GetMasterPubKeyRequest()
+            GetMasterPubKeyRequest getMasterPubKeyRequest = new GetMasterPubKeyRequest()
             {
                 request_id = GetRequestId()
             };
-            HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(verfiyPassWordRequest, false);
+            HardWareBaseResponse hardWareBaseResponse = this.SendAndResponse(getMasterPubKeyRequest, false);
             if (hardWareBaseResponse.status == 0)
                 return hardWareBaseResponse.content;
             // request_id -1 is SerialBase's reply for a port that failed: the device said nothing.
