@@ -94,7 +94,7 @@ namespace Zallevan.BaseCores.Services
         }
         public bool SetHardWareGateWayUserInfo(long merchantId, string ip, long port, string sign_pubkey, long userId)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             SetGateWayInfoRequest setGateWayInfoRequest = new SetGateWayInfoRequest();
             setGateWayInfoRequest.merchanId = merchantId;
             setGateWayInfoRequest.ip = ip;
@@ -105,12 +105,12 @@ namespace Zallevan.BaseCores.Services
         }
         public SetGateWayInfoRequest GetHardWareGateWayUserInfo()
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             return null;
         }
         public bool SetCoinLimitInfo(CoinLimit coinLimit)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             return true;
         }
         /// <summary>
@@ -119,7 +119,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public string SignatureTransaction(string tx, string password, List<long> addressIndexs, string apiCoinType, string reserved = "", int transtype = 0, string signapply = "")
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             string masterKeyHash = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
             if (string.IsNullOrEmpty(masterKeyHash))
                 return "";
@@ -130,7 +130,6 @@ namespace Zallevan.BaseCores.Services
             // addresses are children of it.
             string coinPivk = CoinBase.GetSubPrivKeyByPPrivk(coinPMPrivk, 0x80000000, apiCoinType == "0@31" ? "0@0" : apiCoinType);
 
-            List<string> exportPrivks = new List<string>();
             string privKeys = "";
 
             Dictionary<long, String> keyStore = new Dictionary<long,string>();
@@ -162,7 +161,7 @@ namespace Zallevan.BaseCores.Services
         }
         public string GetCoinPubKey(string apiCoinType)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             // Returns an empty string when the wallet holds no data for this coin type.
             CoinData coinData = CoinWallet.CoinDatas.Find(p => p.ApiCoinType == apiCoinType);
             if (coinData == null)
@@ -171,8 +170,8 @@ namespace Zallevan.BaseCores.Services
         }
         public List<string> GetSupportCoins()
         {
-            List<string> allCoin = new List<string>();
-            var masterPubKeyResMaster = GetMasterPubKey();
+            List<string> allCoin;
+            GetMasterPubKey();
             allCoin = CoinBase.GetSupportCoins();
             return allCoin;
         }
@@ -267,7 +266,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public bool ResetPassWord(string oldPwd, string newPwd, bool updatePwd)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, oldPwd);
             if (string.IsNullOrEmpty(masterKey))
             {
@@ -282,8 +281,8 @@ namespace Zallevan.BaseCores.Services
         }
         public bool VerifyPassWord(string passWord, bool updatePwd)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
-            string masterPub = GetMasterPubKey();
+            GetMasterPubKey();
+            GetMasterPubKey();
             string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, passWord);
             if (string.IsNullOrEmpty(masterKey))
                 return false;
@@ -305,7 +304,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public bool UpdateWallet(string password, bool updatePwd)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
             if (string.IsNullOrEmpty(masterKey))
             {
@@ -331,7 +330,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public string GetCoinPrivk(string apiCoinType, long addressIndex, string password)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             string masterPub = GetMasterPubKey();
             if (string.IsNullOrEmpty(masterPub))
                 return "";
