@@ -80,9 +80,9 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public CoinWallet GetCoinWallet()
         {
-            CoinWallet dataBasicInfo = Methods.CtoDParser(CoinWallet, new CoinWallet());
-            dataBasicInfo.WalletMasterKey = "";
-            return dataBasicInfo;
+            CoinWallet walletCopy = Methods.CtoDParser(CoinWallet, new CoinWallet());
+            walletCopy.WalletMasterKey = "";
+            return walletCopy;
         }
         public bool DblockHardWareWallet()
         {
@@ -120,15 +120,15 @@ namespace Zallevan.BaseCores.Services
         public string SignatureTransaction(string tx, string password, List<long> addressIndexs, string apiCoinType, string reserved = "", int transtype = 0, string signapply = "")
         {
             GetMasterPubKey();
-            string masterKeyHash = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
-            if (string.IsNullOrEmpty(masterKeyHash))
+            string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
+            if (string.IsNullOrEmpty(masterKey))
                 return "";
             // Coin type "0@31" uses the "0@0" derivation. The export step below still uses the
             // original type.
-            string coinPMPrivk = CoinBase.GetCoinMasterKeyByPrivk(masterKeyHash, apiCoinType == "0@31" ? "0@0" : apiCoinType);
+            string coinPMPrivk = CoinBase.GetCoinMasterKeyByPrivk(masterKey, apiCoinType == "0@31" ? "0@0" : apiCoinType);
             // The hardened child 0x80000000 (index 0') is taken under the coin key, and the
             // addresses are children of it.
-            string coinPivk = CoinBase.GetSubPrivKeyByPPrivk(coinPMPrivk, 0x80000000, apiCoinType == "0@31" ? "0@0" : apiCoinType);
+            string coinPrivk = CoinBase.GetSubPrivKeyByPPrivk(coinPMPrivk, 0x80000000, apiCoinType == "0@31" ? "0@0" : apiCoinType);
 
             string privKeys = "";
 
@@ -144,7 +144,7 @@ namespace Zallevan.BaseCores.Services
                 {
                     // Convert.ToUInt32 throws an OverflowException for a negative index or one
                     // above 4294967295.
-                    string privKey = CoinBase.GetSubPrivKeyByPPrivk(coinPivk, Convert.ToUInt32(p), apiCoinType == "0@31" ? "0@0" : apiCoinType);
+                    string privKey = CoinBase.GetSubPrivKeyByPPrivk(coinPrivk, Convert.ToUInt32(p), apiCoinType == "0@31" ? "0@0" : apiCoinType);
                     string exportedPrivKey = CoinBase.GetExportedPrivKeyByMKey(privKey, apiCoinType);
                     keyStore.Add(p, exportedPrivKey);
                     if (privKeys == "" )
@@ -319,8 +319,8 @@ namespace Zallevan.BaseCores.Services
         }
         public bool VerifyHasKey()
         {
-            string masterPubKeyResMaster = GetMasterPubKey();
-            if (!string.IsNullOrEmpty(masterPubKeyResMaster))
+            string masterPub = GetMasterPubKey();
+            if (!string.IsNullOrEmpty(masterPub))
                 return true;
             return false;
         }
@@ -334,17 +334,17 @@ namespace Zallevan.BaseCores.Services
             string masterPub = GetMasterPubKey();
             if (string.IsNullOrEmpty(masterPub))
                 return "";
-            string masterKeyHash = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
-            if (string.IsNullOrEmpty(masterKeyHash))
+            string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
+            if (string.IsNullOrEmpty(masterKey))
             {
                 return "";
             }
             else
             {
-                string coinPMPrivk = CoinBase.GetCoinMasterKeyByPrivk(masterKeyHash ,apiCoinType);
-                string coinPivk = CoinBase.GetSubPrivKeyByPPrivk(coinPMPrivk, 0x80000000,apiCoinType);
+                string coinPMPrivk = CoinBase.GetCoinMasterKeyByPrivk(masterKey ,apiCoinType);
+                string coinPrivk = CoinBase.GetSubPrivKeyByPPrivk(coinPMPrivk, 0x80000000,apiCoinType);
                 // A negative index throws an OverflowException here.
-                return CoinBase.GetSubPrivKeyByPPrivk(coinPivk, Convert.ToUInt32(addressIndex), apiCoinType);
+                return CoinBase.GetSubPrivKeyByPPrivk(coinPrivk, Convert.ToUInt32(addressIndex), apiCoinType);
             }
         }
     }
