@@ -80,11 +80,11 @@ namespace Zallevan.BaseCores.Services
                 requestId++;
             return requestId;
         }
-        public HardWareBaseResponse SendAndResponse<T>(T sendData, bool fastVerfiy = false)
+        public HardWareBaseResponse SendAndResponse<T>(T sendData, bool fastVerify = false)
         {
             string jsonStr = JsonConvert.SerializeObject(sendData);
             // Fast mode waits 5 s for a reply; normal mode waits 60 s.
-            Serial.SetTimeout(fastVerfiy ? 5000 : 60000);
+            Serial.SetTimeout(fastVerify ? 5000 : 60000);
             string res = Serial.ReadPort(jsonStr);
             HardWareBaseResponse hardWareBaseResponse = JsonConvert.DeserializeObject<HardWareBaseResponse>(res);
             return hardWareBaseResponse;

@@ -51,10 +51,10 @@ namespace Zallevan.BaseCores.Services
             IHardWareWalletService zallevanHardWareService = null;
             if (DynamicItems.UseRealHardWare)
             {
-                var serailNames = GetSerialList();
-                if (serailNames.Count > 0)
+                var serialNames = GetSerialList();
+                if (serialNames.Count > 0)
                 {
-                    serailNames.ForEach(p => {
+                    serialNames.ForEach(p => {
                         HardWareWalletService hardWareWalletService = new HardWareWalletService(p);
                         if (hardWareWalletService.VerfiyIsHardWareWallet())
                         {
