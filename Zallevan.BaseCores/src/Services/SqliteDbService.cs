@@ -906,7 +906,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public object GetDataByString(string tableName, string selColName, string colName, object colValue, string colName1 = "", object colValue1 = null)
         {
-            var str = "";
+            string str;
             var str1 = "";
             if (colValue is string)
                 str = "'" + EscapeSqlValue(colValue) + "'";
@@ -1023,8 +1023,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public int GetPathDataCount(string mainCoinType, string pubkey, string stateStr = "")
         {
-            var sql = "";
-            sql = $"select count(*) from tb_zallevan_address_position ";
+            var sql = $"select count(*) from tb_zallevan_address_position ";
             var where = $" where mainCoinType = '{EscapeSqlValue(mainCoinType)}' and parentPubkey = '{EscapeSqlValue(pubkey)}' ";
             if (stateStr != "")
                 where += " and "
