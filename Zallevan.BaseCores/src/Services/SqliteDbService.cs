@@ -95,8 +95,8 @@ namespace Zallevan.BaseCores.Services
             {
                 try
                 {
-                    var sql1 = $"select Locked from {classTable.tableName} where 1 = 1 limit 1";
-                    sqliteDbFactory.QuerySql(sql1);
+                    var sql = $"select Locked from {classTable.tableName} where 1 = 1 limit 1";
+                    sqliteDbFactory.QuerySql(sql);
 
                     sqliteDbFactory.QuerySql("Drop table " + classTable.tableName);
                 }
@@ -109,8 +109,8 @@ namespace Zallevan.BaseCores.Services
             {
                 try
                 {
-                    var sql1 = $"select Locked from {classTable.tableName} where 1 = 1 limit 1";
-                    sqliteDbFactory.QuerySql(sql1);
+                    var sql = $"select Locked from {classTable.tableName} where 1 = 1 limit 1";
+                    sqliteDbFactory.QuerySql(sql);
 
                     sqliteDbFactory.QuerySql("Drop table " + classTable.tableName);
                 }
@@ -455,8 +455,8 @@ namespace Zallevan.BaseCores.Services
                 {
                     hasNew = true;
 
-                    var insertSqlStr1 = Methods.ListToInsertSqlStr(p, "tb_zallevan_transc_record");
-                    SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                    var insertSqlStr = Methods.ListToInsertSqlStr(p, "tb_zallevan_transc_record");
+                    SqliteDbFactory.ExecuteSql(insertSqlStr);
                 }
                 else
                 {
@@ -464,8 +464,8 @@ namespace Zallevan.BaseCores.Services
                     var flag1 = GetExistsOrNotData(getExistDataSqlStr);
                     if (flag1) hasNew = true;
                     //绑定提交数据
-                    var updteSqlStr1 = Methods.ListToUpdateSqlStr(p, "tb_zallevan_transc_record", "guid");
-                    SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                    var updateSqlStr = Methods.ListToUpdateSqlStr(p, "tb_zallevan_transc_record", "guid");
+                    SqliteDbFactory.ExecuteSql(updateSqlStr);
                 }
                 #endregion
             }
@@ -585,27 +585,27 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public int GettGeneralTransactionCount(string apiCoinType, int type = 0, string txid = "", string address = "", long startCreateTimestamp = 0, long endCreateTimestamp = 0)
         {
-            var where = $"select count(*) from tb_zallevan_transc_record where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
+            var sql = $"select count(*) from tb_zallevan_transc_record where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
             if (type != 0)
             {
-                where += $" and type = '{type}' ";
+                sql += $" and type = '{type}' ";
             }
 
             if (!string.IsNullOrEmpty(txid))
             {
-                where += $" and txId = '{EscapeSqlValue(txid)}' ";
+                sql += $" and txId = '{EscapeSqlValue(txid)}' ";
             }
 
             if (!string.IsNullOrEmpty(address))
             {
-                where += $" and address = '{EscapeSqlValue(address)}' ";
+                sql += $" and address = '{EscapeSqlValue(address)}' ";
             }
 
             if (startCreateTimestamp != 0 && endCreateTimestamp != 0)
             {
-                where += $" and createTimestamp between {startCreateTimestamp} and {endCreateTimestamp} ";
+                sql += $" and createTimestamp between {startCreateTimestamp} and {endCreateTimestamp} ";
             }
-            var count = SqliteDbFactory.QueryObjectBySql(where);
+            var count = SqliteDbFactory.QueryObjectBySql(sql);
             if (count == null) return 0;
             return Convert.ToInt32(count.ToString());
         }
@@ -704,16 +704,16 @@ namespace Zallevan.BaseCores.Services
             var flag = GetExistsOrNotData(getExistDataSqlStr);
             if (!flag)
             {
-                var insertSqlStr1 = Methods.ListToInsertSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position");
-                SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                var insertSqlStr = Methods.ListToInsertSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position");
+                SqliteDbFactory.ExecuteSql(insertSqlStr);
             }
             else
             {
-                var updteSqlStr1 = "update tb_zallevan_applydata_position set authStatus = " + authStatus + " where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
+                var updateSqlStr = "update tb_zallevan_applydata_position set authStatus = " + authStatus + " where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
                 getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
                 flag = GetExistsOrNotData(getExistDataSqlStr);
                 if (flag)
-                    SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                    SqliteDbFactory.ExecuteSql(updateSqlStr);
             }
         }
         /// <summary>
@@ -725,16 +725,16 @@ namespace Zallevan.BaseCores.Services
             var flag = GetExistsOrNotData(getExistDataSqlStr);
             if (!flag)
             {
-                var insertSqlStr1 = Methods.ListToInsertSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position");
-                SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                var insertSqlStr = Methods.ListToInsertSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position");
+                SqliteDbFactory.ExecuteSql(insertSqlStr);
             }
             else
             {
-                var updteSqlStr1 = "update tb_zallevan_applydata_position set authStatus = " + authStatus + " where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
+                var updateSqlStr = "update tb_zallevan_applydata_position set authStatus = " + authStatus + " where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
                 getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
                 flag = GetExistsOrNotData(getExistDataSqlStr);
                 if (flag)
-                    SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                    SqliteDbFactory.ExecuteSql(updateSqlStr);
             }
         }
 
@@ -743,11 +743,11 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public void updateApplyOperateDataTxid(RspTsaApplicationFeild rspTsaApplicationData, string txId)
         {
-            var updteSqlStr1 = "update tb_zallevan_applydata_position set txId = '" + EscapeSqlValue(txId) + "' where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
+            var updateSqlStr = "update tb_zallevan_applydata_position set txId = '" + EscapeSqlValue(txId) + "' where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
             var getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
             var flag = GetExistsOrNotData(getExistDataSqlStr);
             if (flag)
-                SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                SqliteDbFactory.ExecuteSql(updateSqlStr);
         }
 
         /// <summary>
@@ -755,11 +755,11 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public void updateApplyOperateStatus(RspTsaApplicationFeild rspTsaApplicationData)
         {
-            var updteSqlStr1 = "update tb_zallevan_applydata_position set authStatus = '" + rspTsaApplicationData.authStatus + "' where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
+            var updateSqlStr = "update tb_zallevan_applydata_position set authStatus = '" + rspTsaApplicationData.authStatus + "' where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
             var getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
             var flag = GetExistsOrNotData(getExistDataSqlStr);
             if (flag)
-                SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                SqliteDbFactory.ExecuteSql(updateSqlStr);
         }
 
         /// <summary>
@@ -802,15 +802,15 @@ namespace Zallevan.BaseCores.Services
                     var flag = GetExistsOrNotData(getExistDataSqlStr);
                     if (!flag)
                     {
-                        var insertSqlStr1 = Methods.ListToInsertSqlStr(p, "tb_zallevan_proxy_address");
-                        SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                        var insertSqlStr = Methods.ListToInsertSqlStr(p, "tb_zallevan_proxy_address");
+                        SqliteDbFactory.ExecuteSql(insertSqlStr);
                     }
                     else
                     {
                         hasExistsData = true;
                         //绑定提交数据
-                        var updteSqlStr1 = Methods.ListToUpdateSqlStr(p, "tb_zallevan_proxy_address", "guid");
-                        SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                        var updateSqlStr = Methods.ListToUpdateSqlStr(p, "tb_zallevan_proxy_address", "guid");
+                        SqliteDbFactory.ExecuteSql(updateSqlStr);
                     }
                     #endregion
                 });
@@ -834,15 +834,15 @@ namespace Zallevan.BaseCores.Services
                 var flag = GetExistsOrNotData(getExistDataSqlStr);
                 if (!flag)
                 {
-                    var insertSqlStr1 = Methods.ListToInsertSqlStr(p, "tb_zallevan_proxy_coin");
-                    SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                    var insertSqlStr = Methods.ListToInsertSqlStr(p, "tb_zallevan_proxy_coin");
+                    SqliteDbFactory.ExecuteSql(insertSqlStr);
                 }
                 else
                 {
                     hasExistsData = true;
                     //绑定提交数据
-                    var updteSqlStr1 = Methods.ListToUpdateSqlStr(p, "tb_zallevan_proxy_coin", "apiCoinType");
-                    SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                    var updateSqlStr = Methods.ListToUpdateSqlStr(p, "tb_zallevan_proxy_coin", "apiCoinType");
+                    SqliteDbFactory.ExecuteSql(updateSqlStr);
                 }
                 #endregion
             }
@@ -865,8 +865,8 @@ namespace Zallevan.BaseCores.Services
                 if (!flag)
                 {
                     needRefresh = true;
-                    var insertSqlStr1 = Methods.ListToInsertSqlStr(data, "tb_zallevan_applydata_position");
-                    SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                    var insertSqlStr = Methods.ListToInsertSqlStr(data, "tb_zallevan_applydata_position");
+                    SqliteDbFactory.ExecuteSql(insertSqlStr);
                 }
                 else
                 {
@@ -874,8 +874,8 @@ namespace Zallevan.BaseCores.Services
                     {
                         needRefresh = true;
                         //绑定提交数据
-                        var updteSqlStr1 = Methods.ListToUpdateSqlStr(data, "tb_zallevan_applydata_position", "tradeId");
-                        SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                        var updateSqlStr = Methods.ListToUpdateSqlStr(data, "tb_zallevan_applydata_position", "tradeId");
+                        SqliteDbFactory.ExecuteSql(updateSqlStr);
                     }
                 }
                 #endregion
@@ -906,25 +906,25 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public object GetDataByString(string tableName, string selColName, string colName, object colValue, string colName1 = "", object colValue1 = null)
         {
-            string str;
-            var str1 = "";
+            string sqlValue;
+            var sqlValue1 = "";
             if (colValue is string)
-                str = "'" + EscapeSqlValue(colValue) + "'";
+                sqlValue = "'" + EscapeSqlValue(colValue) + "'";
             else
-                str = colValue.ToString();
+                sqlValue = colValue.ToString();
 
             if (colValue1 != null && colValue1 != "")
             {
                 if (colValue1 is string)
-                    str1 = "'" + EscapeSqlValue(colValue1) + "'";
+                    sqlValue1 = "'" + EscapeSqlValue(colValue1) + "'";
                 else
-                    str1 = colValue1.ToString();
+                    sqlValue1 = colValue1.ToString();
             }
 
-            var sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + str + " limit 1";
+            var sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + sqlValue + " limit 1";
             if (colValue1 != null && colValue1 != "")
             {
-                sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + str + " and " + colName1 + " = " + str1 + "  limit 1";
+                sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + sqlValue + " and " + colName1 + " = " + sqlValue1 + "  limit 1";
             }
             var count = SqliteDbFactory.QueryObjectBySql(sql);
             if (count == null) return "None Data";
@@ -1008,12 +1008,12 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public int GetApplyCount(string apiCoinType, string authStateStr = "")
         {
-            var where = $"select count(*) from tb_zallevan_applydata_position where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
+            var sql = $"select count(*) from tb_zallevan_applydata_position where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
             if (authStateStr != "")
-                where += " and "
+                sql += " and "
                 + authStateStr;
 
-            var count = SqliteDbFactory.QueryObjectBySql(where);
+            var count = SqliteDbFactory.QueryObjectBySql(sql);
             if (count == null) return 0;
             return Convert.ToInt32(count.ToString());
         }
