@@ -416,8 +416,8 @@ namespace Zallevan.BaseCores.Services
         {
             var sql = $"select count(*)  from sqlite_master where type = 'table' and name = '{EscapeSqlValue(tableName)}'";
             var count = SqliteDbFactory.QueryObjectBySql(sql);
-            var sqlStr = count.ToString();
-            return sqlStr == "1";
+            var countStr = count.ToString();
+            return countStr == "1";
         }
         #endregion
 
@@ -429,8 +429,8 @@ namespace Zallevan.BaseCores.Services
         {
             var queryCol = @"select count(*) from (select * from tb_zallevan_transc_record where guid like '%@1' or guid like '%@2' limit 1)";
 
-            var flag = GetExistsOrNotData(queryCol);
-            if (!flag)
+            var exists = GetExistsOrNotData(queryCol);
+            if (!exists)
             {
                 var sql = @"update tb_zallevan_transc_record set guid = guid||'@'||type";
                 SqliteDbFactory.ExecuteSql(sql);
@@ -450,8 +450,8 @@ namespace Zallevan.BaseCores.Services
             {
                 #region 判断数据是否存在，存在则不插入
                 var getExistDataSqlStr = Methods.GetExistDataSqlStr(p, "tb_zallevan_transc_record", "guid");
-                var flag = GetExistsOrNotData(getExistDataSqlStr);
-                if (!flag)
+                var exists = GetExistsOrNotData(getExistDataSqlStr);
+                if (!exists)
                 {
                     hasNew = true;
 
@@ -461,8 +461,8 @@ namespace Zallevan.BaseCores.Services
                 else
                 {
                     getExistDataSqlStr += " and isself = 1";
-                    var flag1 = GetExistsOrNotData(getExistDataSqlStr);
-                    if (flag1) hasNew = true;
+                    var isSelf = GetExistsOrNotData(getExistDataSqlStr);
+                    if (isSelf) hasNew = true;
                     //绑定提交数据
                     var updateSqlStr = Methods.ListToUpdateSqlStr(p, "tb_zallevan_transc_record", "guid");
                     SqliteDbFactory.ExecuteSql(updateSqlStr);
@@ -701,8 +701,8 @@ namespace Zallevan.BaseCores.Services
         public void updateApplyOperateData(ForceTsaApplicationFeild rspTsaApplicationData, int authStatus)
         {
             var getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-            var flag = GetExistsOrNotData(getExistDataSqlStr);
-            if (!flag)
+            var exists = GetExistsOrNotData(getExistDataSqlStr);
+            if (!exists)
             {
                 var insertSqlStr = Methods.ListToInsertSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position");
                 SqliteDbFactory.ExecuteSql(insertSqlStr);
@@ -711,8 +711,8 @@ namespace Zallevan.BaseCores.Services
             {
                 var updateSqlStr = "update tb_zallevan_applydata_position set authStatus = " + authStatus + " where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
                 getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-                flag = GetExistsOrNotData(getExistDataSqlStr);
-                if (flag)
+                exists = GetExistsOrNotData(getExistDataSqlStr);
+                if (exists)
                     SqliteDbFactory.ExecuteSql(updateSqlStr);
             }
         }
@@ -722,8 +722,8 @@ namespace Zallevan.BaseCores.Services
         public void updateApplyOperateData(RspTsaApplicationFeild rspTsaApplicationData, int authStatus)
         {
             var getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-            var flag = GetExistsOrNotData(getExistDataSqlStr);
-            if (!flag)
+            var exists = GetExistsOrNotData(getExistDataSqlStr);
+            if (!exists)
             {
                 var insertSqlStr = Methods.ListToInsertSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position");
                 SqliteDbFactory.ExecuteSql(insertSqlStr);
@@ -732,8 +732,8 @@ namespace Zallevan.BaseCores.Services
             {
                 var updateSqlStr = "update tb_zallevan_applydata_position set authStatus = " + authStatus + " where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
                 getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-                flag = GetExistsOrNotData(getExistDataSqlStr);
-                if (flag)
+                exists = GetExistsOrNotData(getExistDataSqlStr);
+                if (exists)
                     SqliteDbFactory.ExecuteSql(updateSqlStr);
             }
         }
@@ -745,8 +745,8 @@ namespace Zallevan.BaseCores.Services
         {
             var updateSqlStr = "update tb_zallevan_applydata_position set txId = '" + EscapeSqlValue(txId) + "' where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
             var getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-            var flag = GetExistsOrNotData(getExistDataSqlStr);
-            if (flag)
+            var exists = GetExistsOrNotData(getExistDataSqlStr);
+            if (exists)
                 SqliteDbFactory.ExecuteSql(updateSqlStr);
         }
 
@@ -757,8 +757,8 @@ namespace Zallevan.BaseCores.Services
         {
             var updateSqlStr = "update tb_zallevan_applydata_position set authStatus = '" + rspTsaApplicationData.authStatus + "' where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
             var getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-            var flag = GetExistsOrNotData(getExistDataSqlStr);
-            if (flag)
+            var exists = GetExistsOrNotData(getExistDataSqlStr);
+            if (exists)
                 SqliteDbFactory.ExecuteSql(updateSqlStr);
         }
 
@@ -776,8 +776,8 @@ namespace Zallevan.BaseCores.Services
         public bool GetExistsOrNotData(string sqlStr)
         {
             var count = SqliteDbFactory.QueryObjectBySql(sqlStr);
-            var tag = Convert.ToInt32(count.ToString());
-            return tag >= 1;
+            var rowCount = Convert.ToInt32(count.ToString());
+            return rowCount >= 1;
         }
 
         /// <summary>
@@ -799,8 +799,8 @@ namespace Zallevan.BaseCores.Services
                 {
                     #region 判断数据是否存在，更新
                     var getExistDataSqlStr = Methods.GetExistDataSqlStr(p, "tb_zallevan_proxy_address", "guid");
-                    var flag = GetExistsOrNotData(getExistDataSqlStr);
-                    if (!flag)
+                    var exists = GetExistsOrNotData(getExistDataSqlStr);
+                    if (!exists)
                     {
                         var insertSqlStr = Methods.ListToInsertSqlStr(p, "tb_zallevan_proxy_address");
                         SqliteDbFactory.ExecuteSql(insertSqlStr);
@@ -831,8 +831,8 @@ namespace Zallevan.BaseCores.Services
             {
                 #region 判断数据是否存在，更新
                 var getExistDataSqlStr = Methods.GetExistDataSqlStr(p, "tb_zallevan_proxy_coin", "apiCoinType");
-                var flag = GetExistsOrNotData(getExistDataSqlStr);
-                if (!flag)
+                var exists = GetExistsOrNotData(getExistDataSqlStr);
+                if (!exists)
                 {
                     var insertSqlStr = Methods.ListToInsertSqlStr(p, "tb_zallevan_proxy_coin");
                     SqliteDbFactory.ExecuteSql(insertSqlStr);
@@ -861,8 +861,8 @@ namespace Zallevan.BaseCores.Services
             {
                 #region 判断数据是否存在，存在则不插入
                 var getExistDataSqlStr = Methods.GetExistDataSqlStr(data, "tb_zallevan_applydata_position", "tradeId");
-                var flag = GetExistsOrNotData(getExistDataSqlStr);
-                if (!flag)
+                var exists = GetExistsOrNotData(getExistDataSqlStr);
+                if (!exists)
                 {
                     needRefresh = true;
                     var insertSqlStr = Methods.ListToInsertSqlStr(data, "tb_zallevan_applydata_position");
@@ -926,9 +926,9 @@ namespace Zallevan.BaseCores.Services
             {
                 sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + sqlValue + " and " + colName1 + " = " + sqlValue1 + "  limit 1";
             }
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return "None Data";
-            return count;
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return "None Data";
+            return value;
         }
 
         /// <summary>
@@ -937,9 +937,9 @@ namespace Zallevan.BaseCores.Services
         public object GetDataByNoString(string tableName, string selColName, string colName, object colValue)
         {
             var sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + colValue.ToString() + "  limit 1";
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return "None Data";
-            return count;
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return "None Data";
+            return value;
         }
 
         /// <summary>
@@ -948,9 +948,9 @@ namespace Zallevan.BaseCores.Services
         public long GetLastPathId(long merchantId)
         {
             var sql = $"select id from tb_zallevan_address_position where merchantId = {merchantId} order by id desc limit 1";
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return 1;
-            return Convert.ToInt64(count.ToString());
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return 1;
+            return Convert.ToInt64(value.ToString());
         }
 
         /// <summary>
@@ -959,9 +959,9 @@ namespace Zallevan.BaseCores.Services
         public long GetLastPathUpdateTime(long merchantId)
         {
             var sql = $"select updateTime from tb_zallevan_address_position where merchantId = {merchantId} order by updateTime desc limit 1";
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return 1;
-            return Convert.ToInt64(count.ToString());
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return 1;
+            return Convert.ToInt64(value.ToString());
         }
 
         /// <summary>
@@ -973,9 +973,9 @@ namespace Zallevan.BaseCores.Services
             if (!isMax)
                 sql = $"select {colName} from {tableName} order by {colName} limit 1";
 
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return 1;
-            return Convert.ToInt64(count.ToString());
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return 1;
+            return Convert.ToInt64(value.ToString());
         }
 
         /// <summary>
@@ -987,9 +987,9 @@ namespace Zallevan.BaseCores.Services
             if (!isMax)
                 sql = $"select {colName} from {tableName} order by {colName} limit 1";
 
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return "0";
-            return count.ToString();
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return "0";
+            return value.ToString();
         }
 
         /// <summary>
@@ -998,9 +998,9 @@ namespace Zallevan.BaseCores.Services
         public string GetLastApplyUpdateDateTime()
         {
             var sql = $"select authUpdateTempstamp from tb_zallevan_applydata_position order by authUpdateTempstamp desc limit 1";
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return "0";
-            return count.ToString();
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return "0";
+            return value.ToString();
         }
 
         /// <summary>
