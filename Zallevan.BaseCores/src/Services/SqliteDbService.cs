@@ -88,7 +88,7 @@ namespace Zallevan.BaseCores.Services
             }
         }
 
-        private void DorpAmountTableByLockedColumn()
+        private void DropAmountTableByLockedColumn()
         {
             var classTable = ClassTableBase.ClassTableBaseDictionary[nameof(AddressAmount)];
             if (GetExistsOrNotTable(classTable.tableName))
@@ -496,16 +496,16 @@ namespace Zallevan.BaseCores.Services
         /// <summary>
         /// 获取申请列表数据
         /// </summary>
-        public List<RspTsaApplicationFeild> GetTradeApplyData(string apiCoinType, int page, int pageSize, string authStateStr, string metchantIdStr)
+        public List<RspTsaApplicationFeild> GetTradeApplyData(string apiCoinType, int page, int pageSize, string authStateStr, string merchantIdStr)
         {
             var where = $"where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
             if (authStateStr != "")
                 where += " and "
                 + authStateStr;
 
-            if (metchantIdStr != "")
+            if (merchantIdStr != "")
                 where += " and "
-                + metchantIdStr;
+                + merchantIdStr;
 
             int pageFrom = (page - 1) * pageSize;
             where += $" order by authCreateTempstamp desc limit {pageFrom},{pageSize}";
@@ -583,7 +583,7 @@ namespace Zallevan.BaseCores.Services
         /// <summary>
         /// 获取总的记录数，根据币种和pubkey查询总数
         /// </summary>
-        public int GettGeneralTransactionCount(string apiCoinType, int type = 0, string txid = "", string address = "", long startCreateTimestamp = 0, long endCreateTimestamp = 0)
+        public int GetGeneralTransactionCount(string apiCoinType, int type = 0, string txid = "", string address = "", long startCreateTimestamp = 0, long endCreateTimestamp = 0)
         {
             var sql = $"select count(*) from tb_zallevan_transc_record where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
             if (type != 0)
