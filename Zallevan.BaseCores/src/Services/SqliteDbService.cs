@@ -151,22 +151,22 @@ namespace Zallevan.BaseCores.Services
         /// <summary>
         /// 批量插入数据库，带事物机制
         /// </summary>
-        public void InsertDataByTransaction<T>(List<T> dt)
+        public void InsertDataByTransaction<T>(List<T> dataList)
         {
             var clsName = typeof(T).Name;
             var classTable = ClassTableBase.ClassTableBaseDictionary[clsName];
             using (var conn = new SQLiteConnection(SqliteDbFactory.connectionString))
             {
-                using (var insertRngCmd = conn.CreateCommand())
+                using (var insertCmd = conn.CreateCommand())
                 {
                     conn.Open();
                     var transaction = conn.BeginTransaction();
-                    dt.ForEach(p =>
+                    dataList.ForEach(p =>
                     {
-                        insertRngCmd.CommandText = Methods.ListToInsertSqlStr<T>(p, classTable.tableName);
+                        insertCmd.CommandText = Methods.ListToInsertSqlStr<T>(p, classTable.tableName);
                         try
                         {
-                            insertRngCmd.ExecuteNonQuery();
+                            insertCmd.ExecuteNonQuery();
                         }
                         catch (Exception ex) { }
 
@@ -185,7 +185,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public void CreateTableByClass<T>()
         {
-            var list = typeof(T).GetProperties();
+            var properties = typeof(T).GetProperties();
             var clsName = typeof(T).Name;
             //创建物理表
             try
@@ -195,7 +195,7 @@ namespace Zallevan.BaseCores.Services
                 {
                     var sql = "create table " + classTable.tableName + "(";
                     var columns = "";
-                    foreach (var item in list)
+                    foreach (var item in properties)
                     {
                         if (!item.CanWrite) continue;
 
