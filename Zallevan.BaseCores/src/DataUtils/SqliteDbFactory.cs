@@ -17,9 +17,7 @@ namespace Zallevan.BaseCores.DataUtils
         {
             get
             {
-                string aa;
-                aa = "Data Source=" + connectionStr;
-                return aa;
+                return "Data Source=" + connectionStr;
             }
             set
             {
