@@ -12,16 +12,16 @@ namespace Zallevan.BaseCores.DataUtils
     public class SqliteDbFactory
     {
 
-        private string connectionStr = Path.Combine(StaticItems.DataFactoryPath, "Database.db");
+        private string dbFilePath = Path.Combine(StaticItems.DataFactoryPath, "Database.db");
         public string connectionString
         {
             get
             {
-                return "Data Source=" + connectionStr;
+                return "Data Source=" + dbFilePath;
             }
             set
             {
-                connectionStr = value;
+                dbFilePath = value;
             }
         }
 
@@ -31,20 +31,20 @@ namespace Zallevan.BaseCores.DataUtils
         {
             this.logger = LogManager.GetLogger(this.GetType());
 
-            if (!File.Exists(connectionStr))
+            if (!File.Exists(dbFilePath))
             {
                 //创建数据库文件
                 CreateDbFile();
             }
         }
 
-        public SqliteDbFactory(string con)
+        public SqliteDbFactory(string filePath)
         {
             this.logger = LogManager.GetLogger(this.GetType());
 
-            connectionString = con;
+            connectionString = filePath;
 
-            if (!File.Exists(connectionStr))
+            if (!File.Exists(dbFilePath))
             {
                 //创建数据库文件
                 CreateDbFile();
@@ -55,13 +55,13 @@ namespace Zallevan.BaseCores.DataUtils
         {
             try
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(connectionStr));
-                SQLiteConnection.CreateFile(connectionStr);
+                Directory.CreateDirectory(Path.GetDirectoryName(dbFilePath));
+                SQLiteConnection.CreateFile(dbFilePath);
                 return true;
             }
             catch (SQLiteException ex)
             {
-                this.logger.ErrorFormat("新建数据库异常：{0}，应用：{1}，异常信息{2}", connectionStr, ex.Source, ex.Message);
+                this.logger.ErrorFormat("新建数据库异常：{0}，应用：{1}，异常信息{2}", dbFilePath, ex.Source, ex.Message);
                 throw new Exception(ex.Message);;
             }
         }
@@ -75,8 +75,8 @@ namespace Zallevan.BaseCores.DataUtils
                 try
                 {
                     connection.Open();
-                    SQLiteDataAdapter command = new SQLiteDataAdapter(sqlstring, connection);
-                    command.Fill(ds, "ds");
+                    SQLiteDataAdapter adapter = new SQLiteDataAdapter(sqlstring, connection);
+                    adapter.Fill(ds, "ds");
                     return ds;
                 }
                 catch (SQLiteException ex)
@@ -97,9 +97,9 @@ namespace Zallevan.BaseCores.DataUtils
                     connection.Open();
                     SQLiteCommand command = new SQLiteCommand(connection);
                     command.CommandText = sqlstring;
-                    object obj = command.ExecuteScalar();
+                    object result = command.ExecuteScalar();
                     connection.Close();
-                    return obj;
+                    return result;
                 }
                 catch (SQLiteException ex)
                 {
@@ -187,15 +187,15 @@ namespace Zallevan.BaseCores.DataUtils
                     try
                     {
                         PrepareCommand(cmd, connection, null, SQLString, cmdParms);
-                        object obj = cmd.ExecuteScalar();
+                        object result = cmd.ExecuteScalar();
                         cmd.Parameters.Clear();
-                        if ((object.Equals(obj, null)) || (object.Equals(obj, DBNull.Value)))
+                        if ((object.Equals(result, null)) || (object.Equals(result, DBNull.Value)))
                         {
                             return null;
                         }
                         else
                         {
-                            return obj;
+                            return result;
                         }
                     }
                     catch (SQLiteException ex)
