@@ -44,8 +44,7 @@ namespace Zallevan.BaseCores.DataUtils
         {
             pack = new Pack(); ;
 
-            ByteBuffer bytes = ByteBuffer.Allocate();
-            bytes = ByteBuffer.Allocate(data);
+            ByteBuffer bytes = ByteBuffer.Allocate(data);
 
             pack.Length = bytes.ReadInt();
             pack.SequenceId = bytes.ReadLong();
@@ -62,8 +61,7 @@ namespace Zallevan.BaseCores.DataUtils
         public static ResponsePacket Rsp(Byte[] data)
         {
             ResponsePacket responsePacket = new ResponsePacket();
-            ByteBuffer bytes = ByteBuffer.Allocate();
-            bytes = ByteBuffer.Allocate(data);
+            ByteBuffer bytes = ByteBuffer.Allocate(data);
 
             responsePacket.pack.Length = bytes.ReadInt();
             responsePacket.pack.SequenceId = bytes.ReadLong();
