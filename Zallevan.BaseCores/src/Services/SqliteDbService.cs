@@ -88,15 +88,15 @@ namespace Zallevan.BaseCores.Services
             }
         }
 
-        private void DorpAmountTableByLockedColumn()
+        private void DropAmountTableByLockedColumn()
         {
             var classTable = ClassTableBase.ClassTableBaseDictionary[nameof(AddressAmount)];
             if (GetExistsOrNotTable(classTable.tableName))
             {
                 try
                 {
-                    var sql1 = $"select Locked from {classTable.tableName} where 1 = 1 limit 1";
-                    sqliteDbFactory.QuerySql(sql1);
+                    var sql = $"select Locked from {classTable.tableName} where 1 = 1 limit 1";
+                    sqliteDbFactory.QuerySql(sql);
 
                     sqliteDbFactory.QuerySql("Drop table " + classTable.tableName);
                 }
@@ -109,8 +109,8 @@ namespace Zallevan.BaseCores.Services
             {
                 try
                 {
-                    var sql1 = $"select Locked from {classTable.tableName} where 1 = 1 limit 1";
-                    sqliteDbFactory.QuerySql(sql1);
+                    var sql = $"select Locked from {classTable.tableName} where 1 = 1 limit 1";
+                    sqliteDbFactory.QuerySql(sql);
 
                     sqliteDbFactory.QuerySql("Drop table " + classTable.tableName);
                 }
@@ -151,22 +151,22 @@ namespace Zallevan.BaseCores.Services
         /// <summary>
         /// 批量插入数据库，带事物机制
         /// </summary>
-        public void InsertDataByTransaction<T>(List<T> dt)
+        public void InsertDataByTransaction<T>(List<T> dataList)
         {
             var clsName = typeof(T).Name;
             var classTable = ClassTableBase.ClassTableBaseDictionary[clsName];
             using (var conn = new SQLiteConnection(SqliteDbFactory.connectionString))
             {
-                using (var insertRngCmd = conn.CreateCommand())
+                using (var insertCmd = conn.CreateCommand())
                 {
                     conn.Open();
                     var transaction = conn.BeginTransaction();
-                    dt.ForEach(p =>
+                    dataList.ForEach(p =>
                     {
-                        insertRngCmd.CommandText = Methods.ListToInsertSqlStr<T>(p, classTable.tableName);
+                        insertCmd.CommandText = Methods.ListToInsertSqlStr<T>(p, classTable.tableName);
                         try
                         {
-                            insertRngCmd.ExecuteNonQuery();
+                            insertCmd.ExecuteNonQuery();
                         }
                         catch (Exception ex) { }
 
@@ -185,7 +185,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public void CreateTableByClass<T>()
         {
-            var list = typeof(T).GetProperties();
+            var properties = typeof(T).GetProperties();
             var clsName = typeof(T).Name;
             //创建物理表
             try
@@ -195,7 +195,7 @@ namespace Zallevan.BaseCores.Services
                 {
                     var sql = "create table " + classTable.tableName + "(";
                     var columns = "";
-                    foreach (var item in list)
+                    foreach (var item in properties)
                     {
                         if (!item.CanWrite) continue;
 
@@ -416,8 +416,8 @@ namespace Zallevan.BaseCores.Services
         {
             var sql = $"select count(*)  from sqlite_master where type = 'table' and name = '{EscapeSqlValue(tableName)}'";
             var count = SqliteDbFactory.QueryObjectBySql(sql);
-            var sqlStr = count.ToString();
-            return sqlStr == "1";
+            var countStr = count.ToString();
+            return countStr == "1";
         }
         #endregion
 
@@ -429,8 +429,8 @@ namespace Zallevan.BaseCores.Services
         {
             var queryCol = @"select count(*) from (select * from tb_zallevan_transc_record where guid like '%@1' or guid like '%@2' limit 1)";
 
-            var flag = GetExistsOrNotData(queryCol);
-            if (!flag)
+            var exists = GetExistsOrNotData(queryCol);
+            if (!exists)
             {
                 var sql = @"update tb_zallevan_transc_record set guid = guid||'@'||type";
                 SqliteDbFactory.ExecuteSql(sql);
@@ -450,22 +450,22 @@ namespace Zallevan.BaseCores.Services
             {
                 #region 判断数据是否存在，存在则不插入
                 var getExistDataSqlStr = Methods.GetExistDataSqlStr(p, "tb_zallevan_transc_record", "guid");
-                var flag = GetExistsOrNotData(getExistDataSqlStr);
-                if (!flag)
+                var exists = GetExistsOrNotData(getExistDataSqlStr);
+                if (!exists)
                 {
                     hasNew = true;
 
-                    var insertSqlStr1 = Methods.ListToInsertSqlStr(p, "tb_zallevan_transc_record");
-                    SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                    var insertSqlStr = Methods.ListToInsertSqlStr(p, "tb_zallevan_transc_record");
+                    SqliteDbFactory.ExecuteSql(insertSqlStr);
                 }
                 else
                 {
                     getExistDataSqlStr += " and isself = 1";
-                    var flag1 = GetExistsOrNotData(getExistDataSqlStr);
-                    if (flag1) hasNew = true;
+                    var isSelf = GetExistsOrNotData(getExistDataSqlStr);
+                    if (isSelf) hasNew = true;
                     //绑定提交数据
-                    var updteSqlStr1 = Methods.ListToUpdateSqlStr(p, "tb_zallevan_transc_record", "guid");
-                    SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                    var updateSqlStr = Methods.ListToUpdateSqlStr(p, "tb_zallevan_transc_record", "guid");
+                    SqliteDbFactory.ExecuteSql(updateSqlStr);
                 }
                 #endregion
             }
@@ -496,16 +496,16 @@ namespace Zallevan.BaseCores.Services
         /// <summary>
         /// 获取申请列表数据
         /// </summary>
-        public List<RspTsaApplicationFeild> GetTradeApplyData(string apiCoinType, int page, int pageSize, string authStateStr, string metchantIdStr)
+        public List<RspTsaApplicationFeild> GetTradeApplyData(string apiCoinType, int page, int pageSize, string authStateStr, string merchantIdStr)
         {
             var where = $"where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
             if (authStateStr != "")
                 where += " and "
                 + authStateStr;
 
-            if (metchantIdStr != "")
+            if (merchantIdStr != "")
                 where += " and "
-                + metchantIdStr;
+                + merchantIdStr;
 
             int pageFrom = (page - 1) * pageSize;
             where += $" order by authCreateTempstamp desc limit {pageFrom},{pageSize}";
@@ -583,29 +583,29 @@ namespace Zallevan.BaseCores.Services
         /// <summary>
         /// 获取总的记录数，根据币种和pubkey查询总数
         /// </summary>
-        public int GettGeneralTransactionCount(string apiCoinType, int type = 0, string txid = "", string address = "", long startCreateTimestamp = 0, long endCreateTimestamp = 0)
+        public int GetGeneralTransactionCount(string apiCoinType, int type = 0, string txid = "", string address = "", long startCreateTimestamp = 0, long endCreateTimestamp = 0)
         {
-            var where = $"select count(*) from tb_zallevan_transc_record where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
+            var sql = $"select count(*) from tb_zallevan_transc_record where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
             if (type != 0)
             {
-                where += $" and type = '{type}' ";
+                sql += $" and type = '{type}' ";
             }
 
             if (!string.IsNullOrEmpty(txid))
             {
-                where += $" and txId = '{EscapeSqlValue(txid)}' ";
+                sql += $" and txId = '{EscapeSqlValue(txid)}' ";
             }
 
             if (!string.IsNullOrEmpty(address))
             {
-                where += $" and address = '{EscapeSqlValue(address)}' ";
+                sql += $" and address = '{EscapeSqlValue(address)}' ";
             }
 
             if (startCreateTimestamp != 0 && endCreateTimestamp != 0)
             {
-                where += $" and createTimestamp between {startCreateTimestamp} and {endCreateTimestamp} ";
+                sql += $" and createTimestamp between {startCreateTimestamp} and {endCreateTimestamp} ";
             }
-            var count = SqliteDbFactory.QueryObjectBySql(where);
+            var count = SqliteDbFactory.QueryObjectBySql(sql);
             if (count == null) return 0;
             return Convert.ToInt32(count.ToString());
         }
@@ -701,19 +701,19 @@ namespace Zallevan.BaseCores.Services
         public void updateApplyOperateData(ForceTsaApplicationFeild rspTsaApplicationData, int authStatus)
         {
             var getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-            var flag = GetExistsOrNotData(getExistDataSqlStr);
-            if (!flag)
+            var exists = GetExistsOrNotData(getExistDataSqlStr);
+            if (!exists)
             {
-                var insertSqlStr1 = Methods.ListToInsertSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position");
-                SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                var insertSqlStr = Methods.ListToInsertSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position");
+                SqliteDbFactory.ExecuteSql(insertSqlStr);
             }
             else
             {
-                var updteSqlStr1 = "update tb_zallevan_applydata_position set authStatus = " + authStatus + " where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
+                var updateSqlStr = "update tb_zallevan_applydata_position set authStatus = " + authStatus + " where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
                 getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-                flag = GetExistsOrNotData(getExistDataSqlStr);
-                if (flag)
-                    SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                exists = GetExistsOrNotData(getExistDataSqlStr);
+                if (exists)
+                    SqliteDbFactory.ExecuteSql(updateSqlStr);
             }
         }
         /// <summary>
@@ -722,19 +722,19 @@ namespace Zallevan.BaseCores.Services
         public void updateApplyOperateData(RspTsaApplicationFeild rspTsaApplicationData, int authStatus)
         {
             var getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-            var flag = GetExistsOrNotData(getExistDataSqlStr);
-            if (!flag)
+            var exists = GetExistsOrNotData(getExistDataSqlStr);
+            if (!exists)
             {
-                var insertSqlStr1 = Methods.ListToInsertSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position");
-                SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                var insertSqlStr = Methods.ListToInsertSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position");
+                SqliteDbFactory.ExecuteSql(insertSqlStr);
             }
             else
             {
-                var updteSqlStr1 = "update tb_zallevan_applydata_position set authStatus = " + authStatus + " where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
+                var updateSqlStr = "update tb_zallevan_applydata_position set authStatus = " + authStatus + " where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
                 getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-                flag = GetExistsOrNotData(getExistDataSqlStr);
-                if (flag)
-                    SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                exists = GetExistsOrNotData(getExistDataSqlStr);
+                if (exists)
+                    SqliteDbFactory.ExecuteSql(updateSqlStr);
             }
         }
 
@@ -743,11 +743,11 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public void updateApplyOperateDataTxid(RspTsaApplicationFeild rspTsaApplicationData, string txId)
         {
-            var updteSqlStr1 = "update tb_zallevan_applydata_position set txId = '" + EscapeSqlValue(txId) + "' where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
+            var updateSqlStr = "update tb_zallevan_applydata_position set txId = '" + EscapeSqlValue(txId) + "' where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
             var getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-            var flag = GetExistsOrNotData(getExistDataSqlStr);
-            if (flag)
-                SqliteDbFactory.ExecuteSql(updteSqlStr1);
+            var exists = GetExistsOrNotData(getExistDataSqlStr);
+            if (exists)
+                SqliteDbFactory.ExecuteSql(updateSqlStr);
         }
 
         /// <summary>
@@ -755,11 +755,11 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public void updateApplyOperateStatus(RspTsaApplicationFeild rspTsaApplicationData)
         {
-            var updteSqlStr1 = "update tb_zallevan_applydata_position set authStatus = '" + rspTsaApplicationData.authStatus + "' where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
+            var updateSqlStr = "update tb_zallevan_applydata_position set authStatus = '" + rspTsaApplicationData.authStatus + "' where tradeId = '" + EscapeSqlValue(rspTsaApplicationData.tradeId) + "'";
             var getExistDataSqlStr = Methods.GetExistDataSqlStr(rspTsaApplicationData, "tb_zallevan_applydata_position", "tradeId");
-            var flag = GetExistsOrNotData(getExistDataSqlStr);
-            if (flag)
-                SqliteDbFactory.ExecuteSql(updteSqlStr1);
+            var exists = GetExistsOrNotData(getExistDataSqlStr);
+            if (exists)
+                SqliteDbFactory.ExecuteSql(updateSqlStr);
         }
 
         /// <summary>
@@ -776,8 +776,8 @@ namespace Zallevan.BaseCores.Services
         public bool GetExistsOrNotData(string sqlStr)
         {
             var count = SqliteDbFactory.QueryObjectBySql(sqlStr);
-            var tag = Convert.ToInt32(count.ToString());
-            return tag >= 1;
+            var rowCount = Convert.ToInt32(count.ToString());
+            return rowCount >= 1;
         }
 
         /// <summary>
@@ -799,18 +799,18 @@ namespace Zallevan.BaseCores.Services
                 {
                     #region 判断数据是否存在，更新
                     var getExistDataSqlStr = Methods.GetExistDataSqlStr(p, "tb_zallevan_proxy_address", "guid");
-                    var flag = GetExistsOrNotData(getExistDataSqlStr);
-                    if (!flag)
+                    var exists = GetExistsOrNotData(getExistDataSqlStr);
+                    if (!exists)
                     {
-                        var insertSqlStr1 = Methods.ListToInsertSqlStr(p, "tb_zallevan_proxy_address");
-                        SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                        var insertSqlStr = Methods.ListToInsertSqlStr(p, "tb_zallevan_proxy_address");
+                        SqliteDbFactory.ExecuteSql(insertSqlStr);
                     }
                     else
                     {
                         hasExistsData = true;
                         //绑定提交数据
-                        var updteSqlStr1 = Methods.ListToUpdateSqlStr(p, "tb_zallevan_proxy_address", "guid");
-                        SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                        var updateSqlStr = Methods.ListToUpdateSqlStr(p, "tb_zallevan_proxy_address", "guid");
+                        SqliteDbFactory.ExecuteSql(updateSqlStr);
                     }
                     #endregion
                 });
@@ -831,18 +831,18 @@ namespace Zallevan.BaseCores.Services
             {
                 #region 判断数据是否存在，更新
                 var getExistDataSqlStr = Methods.GetExistDataSqlStr(p, "tb_zallevan_proxy_coin", "apiCoinType");
-                var flag = GetExistsOrNotData(getExistDataSqlStr);
-                if (!flag)
+                var exists = GetExistsOrNotData(getExistDataSqlStr);
+                if (!exists)
                 {
-                    var insertSqlStr1 = Methods.ListToInsertSqlStr(p, "tb_zallevan_proxy_coin");
-                    SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                    var insertSqlStr = Methods.ListToInsertSqlStr(p, "tb_zallevan_proxy_coin");
+                    SqliteDbFactory.ExecuteSql(insertSqlStr);
                 }
                 else
                 {
                     hasExistsData = true;
                     //绑定提交数据
-                    var updteSqlStr1 = Methods.ListToUpdateSqlStr(p, "tb_zallevan_proxy_coin", "apiCoinType");
-                    SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                    var updateSqlStr = Methods.ListToUpdateSqlStr(p, "tb_zallevan_proxy_coin", "apiCoinType");
+                    SqliteDbFactory.ExecuteSql(updateSqlStr);
                 }
                 #endregion
             }
@@ -861,12 +861,12 @@ namespace Zallevan.BaseCores.Services
             {
                 #region 判断数据是否存在，存在则不插入
                 var getExistDataSqlStr = Methods.GetExistDataSqlStr(data, "tb_zallevan_applydata_position", "tradeId");
-                var flag = GetExistsOrNotData(getExistDataSqlStr);
-                if (!flag)
+                var exists = GetExistsOrNotData(getExistDataSqlStr);
+                if (!exists)
                 {
                     needRefresh = true;
-                    var insertSqlStr1 = Methods.ListToInsertSqlStr(data, "tb_zallevan_applydata_position");
-                    SqliteDbFactory.ExecuteSql(insertSqlStr1);
+                    var insertSqlStr = Methods.ListToInsertSqlStr(data, "tb_zallevan_applydata_position");
+                    SqliteDbFactory.ExecuteSql(insertSqlStr);
                 }
                 else
                 {
@@ -874,8 +874,8 @@ namespace Zallevan.BaseCores.Services
                     {
                         needRefresh = true;
                         //绑定提交数据
-                        var updteSqlStr1 = Methods.ListToUpdateSqlStr(data, "tb_zallevan_applydata_position", "tradeId");
-                        SqliteDbFactory.ExecuteSql(updteSqlStr1);
+                        var updateSqlStr = Methods.ListToUpdateSqlStr(data, "tb_zallevan_applydata_position", "tradeId");
+                        SqliteDbFactory.ExecuteSql(updateSqlStr);
                     }
                 }
                 #endregion
@@ -906,29 +906,29 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public object GetDataByString(string tableName, string selColName, string colName, object colValue, string colName1 = "", object colValue1 = null)
         {
-            var str = "";
-            var str1 = "";
+            string sqlValue;
+            var sqlValue1 = "";
             if (colValue is string)
-                str = "'" + EscapeSqlValue(colValue) + "'";
+                sqlValue = "'" + EscapeSqlValue(colValue) + "'";
             else
-                str = colValue.ToString();
+                sqlValue = colValue.ToString();
 
             if (colValue1 != null && colValue1 != "")
             {
                 if (colValue1 is string)
-                    str1 = "'" + EscapeSqlValue(colValue1) + "'";
+                    sqlValue1 = "'" + EscapeSqlValue(colValue1) + "'";
                 else
-                    str1 = colValue1.ToString();
+                    sqlValue1 = colValue1.ToString();
             }
 
-            var sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + str + " limit 1";
+            var sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + sqlValue + " limit 1";
             if (colValue1 != null && colValue1 != "")
             {
-                sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + str + " and " + colName1 + " = " + str1 + "  limit 1";
+                sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + sqlValue + " and " + colName1 + " = " + sqlValue1 + "  limit 1";
             }
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return "None Data";
-            return count;
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return "None Data";
+            return value;
         }
 
         /// <summary>
@@ -937,9 +937,9 @@ namespace Zallevan.BaseCores.Services
         public object GetDataByNoString(string tableName, string selColName, string colName, object colValue)
         {
             var sql = "select " + selColName + " from " + tableName + " where " + colName + " = " + colValue.ToString() + "  limit 1";
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return "None Data";
-            return count;
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return "None Data";
+            return value;
         }
 
         /// <summary>
@@ -948,9 +948,9 @@ namespace Zallevan.BaseCores.Services
         public long GetLastPathId(long merchantId)
         {
             var sql = $"select id from tb_zallevan_address_position where merchantId = {merchantId} order by id desc limit 1";
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return 1;
-            return Convert.ToInt64(count.ToString());
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return 1;
+            return Convert.ToInt64(value.ToString());
         }
 
         /// <summary>
@@ -959,9 +959,9 @@ namespace Zallevan.BaseCores.Services
         public long GetLastPathUpdateTime(long merchantId)
         {
             var sql = $"select updateTime from tb_zallevan_address_position where merchantId = {merchantId} order by updateTime desc limit 1";
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return 1;
-            return Convert.ToInt64(count.ToString());
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return 1;
+            return Convert.ToInt64(value.ToString());
         }
 
         /// <summary>
@@ -973,9 +973,9 @@ namespace Zallevan.BaseCores.Services
             if (!isMax)
                 sql = $"select {colName} from {tableName} order by {colName} limit 1";
 
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return 1;
-            return Convert.ToInt64(count.ToString());
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return 1;
+            return Convert.ToInt64(value.ToString());
         }
 
         /// <summary>
@@ -987,9 +987,9 @@ namespace Zallevan.BaseCores.Services
             if (!isMax)
                 sql = $"select {colName} from {tableName} order by {colName} limit 1";
 
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return "0";
-            return count.ToString();
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return "0";
+            return value.ToString();
         }
 
         /// <summary>
@@ -998,9 +998,9 @@ namespace Zallevan.BaseCores.Services
         public string GetLastApplyUpdateDateTime()
         {
             var sql = $"select authUpdateTempstamp from tb_zallevan_applydata_position order by authUpdateTempstamp desc limit 1";
-            var count = SqliteDbFactory.QueryObjectBySql(sql);
-            if (count == null) return "0";
-            return count.ToString();
+            var value = SqliteDbFactory.QueryObjectBySql(sql);
+            if (value == null) return "0";
+            return value.ToString();
         }
 
         /// <summary>
@@ -1008,12 +1008,12 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public int GetApplyCount(string apiCoinType, string authStateStr = "")
         {
-            var where = $"select count(*) from tb_zallevan_applydata_position where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
+            var sql = $"select count(*) from tb_zallevan_applydata_position where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
             if (authStateStr != "")
-                where += " and "
+                sql += " and "
                 + authStateStr;
 
-            var count = SqliteDbFactory.QueryObjectBySql(where);
+            var count = SqliteDbFactory.QueryObjectBySql(sql);
             if (count == null) return 0;
             return Convert.ToInt32(count.ToString());
         }
@@ -1023,8 +1023,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public int GetPathDataCount(string mainCoinType, string pubkey, string stateStr = "")
         {
-            var sql = "";
-            sql = $"select count(*) from tb_zallevan_address_position ";
+            var sql = $"select count(*) from tb_zallevan_address_position ";
             var where = $" where mainCoinType = '{EscapeSqlValue(mainCoinType)}' and parentPubkey = '{EscapeSqlValue(pubkey)}' ";
             if (stateStr != "")
                 where += " and "

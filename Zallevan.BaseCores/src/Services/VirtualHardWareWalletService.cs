@@ -80,9 +80,9 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public CoinWallet GetCoinWallet()
         {
-            CoinWallet dataBasicInfo = Methods.CtoDParser(CoinWallet, new CoinWallet());
-            dataBasicInfo.WalletMasterKey = "";
-            return dataBasicInfo;
+            CoinWallet walletCopy = Methods.CtoDParser(CoinWallet, new CoinWallet());
+            walletCopy.WalletMasterKey = "";
+            return walletCopy;
         }
         public bool DblockHardWareWallet()
         {
@@ -94,7 +94,7 @@ namespace Zallevan.BaseCores.Services
         }
         public bool SetHardWareGateWayUserInfo(long merchantId, string ip, long port, string sign_pubkey, long userId)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             SetGateWayInfoRequest setGateWayInfoRequest = new SetGateWayInfoRequest();
             setGateWayInfoRequest.merchanId = merchantId;
             setGateWayInfoRequest.ip = ip;
@@ -105,12 +105,12 @@ namespace Zallevan.BaseCores.Services
         }
         public SetGateWayInfoRequest GetHardWareGateWayUserInfo()
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             return null;
         }
         public bool SetCoinLimitInfo(CoinLimit coinLimit)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             return true;
         }
         /// <summary>
@@ -119,18 +119,17 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public string SignatureTransaction(string tx, string password, List<long> addressIndexs, string apiCoinType, string reserved = "", int transtype = 0, string signapply = "")
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
-            string masterKeyHash = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
-            if (string.IsNullOrEmpty(masterKeyHash))
+            GetMasterPubKey();
+            string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
+            if (string.IsNullOrEmpty(masterKey))
                 return "";
             // Coin type "0@31" uses the "0@0" derivation. The export step below still uses the
             // original type.
-            string coinPMPrivk = CoinBase.GetCoinMasterKeyByPrivk(masterKeyHash, apiCoinType == "0@31" ? "0@0" : apiCoinType);
+            string coinPMPrivk = CoinBase.GetCoinMasterKeyByPrivk(masterKey, apiCoinType == "0@31" ? "0@0" : apiCoinType);
             // The hardened child 0x80000000 (index 0') is taken under the coin key, and the
             // addresses are children of it.
-            string coinPivk = CoinBase.GetSubPrivKeyByPPrivk(coinPMPrivk, 0x80000000, apiCoinType == "0@31" ? "0@0" : apiCoinType);
+            string coinPrivk = CoinBase.GetSubPrivKeyByPPrivk(coinPMPrivk, 0x80000000, apiCoinType == "0@31" ? "0@0" : apiCoinType);
 
-            List<string> exportPrivks = new List<string>();
             string privKeys = "";
 
             Dictionary<long, String> keyStore = new Dictionary<long,string>();
@@ -145,7 +144,7 @@ namespace Zallevan.BaseCores.Services
                 {
                     // Convert.ToUInt32 throws an OverflowException for a negative index or one
                     // above 4294967295.
-                    string privKey = CoinBase.GetSubPrivKeyByPPrivk(coinPivk, Convert.ToUInt32(p), apiCoinType == "0@31" ? "0@0" : apiCoinType);
+                    string privKey = CoinBase.GetSubPrivKeyByPPrivk(coinPrivk, Convert.ToUInt32(p), apiCoinType == "0@31" ? "0@0" : apiCoinType);
                     string exportedPrivKey = CoinBase.GetExportedPrivKeyByMKey(privKey, apiCoinType);
                     keyStore.Add(p, exportedPrivKey);
                     if (privKeys == "" )
@@ -162,7 +161,7 @@ namespace Zallevan.BaseCores.Services
         }
         public string GetCoinPubKey(string apiCoinType)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             // Returns an empty string when the wallet holds no data for this coin type.
             CoinData coinData = CoinWallet.CoinDatas.Find(p => p.ApiCoinType == apiCoinType);
             if (coinData == null)
@@ -171,8 +170,8 @@ namespace Zallevan.BaseCores.Services
         }
         public List<string> GetSupportCoins()
         {
-            List<string> allCoin = new List<string>();
-            var masterPubKeyResMaster = GetMasterPubKey();
+            List<string> allCoin;
+            GetMasterPubKey();
             allCoin = CoinBase.GetSupportCoins();
             return allCoin;
         }
@@ -267,7 +266,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public bool ResetPassWord(string oldPwd, string newPwd, bool updatePwd)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, oldPwd);
             if (string.IsNullOrEmpty(masterKey))
             {
@@ -282,8 +281,8 @@ namespace Zallevan.BaseCores.Services
         }
         public bool VerifyPassWord(string passWord, bool updatePwd)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
-            string masterPub = GetMasterPubKey();
+            GetMasterPubKey();
+            GetMasterPubKey();
             string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, passWord);
             if (string.IsNullOrEmpty(masterKey))
                 return false;
@@ -305,7 +304,7 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public bool UpdateWallet(string password, bool updatePwd)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
             if (string.IsNullOrEmpty(masterKey))
             {
@@ -320,8 +319,8 @@ namespace Zallevan.BaseCores.Services
         }
         public bool VerifyHasKey()
         {
-            string masterPubKeyResMaster = GetMasterPubKey();
-            if (!string.IsNullOrEmpty(masterPubKeyResMaster))
+            string masterPub = GetMasterPubKey();
+            if (!string.IsNullOrEmpty(masterPub))
                 return true;
             return false;
         }
@@ -331,21 +330,21 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public string GetCoinPrivk(string apiCoinType, long addressIndex, string password)
         {
-            var masterPubKeyResMaster = GetMasterPubKey();
+            GetMasterPubKey();
             string masterPub = GetMasterPubKey();
             if (string.IsNullOrEmpty(masterPub))
                 return "";
-            string masterKeyHash = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
-            if (string.IsNullOrEmpty(masterKeyHash))
+            string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, password);
+            if (string.IsNullOrEmpty(masterKey))
             {
                 return "";
             }
             else
             {
-                string coinPMPrivk = CoinBase.GetCoinMasterKeyByPrivk(masterKeyHash ,apiCoinType);
-                string coinPivk = CoinBase.GetSubPrivKeyByPPrivk(coinPMPrivk, 0x80000000,apiCoinType);
+                string coinPMPrivk = CoinBase.GetCoinMasterKeyByPrivk(masterKey ,apiCoinType);
+                string coinPrivk = CoinBase.GetSubPrivKeyByPPrivk(coinPMPrivk, 0x80000000,apiCoinType);
                 // A negative index throws an OverflowException here.
-                return CoinBase.GetSubPrivKeyByPPrivk(coinPivk, Convert.ToUInt32(addressIndex), apiCoinType);
+                return CoinBase.GetSubPrivKeyByPPrivk(coinPrivk, Convert.ToUInt32(addressIndex), apiCoinType);
             }
         }
     }
