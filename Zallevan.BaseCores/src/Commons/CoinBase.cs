@@ -2033,7 +2033,7 @@ namespace Zallevan.BaseCores.Commons
         /// <param name="index"></param>
         /// <param name="coin_type"></param>
         /// <returns></returns>
-        public static string GetPrivSubPubKeyByPPrivk(string pprivkey, uint index, string apiCoinType)
+        public static string GetPrivSubPubKeyByPubKey(string pprivkey, uint index, string apiCoinType)
         {
             // Unlike the two methods above, this resolves the coin through
             // CoinBase.GetApiCoinType, which reads the second part of the string.

@@ -193,7 +193,7 @@ namespace Zallevan.BaseCores.Commons
         /// Unframed variant: returns whatever bytes arrived within one second after the first byte,
         /// with the command echo removed.
         /// </summary>
-        public string ReadPortUnframed(string sendData, string comPortName = "", int readTimeOut = -1)
+        public string ReadPort1(string sendData, string comPortName = "", int readTimeOut = -1)
         {
             string toSend = sendData + "\n";
             if (serialPort == null)

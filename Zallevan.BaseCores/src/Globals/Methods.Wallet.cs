@@ -155,7 +155,7 @@ namespace Zallevan.BaseCores.Globals
         /// <summary>
         /// 主链币种的矿工费配置（线上费率），没有时为null
         /// </summary>
-        public static CoinCharge GetMainCoinCharge(string mainCoinType)
+        public static CoinCharge GetBtcTransSetting(string mainCoinType)
         {
             CoinCharge charge;
             DynamicItems.CoinChargeData.TryGetValue(mainCoinType + "@" + mainCoinType, out charge);

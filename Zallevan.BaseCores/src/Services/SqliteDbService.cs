@@ -583,7 +583,7 @@ namespace Zallevan.BaseCores.Services
         /// <summary>
         /// 获取总的记录数，根据币种和pubkey查询总数
         /// </summary>
-        public int GetGeneralTransactionCount(string apiCoinType, int type = 0, string txid = "", string address = "", long startCreateTimestamp = 0, long endCreateTimestamp = 0)
+        public int GettGeneralTransactionCount(string apiCoinType, int type = 0, string txid = "", string address = "", long startCreateTimestamp = 0, long endCreateTimestamp = 0)
         {
             var sql = $"select count(*) from tb_zallevan_transc_record where apiCoinType = '{EscapeSqlValue(apiCoinType)}' ";
             if (type != 0)
