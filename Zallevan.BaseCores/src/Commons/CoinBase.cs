@@ -903,68 +903,66 @@ namespace Zallevan.BaseCores.Commons
         public static int GetPrePrivk(int mainCoinType)
         {
             // The returned value is passed to the native library as the prefix argument of
-            // GetExportedPrivKey. Only the integer value of the constant matters, not which coin
-            // it names.
-            if (mainCoinType == CoinBase.BTC) { return CoinBase.XMR; }
-            if (mainCoinType == CoinBase.BCH) { return CoinBase.XMR; }
-            if (mainCoinType == CoinBase.TEC) { return CoinBase.GBX; }
-            if (mainCoinType == CoinBase.DSH) { return CoinBase.NRG; }
-            if (mainCoinType == CoinBase.DOGE) { return CoinBase.GBX; }
-            if (mainCoinType == CoinBase.LTC) { return CoinBase.GBX; }
+            // GetExportedPrivKey.
+            if (mainCoinType == CoinBase.BTC) { return 128; }
+            if (mainCoinType == CoinBase.BCH) { return 128; }
+            if (mainCoinType == CoinBase.TEC) { return 176; }
+            if (mainCoinType == CoinBase.DSH) { return 204; }
+            if (mainCoinType == CoinBase.DOGE) { return 176; }
+            if (mainCoinType == CoinBase.LTC) { return 176; }
 
-            if (mainCoinType == CoinBase.QTUM) { return CoinBase.XMR; }
+            if (mainCoinType == CoinBase.QTUM) { return 128; }
 
-            if (mainCoinType == CoinBase.USDT) { return CoinBase.XMR; }
-            if (mainCoinType == CoinBase.XNE) { return CoinBase.GBX; }
-            if (mainCoinType == CoinBase.ZEC) { return CoinBase.XMR; }
+            if (mainCoinType == CoinBase.USDT) { return 128; }
+            if (mainCoinType == CoinBase.XNE) { return 176; }
+            if (mainCoinType == CoinBase.ZEC) { return 128; }
 
-            if (mainCoinType == CoinBase.GCB) { return CoinBase.GBX; }
-            if (mainCoinType == CoinBase.GCA) { return CoinBase.GBX; }
-            if (mainCoinType == CoinBase.GX) { return CoinBase.GBX; }
-            if (mainCoinType == CoinBase.GCC) { return CoinBase.GBX; }
+            if (mainCoinType == CoinBase.GCB) { return 176; }
+            if (mainCoinType == CoinBase.GCA) { return 176; }
+            if (mainCoinType == CoinBase.GX) { return 176; }
+            if (mainCoinType == CoinBase.GCC) { return 176; }
 
-            if (mainCoinType == CoinBase.STO) { return CoinBase.GBX; }
+            if (mainCoinType == CoinBase.STO) { return 176; }
 
-            if (mainCoinType == CoinBase.CNYT) { return CoinBase.GBX; }
+            if (mainCoinType == CoinBase.CNYT) { return 176; }
 
 
             // Any coin not listed gets the same prefix value as BTC, BCH, QTUM, USDT and ZEC.
-            return CoinBase.XMR;
+            return 128;
         }
 
         /// <summary>
-        /// The returned value is passed as the prefix argument of the native address calls. As with
-        /// GetPrePrivk, only the integer value matters.
+        /// The returned value is passed as the prefix argument of the native address calls.
         /// </summary>
         public static int GetPreAddr(int mainCoinType)
         {
-            if (mainCoinType == CoinBase.BTC) { return CoinBase.BTC; }
-            if (mainCoinType == CoinBase.BCH) { return CoinBase.BTC; }
-            if (mainCoinType == CoinBase.TEC) { return CoinBase.BURST; }
-            if (mainCoinType == CoinBase.DSH) { return CoinBase.MIX; }
-            if (mainCoinType == CoinBase.DOGE) { return CoinBase.BURST; }
-            if (mainCoinType == CoinBase.LTC) { return CoinBase.SHR; }
+            if (mainCoinType == CoinBase.BTC) { return 0; }
+            if (mainCoinType == CoinBase.BCH) { return 0; }
+            if (mainCoinType == CoinBase.TEC) { return 30; }
+            if (mainCoinType == CoinBase.DSH) { return 76; }
+            if (mainCoinType == CoinBase.DOGE) { return 30; }
+            if (mainCoinType == CoinBase.LTC) { return 48; }
 
-            if (mainCoinType == CoinBase.QTUM) { return CoinBase.SLR; }
+            if (mainCoinType == CoinBase.QTUM) { return 58; }
 
-            if (mainCoinType == CoinBase.USDT) { return CoinBase.BTC; }
-            if (mainCoinType == CoinBase.XNE) { return CoinBase.FJC; }
-            if (mainCoinType == CoinBase.ZEC) { return CoinBase.SDC; }
+            if (mainCoinType == CoinBase.USDT) { return 0; }
+            if (mainCoinType == CoinBase.XNE) { return 75; }
+            if (mainCoinType == CoinBase.ZEC) { return 35; }
 
-            if (mainCoinType == CoinBase.GCB) { return CoinBase.NEOS; }
-            if (mainCoinType == CoinBase.GCA) { return CoinBase.START; }
-            if (mainCoinType == CoinBase.GX) { return CoinBase.START; }
-            if (mainCoinType == CoinBase.GCC) { return CoinBase.START; }
+            if (mainCoinType == CoinBase.GCB) { return 25; }
+            if (mainCoinType == CoinBase.GCA) { return 38; }
+            if (mainCoinType == CoinBase.GX) { return 38; }
+            if (mainCoinType == CoinBase.GCC) { return 38; }
 
-            if (mainCoinType == CoinBase.STO) { return CoinBase.LDCN; }
+            if (mainCoinType == CoinBase.STO) { return 63; }
             // BTS is listed here but not in GetPrePrivk, so its private-key prefix comes from that
             // method's default.
-            if (mainCoinType == CoinBase.BTS) { return CoinBase.BTC; }
-            if (mainCoinType == CoinBase.CNYT) { return CoinBase.VTC; }
+            if (mainCoinType == CoinBase.BTS) { return 0; }
+            if (mainCoinType == CoinBase.CNYT) { return 28; }
 
 
             // Unlisted coins get 0, the same value as BTC.
-            return CoinBase.BTC;
+            return 0;
         }
 
         /// <summary>
