@@ -282,7 +282,6 @@ namespace Zallevan.BaseCores.Services
         public bool VerifyPassWord(string passWord, bool updatePwd)
         {
             GetMasterPubKey();
-            GetMasterPubKey();
             string masterKey = BaseAes.Decrypt(CoinWallet.WalletMasterKey, passWord);
             if (string.IsNullOrEmpty(masterKey))
                 return false;
@@ -330,7 +329,6 @@ namespace Zallevan.BaseCores.Services
         /// </summary>
         public string GetCoinPrivk(string apiCoinType, long addressIndex, string password)
         {
-            GetMasterPubKey();
             string masterPub = GetMasterPubKey();
             if (string.IsNullOrEmpty(masterPub))
                 return "";
