@@ -210,7 +210,7 @@ namespace Zallevan.Finance.BaseCores.Services
                             message = "success",
                             data = AutoFinanceGlobals.AutoFinanceService.GetFinanceBaseIces()
                         };
-                        this.Send(connId, (short)30001, setRulesResponse, response.pack.RequestId);
+                        this.Send(connId, 30001, setRulesResponse, response.pack.RequestId);
                         break;
                     case 30002:
                         CommonResultRespone<List<FinanceBaseEx>> listRulesResponse = new CommonResultRespone<List<FinanceBaseEx>>()
@@ -219,7 +219,7 @@ namespace Zallevan.Finance.BaseCores.Services
                             message = "success",
                             data = AutoFinanceGlobals.AutoFinanceService.GetFinanceBaseIces()
                         };
-                        this.Send(connId, (short)30002, listRulesResponse, response.pack.RequestId);
+                        this.Send(connId, 30002, listRulesResponse, response.pack.RequestId);
                         break;
                 }
             }
