@@ -20,11 +20,11 @@ namespace Zallevan.BillExportForm
             get { return mainCoinType + "@" + coinType; }
             set
             {
-                // The value must contain at least one '@'. Without one, array[1] throws
+                // The value must contain at least one '@'. Without one, parts[1] throws
                 // IndexOutOfRangeException. Any text after a second '@' is dropped.
-                string[] array = value.Split('@');
-                mainCoinType = array[0];
-                coinType = array[1];
+                string[] parts = value.Split('@');
+                mainCoinType = parts[0];
+                coinType = parts[1];
             }
         }
         private int decimals;
